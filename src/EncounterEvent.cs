@@ -1,0 +1,127 @@
+using UnityEngine;
+using System.Collections;
+
+/// <summary>
+/// Spawns the encounter's enemies from their definitions in Prepare, then runs the battle in Enter.
+/// </summary>
+[ExecuteInEditMode]
+public class EncounterEvent : RoomEvent
+{
+	public Encounter encounter;
+
+	public override void Init(GameController gameController, Room room)
+	{
+		base.Init(gameController, room);
+		// Gauntlet levels turn off escape on this encounter object itself.
+		if ((Object)PlayerGameState.instance.activeLevel != (Object)null && PlayerGameState.instance.activeLevel.isGauntlet)
+		{
+			encounter.escapeEnabled = false;
+		}
+	}
+
+	public override void Prepare()
+	{
+		int count = encounter.enemies.Count;
+		for (int i = 0; i < count; i++)
+		{
+			EnemyDefinition enemyDefinition = encounter.enemies[i];
+			GameObject objectForType = ObjectPool.instance.GetObjectForType(enemyDefinition.enemyPrefab.name, false, enemyDefinition.transform.position, true);
+			objectForType.transform.parent = _room.transform;
+			BattleCharacter component = objectForType.GetComponent<BattleCharacter>();
+			component.direction.direction = enemyDefinition.direction;
+			// A random starting frame keeps enemies of the same kind from idling in sync. The
+			// integer Random.Range excludes lastFrame.
+			component.animator.PlayFromFrame(component.animator.defaultClip.name, Random.Range(0, component.animator.defaultClip.anim.lastFrame), true);
+			if ((Object)component.level != (Object)null)
+			{
+				component.level.SetLevel(encounter.enemies[i].level, true);
+			}
+			if ((Object)component.healthBar != (Object)null)
+			{
+				// Elite is checked first, so an elite enemy gets the Boss bar whatever its level.
+				// Otherwise a level above 1 gets Yellow.
+				if (component.properties.isElite)
+				{
+					component.healthBar.SetType(EnemyHealthBarType.Boss);
+				}
+				else if (component.level.level > 1)
+				{
+					component.healthBar.SetType(EnemyHealthBarType.Yellow);
+				}
+				else
+				{
+					component.healthBar.SetType(EnemyHealthBarType.Normal);
+				}
+				component.healthBar.RefreshPosition();
+			}
+			Vector3 localScale = component.animator.transform.localScale;
+			// The definition's scale is applied to x and y only; z is left unchanged.
+			localScale.x = (localScale.y = encounter.enemies[i].scale);
+			component.animator.transform.localScale = localScale;
+			// A negative xpReward in the definition means the prefab's own reward is used. 0 gives
+			// no XP.
+			component.xpReward = ((enemyDefinition.xpReward < 0) ? enemyDefinition.enemyPrefab.GetComponent<BattleCharacter>().xpReward : enemyDefinition.xpReward);
+			if (encounter.additionalLootDropsEnabled && (Object)component.lootDropper != (Object)null)
+			{
+				component.lootDropper.includeDefault = enemyDefinition.includeDefaultLootDrops;
+				component.lootDropper.SetAdditionalItems(enemyDefinition.items, enemyDefinition.chances);
+			}
+			encounter.battleChars.Add(component);
+			// Spawned enemies join the room's sort list so they depth-sort with the rest of the
+			// room.
+			_room.roomMap.sortManager.sortList.Add(component.animator.GetComponent<Sortable>());
+		}
+	}
+
+	public override IEnumerator Enter()
+	{
+		GFAudioManager.instance.StopById("exploreMusic");
+		int count = _gameController.party.Count;
+		// Index 0 is skipped. Followers stop following during battle and are re-enabled after
+		// BeginBattle completes.
+		for (int i = 1; i < count; i++)
+		{
+			_gameController.party[i].follow.enabled = false;
+		}
+		_gameController.battleController.Init(_gameController.party, encounter, _gameController, null, false);
+		yield return StartCoroutine(_gameController.battleController.BeginBattle());
+		// Exploration music restarts only after the battle coroutine has finished.
+		GFAudioManager.instance.PlayClip(_gameController.explorationMusic, "exploreMusic", 1f, true, 0f, 0, GFAudioManager.MUSIC_GROUP);
+		for (int j = 1; j < count; j++)
+		{
+			_gameController.party[j].battleChar.movement.CancelRunTo();
+			_gameController.party[j].follow.enabled = true;
+		}
+	}
+
+	public override void Finish()
+	{
+		// base.Finish runs only on Victory; any other result skips it.
+		if (_gameController.battleController.battleResult == BattleResult.Victory)
+		{
+			base.Finish();
+		}
+	}
+
+	private void OnDestroy()
+	{
+		if ((Object)_room == (Object)null)
+		{
+			_room = GetComponentInParent<Room>();
+		}
+		if ((Object)_room != (Object)null && _room.onEnterRoomEvents.Contains(this))
+		{
+			_room.onEnterRoomEvents.Remove(this);
+		}
+		// Also destroys the definition objects. DestroyImmediate is used because this can run in
+		// edit mode.
+		int count = encounter.enemies.Count;
+		for (int i = 0; i < count; i++)
+		{
+			if ((Object)encounter.enemies[i] != (Object)null)
+			{
+				Object.DestroyImmediate(encounter.enemies[i].gameObject);
+			}
+		}
+	}
+}
