@@ -26,8 +26,8 @@ public class ActionSelector : MonoBehaviour {
 	
 	public event Action<IAction> DescriptionDisplayed;
 	public event Action<IAction> ActionSelected;
-	public event Action ItemsOpened;
-	public event Action ItemsClosed;
+	public event System.Action ItemsOpened;
+	public event System.Action ItemsClosed;
 	
 	public tk2dSprite harmonyBG;
 	public tk2dSprite star;

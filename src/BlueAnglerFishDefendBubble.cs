@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Holoville.HOTween;
-using Utils;
 
 public class BlueAnglerFishDefendBubble : ActionEffect
 {

@@ -12,12 +12,12 @@ public class GameController : MonoBehaviour
 	/// <summary>
 	/// Notification event for when the action charms and subsequent action effect begins.
 	/// </summary>
-	public event Action ActionEffectStarted;
+	public event System.Action ActionEffectStarted;
 
 	/// <summary>
 	/// Notification event for when the action charms and subsequent action effect completes.
 	/// </summary>
-	public event Action ActionEffectCompleted;
+	public event System.Action ActionEffectCompleted;
 
 	/// <summary>
 	/// The map of the rooms in the current area.

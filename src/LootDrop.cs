@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using HutongGames.PlayMaker;
 using Holoville.HOTween;
 
 /// <summary>

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using System.Collections;
-using HoloUtility;
 using Holoville.HOTween;
 
 /// <summary>

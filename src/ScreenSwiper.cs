@@ -163,9 +163,9 @@ public class ScreenSwiper : MonoBehaviour
 	// -------------------------------------------------------------------------
 	#region Events
 	
-	public event Action DragStarted;
-	public event Action DragEnded;
-	public event Action Tapped;
+	public event System.Action DragStarted;
+	public event System.Action DragEnded;
+	public event System.Action Tapped;
 	public event Action<int> ScreenSettled;
 	
 	#endregion

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using HutongGames.PlayMaker;
 using System.Collections.Generic;
 
 public enum TapStarType {
