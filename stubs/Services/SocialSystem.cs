@@ -1,0 +1,61 @@
+// Stand-in for the platform's achievements and sign-in service: unlocked achievements are kept in memory, and the
+// player is signed in only when the host says so.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>What the platform knows about an achievement.</summary>
+public class AchievementData
+{
+	public string id;
+	public string title;
+}
+
+/// <summary>The platform's achievements and sign-in.</summary>
+public static class SocialSystem
+{
+	static readonly HashSet<string> _unlocked = new HashSet<string>();
+
+	/// <summary>Raised with the outcome of a sign-in.</summary>
+	public static event Action<bool> UserAuthenticated;
+	/// <summary>Raised with the id of each achievement as it is unlocked.</summary>
+	public static event Action<string> OnUnlockAchievement;
+
+	public static bool isAuthenticated { get; private set; }
+
+	/// <summary>Unlocks the achievement once, logging it and raising OnUnlockAchievement.</summary>
+	public static void UnlockAchievementId(string id)
+	{
+		if (!_unlocked.Add(id)) return;
+		Debug.Log("Achievement unlocked: " + id);
+		if (OnUnlockAchievement != null) OnUnlockAchievement(id);
+	}
+
+	public static bool IsAchievementUnlocked(string id) { return _unlocked.Contains(id); }
+
+	/// <summary>Sends the unlocked achievements to the platform, when signed in.</summary>
+	public static void ReportAllUnlockedAchievements()
+	{
+		if (isAuthenticated) Debug.Log("Achievements reported: " + string.Join(", ", _unlocked));
+	}
+
+	public static void ResetAchievements() { _unlocked.Clear(); }
+
+	public static AchievementData AchievementDataForId(string id) { return new AchievementData { id = id, title = id }; }
+
+	/// <summary>Host: answers a sign-in, raising UserAuthenticated.</summary>
+	public static void Authenticate(bool success)
+	{
+		isAuthenticated = success;
+		if (UserAuthenticated != null) UserAuthenticated(success);
+	}
+
+	/// <summary>Host: forgets achievements, sign-in and listeners, as on a fresh start.</summary>
+	public static void Reset()
+	{
+		_unlocked.Clear();
+		isAuthenticated = false;
+		UserAuthenticated = null;
+		OnUnlockAchievement = null;
+	}
+}
