@@ -39,7 +39,7 @@ namespace Holoville.HOTween
 	public static class HOTween
 	{
 		static readonly List<ABSTweenComponent> _tweens = new List<ABSTweenComponent>();
-		static HOTweenRunner _runner;
+		static GameObject _runner;
 
 		/// <summary>Makes sure the object that advances the tweens exists.</summary>
 		public static void Init()
@@ -47,9 +47,9 @@ namespace Holoville.HOTween
 			if (_runner != null) return;
 			// A runner that existed and is gone (Engine.Reset) belonged to a finished world: its tweens go with it.
 			if (!ReferenceEquals(_runner, null)) _tweens.Clear();
-			var go = new GameObject("HOTween");
-			UnityEngine.Object.DontDestroyOnLoad(go);
-			_runner = go.AddComponent<HOTweenRunner>();
+			_runner = new GameObject("HOTween");
+			UnityEngine.Object.DontDestroyOnLoad(_runner);
+			_runner.AddComponent<HOTweenRunner>();
 		}
 
 		/// <summary>Tweens the target's fields or properties from their current values to the given ones.</summary>
