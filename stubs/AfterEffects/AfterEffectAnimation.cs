@@ -4,9 +4,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>The pixel density the art was exported at.</summary>
-public enum SpriteScale { x1 = 1, x2 = 2, x4 = 4 }
-
 /// <summary>An animation's exported data.</summary>
 [Serializable]
 public class AEAnimationData
