@@ -1,0 +1,88 @@
+// Stand-in for 2D Toolkit's UI: tk2dUIItem (a touchable item raising down, up, click and release events, tapped by the
+// host through SimulateClick), tk2dUIToggleButton (flips on its item's click), tk2dUIMask and tk2dUITweenItem.
+using System;
+using UnityEngine;
+
+/// <summary>A touchable UI item. The host taps it with SimulateClick.</summary>
+public class tk2dUIItem : MonoBehaviour
+{
+	public event Action OnDown;
+	public event Action OnUp;
+	public event Action OnClick;
+	public event Action OnRelease;
+	public event Action<tk2dUIItem> OnDownUIItem;
+	public event Action<tk2dUIItem> OnUpUIItem;
+	public event Action<tk2dUIItem> OnClickUIItem;
+	public event Action<tk2dUIItem> OnReleaseUIItem;
+
+	/// <summary>A whole tap: raises down, up, click and release (each plain, then with the item), only while the item
+	/// is enabled and its object active in the hierarchy. An exception in a handler is logged and ends the tap.</summary>
+	public void SimulateClick()
+	{
+		if (!enabled || !gameObject.activeInHierarchy) return;
+		try
+		{
+			Raise(OnDown, OnDownUIItem);
+			Raise(OnUp, OnUpUIItem);
+			Raise(OnClick, OnClickUIItem);
+			Raise(OnRelease, OnReleaseUIItem);
+		}
+		catch (Exception e) { Debug.LogException(e); }
+	}
+
+	void Raise(Action plain, Action<tk2dUIItem> withItem)
+	{
+		if (plain != null) plain();
+		if (withItem != null) withItem(this);
+	}
+}
+
+/// <summary>An on/off button that flips when its item is clicked.</summary>
+public class tk2dUIToggleButton : MonoBehaviour
+{
+	/// <summary>The item whose click flips the button (the one on this object when unset).</summary>
+	public tk2dUIItem uiItem;
+	[SerializeField] bool _isOn = true;
+	tk2dUIItem _listened;
+
+	/// <summary>Raised whenever IsOn changes.</summary>
+	public event Action<tk2dUIToggleButton> OnToggle;
+
+	public bool IsOn
+	{
+		get { return _isOn; }
+		set
+		{
+			if (_isOn == value) return;
+			_isOn = value;
+			if (OnToggle != null) OnToggle(this);
+		}
+	}
+
+	void OnEnable()
+	{
+		if (uiItem == null) uiItem = GetComponent<tk2dUIItem>();
+		_listened = uiItem;
+		if (_listened != null) _listened.OnClick += Flip;
+	}
+
+	void OnDisable()
+	{
+		if (!ReferenceEquals(_listened, null)) _listened.OnClick -= Flip;
+		_listened = null;
+	}
+
+	void Flip() { IsOn = !IsOn; }
+}
+
+/// <summary>A masking rectangle of a size about an anchor point; Build would remake its mesh.</summary>
+public class tk2dUIMask : MonoBehaviour
+{
+	public tk2dBaseSprite.Anchor anchor = tk2dBaseSprite.Anchor.MiddleCenter;
+	public Vector2 size = new Vector2(1, 1);
+
+	public void Build() { }
+}
+
+/// <summary>Scales its button while pressed; only its enabled state matters here.</summary>
+public class tk2dUITweenItem : MonoBehaviour { }
