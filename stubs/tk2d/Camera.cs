@@ -26,10 +26,11 @@ public class tk2dCamera : MonoBehaviour
 	}
 }
 
-/// <summary>Places its object at an anchor point of a camera's view each frame.</summary>
+/// <summary>Places its object at an anchor point of a camera's view, again whenever that point moves.</summary>
 public class tk2dCameraAnchor : MonoBehaviour
 {
 	public tk2dBaseSprite.Anchor AnchorPoint = tk2dBaseSprite.Anchor.UpperLeft;
+	Vector3? _placed;
 
 	/// <summary>The camera anchored to (the tk2dCamera's when unset).</summary>
 	public Camera AnchorCamera { get; set; }
@@ -45,7 +46,9 @@ public class tk2dCameraAnchor : MonoBehaviour
 		Vector3 origin = AnchorCamera != null ? AnchorCamera.transform.position : view.transform.position;
 		Rect r = view.ScreenExtents;
 		int a = (int)AnchorPoint;
-		float x = origin.x + r.x + r.width * (a % 3) / 2f, y = origin.y + r.y + r.height * (a / 3) / 2f;
-		transform.position = new Vector3(x, y, transform.position.z);
+		var point = new Vector3(origin.x + r.x + r.width * (a % 3) / 2f, origin.y + r.y + r.height * (a / 3) / 2f, 0);
+		if (_placed == point) return;
+		_placed = point;
+		transform.position = new Vector3(point.x, point.y, transform.position.z);
 	}
 }

@@ -94,11 +94,9 @@ public class tk2dBaseSprite : MonoBehaviour
 	public void ForceBuild() { }
 
 	/// <summary>Local bounds of the sprite, centred on its origin.</summary>
-	public Bounds GetBounds()
-	{
-		Vector2 size = this is tk2dSlicedSprite ? ((tk2dSlicedSprite)this).dimensions : CurrentSprite != null ? CurrentSprite.size : Vector2.zero;
-		return new Bounds(Vector3.zero, new Vector3(size.x * Mathf.Abs(_scale.x), size.y * Mathf.Abs(_scale.y), 0));
-	}
+	public Bounds GetBounds() { return new Bounds(Vector3.zero, new Vector3(Size.x * Mathf.Abs(_scale.x), Size.y * Mathf.Abs(_scale.y), 0)); }
+
+	protected virtual Vector2 Size { get { return CurrentSprite != null ? CurrentSprite.size : Vector2.zero; } }
 
 	void Awake()
 	{
@@ -114,6 +112,8 @@ public class tk2dSlicedSprite : tk2dBaseSprite
 {
 	/// <summary>Width and height in world units.</summary>
 	public Vector2 dimensions { get; set; }
+
+	protected override Vector2 Size { get { return dimensions; } }
 }
 
 /// <summary>Sets a sliced sprite's width.</summary>

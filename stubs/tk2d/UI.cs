@@ -42,7 +42,7 @@ public class tk2dUIToggleButton : MonoBehaviour
 {
 	/// <summary>The item whose click flips the button (the one on this object when unset).</summary>
 	public tk2dUIItem uiItem;
-	[SerializeField] bool _isOn = true;
+	[SerializeField] bool _isOn;
 	tk2dUIItem _listened;
 
 	/// <summary>Raised whenever IsOn changes.</summary>
