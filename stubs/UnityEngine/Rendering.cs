@@ -6,7 +6,8 @@ namespace UnityEngine
 {
 	public partial class Renderer : Component
 	{
-		[SerializeField] Material _material;
+		/// <summary>The copy this renderer made; not serialized, so a clone makes its own copy, as in the engine.</summary>
+		Material _material;
 
 		public bool enabled { get; set; } = true;
 		/// <summary>The material shared with other renderers.</summary>
@@ -14,14 +15,15 @@ namespace UnityEngine
 		public string sortingLayerName { get; set; } = "Default";
 		public int sortingOrder { get; set; }
 
-		/// <summary>This renderer's own material: a copy of the shared one, made on first use.</summary>
+		/// <summary>This renderer's own material: a copy of the shared one, made on first use (and after the shared one changes).</summary>
 		public Material material
 		{
 			get
 			{
-				if (_material == null)
+				if (_material == null || !ReferenceEquals(_material, sharedMaterial))
 				{
 					_material = sharedMaterial != null ? new Material(sharedMaterial) : new Material((Shader)null);
+					_material.name += " (Instance)";
 					sharedMaterial = _material;
 				}
 				return _material;
@@ -36,8 +38,8 @@ namespace UnityEngine
 
 	public partial class Material : Object
 	{
-		[SerializeField] List<string> _colorNames = new List<string>();
-		[SerializeField] List<Color> _colors = new List<Color>();
+		List<string> _colorNames = new List<string>();
+		List<Color> _colors = new List<Color>();
 
 		public Material(Shader shader) { this.shader = shader; name = shader == null ? "Material" : shader.name; }
 		public Material(Material source)
