@@ -24,6 +24,7 @@ public class GameHost
 	public void Start()
 	{
 		Engine.Reset();
+		HostInput.Clear();
 		System.IO.Directory.CreateDirectory(_dataPath);
 		Application.persistentDataPath = _dataPath;
 		UnityEngine.Random.seed = _seed;
