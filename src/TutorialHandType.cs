@@ -1,0 +1,10 @@
+/// <summary>
+/// The gesture a tutorial hand shows.
+/// </summary>
+public enum TutorialHandType
+{
+	Tap,
+	Point,
+	Drag,
+	Slice
+}
