@@ -45,7 +45,8 @@ public class GemGUI : MonoBehaviour
 				return;
 			}
 
-			if (_playerCharacter != null)
+			// At scene teardown the hero may already be gone.
+			if (_playerCharacter != null && _playerCharacter.battleChar != null && _playerCharacter.level != null)
 			{
 				_playerCharacter.battleChar.stats.Changed -= Refresh;
 				_playerCharacter.level.Updated -= Refresh;

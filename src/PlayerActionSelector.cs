@@ -150,6 +150,12 @@ public static class PlayerActionSelector
 		_isEnabled = false;
 		_mode = PlayerActionSelectorMode.Explore;
 		canDeselect = true;
+		if (_selector != null)
+		{
+			_selector.ActionSelected -= HandleActionSelected;
+			_selector.DescriptionDisplayed -= HandleDescriptionDisplayed;
+			_selector.ItemsOpened -= HandleItemsOpened;
+		}
 		_selector = null;
 	}
 
