@@ -1,0 +1,11 @@
+/// <summary>
+/// The gem colour an arm of a puzzle door takes.
+/// </summary>
+public enum PuzzleDoor1ArmType
+{
+	Red,
+	Orange,
+	Green,
+	Blue,
+	Indigo
+}
