@@ -1,0 +1,63 @@
+/// <summary>
+/// Knocked over by the green beetle's dash: the character is paralyzed (it loses its turns and cannot block)
+/// for the rounds given, then gets back up. Cures take it off like any other debuff.
+/// </summary>
+public class BeetleKnockout : StatusEffect
+{
+	#region Fields
+
+	private bool _wasParalyzed;
+
+	#endregion
+
+	#region Properties
+
+	public override StatusEffectType type
+	{
+		get
+		{
+			return StatusEffectType.Debuff;
+		}
+	}
+
+	protected override string defaultIconSpriteName
+	{
+		get
+		{
+			return "gui_paralyze_icon";
+		}
+	}
+
+	#endregion
+
+	#region Custom Methods
+
+	protected override void Apply()
+	{
+		// A character already paralyzed by something else stays so when the knockout ends.
+		_wasParalyzed = _target.properties.isParalyzed;
+		_target.properties.isParalyzed = true;
+
+		if(!_target.stats.isDead)
+		{
+			_target.PlayIdle(true);
+		}
+	}
+
+	protected override void Remove()
+	{
+		if(_wasParalyzed || _target.GetComponent<Paralyze>() != null)
+		{
+			return;
+		}
+
+		_target.properties.isParalyzed = false;
+
+		if(!_target.stats.isDead)
+		{
+			_target.PlayIdle(true);
+		}
+	}
+
+	#endregion
+}
