@@ -37,11 +37,7 @@ public class BeetleKnockout : StatusEffect
 		// A character already paralyzed by something else stays so when the knockout ends.
 		_wasParalyzed = _target.properties.isParalyzed;
 		_target.properties.isParalyzed = true;
-
-		if(!_target.stats.isDead)
-		{
-			_target.PlayIdle(true);
-		}
+		_target.RefreshIdleState();
 	}
 
 	protected override void Remove()
@@ -52,11 +48,7 @@ public class BeetleKnockout : StatusEffect
 		}
 
 		_target.properties.isParalyzed = false;
-
-		if(!_target.stats.isDead)
-		{
-			_target.PlayIdle(true);
-		}
+		_target.RefreshIdleState();
 	}
 
 	#endregion

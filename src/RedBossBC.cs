@@ -24,11 +24,7 @@ public class RedBossBC : BattleCharacter
 
 		properties.isInvincible = false;
 
-		AEAnimationControllerTk2dNew tintedAnimator = animator as AEAnimationControllerTk2dNew;
-		if(tintedAnimator != null)
-		{
-			tintedAnimator.tintColor = new Color(1f, 1f, 1f, 0f);
-		}
+		animator.tintColor = new Color(1f, 1f, 1f, 0f);
 
 		if(animator.ContainsClip(firstFormIdle))
 		{
