@@ -64,7 +64,6 @@ public class BlueBossBC : BattleCharacter
 	{
 		base.Awake();
 
-		_defaultAbilities = new List<Ability>(abilities);
 		_defaultIdle = animations.idleBattle;
 		_defaultIdleHurt = animations.idleHurt;
 		_defaultHit = animations.hit;
@@ -94,9 +93,11 @@ public class BlueBossBC : BattleCharacter
 
 		_state = newState;
 
-		abilities.Clear();
 		if(_state == BlueBossState.MouthOpen)
 		{
+			// The own abilities are kept aside until the state ends.
+			_defaultAbilities = new List<Ability>(abilities);
+			abilities.Clear();
 			animations.idleBattle = animations.idleBattleParalyzed = animations.idleHurt = mouthOpenIdle;
 			animations.hit = animations.hitParalyzed = mouthOpenHit;
 			stats.defenseModifier -= mouthOpenDefensePenalty;
@@ -108,7 +109,11 @@ public class BlueBossBC : BattleCharacter
 			animations.idleHurt = _defaultIdleHurt;
 			animations.hit = animations.hitParalyzed = _defaultHit;
 			stats.defenseModifier += mouthOpenDefensePenalty;
-			abilities.AddRange(_defaultAbilities);
+			abilities.Clear();
+			if(_defaultAbilities != null)
+			{
+				abilities.AddRange(_defaultAbilities);
+			}
 		}
 
 		UpdateIdleState();
@@ -157,10 +162,7 @@ public class BlueBossBC : BattleCharacter
 	{
 		ReleaseFish();
 
-		if(_defaultAbilities != null)
-		{
-			SetState(BlueBossState.MouthClosed, false);
-		}
+		SetState(BlueBossState.MouthClosed, false);
 
 		base.Reset();
 	}

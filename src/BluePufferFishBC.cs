@@ -24,7 +24,6 @@ public class BluePufferFishBC : BattleCharacter
 	public string puffedUpIdle = "puff_idle";
 	public string puffedUpHit = "puff_hit";
 
-	[SerializeField]
 	private BluePufferFishState _state = BluePufferFishState.Default;
 
 	private List<Ability> _defaultAbilities;
@@ -49,7 +48,6 @@ public class BluePufferFishBC : BattleCharacter
 	{
 		base.Awake();
 
-		_defaultAbilities = new List<Ability>(abilities);
 		_defaultIdle = animations.idleBattle;
 		_defaultIdleHurt = animations.idleHurt;
 		_defaultHit = animations.hit;
@@ -67,9 +65,11 @@ public class BluePufferFishBC : BattleCharacter
 
 		_state = newState;
 
-		abilities.Clear();
 		if(_state == BluePufferFishState.PuffedUp)
 		{
+			// The own abilities are kept aside until the state ends.
+			_defaultAbilities = new List<Ability>(abilities);
+			abilities.Clear();
 			animations.idleBattle = animations.idleBattleParalyzed = animations.idleHurt = puffedUpIdle;
 			animations.hit = animations.hitParalyzed = puffedUpHit;
 			stats.defenseModifier += puffedUpDefenseBonus;
@@ -81,7 +81,11 @@ public class BluePufferFishBC : BattleCharacter
 			animations.idleHurt = _defaultIdleHurt;
 			animations.hit = animations.hitParalyzed = _defaultHit;
 			stats.defenseModifier -= puffedUpDefenseBonus;
-			abilities.AddRange(_defaultAbilities);
+			abilities.Clear();
+			if(_defaultAbilities != null)
+			{
+				abilities.AddRange(_defaultAbilities);
+			}
 		}
 
 		UpdateIdleState();
@@ -92,10 +96,7 @@ public class BluePufferFishBC : BattleCharacter
 	/// </summary>
 	public override void Reset()
 	{
-		if(_defaultAbilities != null)
-		{
-			SetState(BluePufferFishState.Default);
-		}
+		SetState(BluePufferFishState.Default);
 
 		base.Reset();
 	}

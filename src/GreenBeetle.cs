@@ -21,7 +21,6 @@ public class GreenBeetle : BattleCharacter
 	public List<Ability> chargingAbilities = new List<Ability>();
 	public string chargingIdle = "charge_loop";
 
-	[SerializeField]
 	private GreenBeetleState _state = GreenBeetleState.Idle;
 
 	private List<Ability> _defaultAbilities;
@@ -45,7 +44,6 @@ public class GreenBeetle : BattleCharacter
 	{
 		base.Awake();
 
-		_defaultAbilities = new List<Ability>(abilities);
 		_defaultIdle = animations.idleBattle;
 		_defaultIdleHurt = animations.idleHurt;
 	}
@@ -62,9 +60,11 @@ public class GreenBeetle : BattleCharacter
 
 		_state = newState;
 
-		abilities.Clear();
 		if(_state == GreenBeetleState.Charging)
 		{
+			// The own abilities are kept aside until the state ends.
+			_defaultAbilities = new List<Ability>(abilities);
+			abilities.Clear();
 			animations.idleBattle = animations.idleBattleParalyzed = animations.idleHurt = chargingIdle;
 			abilities.AddRange(chargingAbilities.Count > 0 ? chargingAbilities : _defaultAbilities);
 		}
@@ -72,7 +72,11 @@ public class GreenBeetle : BattleCharacter
 		{
 			animations.idleBattle = animations.idleBattleParalyzed = _defaultIdle;
 			animations.idleHurt = _defaultIdleHurt;
-			abilities.AddRange(_defaultAbilities);
+			abilities.Clear();
+			if(_defaultAbilities != null)
+			{
+				abilities.AddRange(_defaultAbilities);
+			}
 		}
 
 		UpdateIdleState();
@@ -83,10 +87,7 @@ public class GreenBeetle : BattleCharacter
 	/// </summary>
 	public override void Reset()
 	{
-		if(_defaultAbilities != null)
-		{
-			SetState(GreenBeetleState.Idle);
-		}
+		SetState(GreenBeetleState.Idle);
 
 		base.Reset();
 	}
