@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 
@@ -25,12 +26,28 @@ public class GameHost
 	{
 		Engine.Reset();
 		HostInput.Clear();
+		ResetStatics();
 		System.IO.Directory.CreateDirectory(_dataPath);
 		Application.persistentDataPath = _dataPath;
 		UnityEngine.Random.seed = _seed;
 		Scenes.Register();
 		Application.LoadLevel(0);
 		Engine.Step();
+	}
+
+	/// <summary>
+	/// Sets the game's static fields back to their first values, as a new process of the player would have them, so that
+	/// a host started again in the same process (the tests) starts the game afresh.
+	/// </summary>
+	static void ResetStatics()
+	{
+		foreach (Type type in typeof(GamePreparation).Assembly.GetTypes())
+		{
+			if (type.IsGenericTypeDefinition || type.Name.Contains("<")) continue;
+			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+			if (type.TypeInitializer != null) type.TypeInitializer.Invoke(null, null);
+		}
 	}
 
 	/// <summary>Runs frames for the given seconds.</summary>
