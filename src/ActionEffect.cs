@@ -120,7 +120,7 @@ public class ActionEffect : MonoBehaviour
 	}
 	
 	// regular melee attack
-	protected void HitTarget(BattleCharacter caster, BattleCharacter target, float damageModifier, bool targetIsPlayer, bool isBlockable)
+	protected void HitTarget(BattleCharacter caster, BattleCharacter target, float damageModifier, bool targetIsPlayer = false, bool isBlockable = true)
 	{
 		DamageResult damageResult = BattleHelper.CalculateDamage(caster, target, damageModifier);
 		
@@ -135,7 +135,7 @@ public class ActionEffect : MonoBehaviour
 	}
 	
 	// team attack
-	protected void HitTarget(List<BattleCharacter> casters, BattleCharacter target, float damageModifier, bool targetIsPlayer, bool isBlockable)
+	protected void HitTarget(List<BattleCharacter> casters, BattleCharacter target, float damageModifier, bool targetIsPlayer = false, bool isBlockable = true)
 	{
 		DamageResult damageResult = BattleHelper.CalculateDamage(casters, target, damageModifier);
 		
