@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Which way a character faces. Facing east or west flips the art (flipTarget's x scale: positive is east);
-/// north and south keep the last side.
+/// The way a character (or a projectile, a bubble, ...) faces. Its art is drawn facing east, so
+/// facing west mirrors the object's animation controller. North and south keep the last side.
 /// </summary>
 public class CharacterDirection : MonoBehaviour
 {
@@ -10,9 +10,15 @@ public class CharacterDirection : MonoBehaviour
 #region Fields
 
 	/// <summary>
-	/// What is flipped for east and west; this transform when not set.
+	/// Raised after the direction changes.
 	/// </summary>
-	public Transform flipTarget;
+	public event System.Action DirectionChanged;
+
+	/// <summary>
+	/// The controller mirrored with the direction; found on the object or its children when not
+	/// set.
+	/// </summary>
+	public AEAnimationControllerTk2d animator;
 
 	[SerializeField]
 	private Direction _direction = Direction.East;
@@ -21,50 +27,58 @@ public class CharacterDirection : MonoBehaviour
 
 #region Properties
 
-	/// <summary>
-	/// The direction faced.
-	/// </summary>
 	public Direction direction
 	{
-		get { return _direction; }
+		get
+		{
+			return _direction;
+		}
 		set
 		{
-			_direction = value;
-			Apply();
+			Direction newDirection = Normalize(value);
+			if (newDirection == _direction)
+			{
+				return;
+			}
+			_direction = newDirection;
+			Refresh();
+			if (DirectionChanged != null)
+			{
+				DirectionChanged();
+			}
 		}
 	}
 
 	/// <summary>
-	/// A unit vector the way the character faces.
+	/// One unit towards the direction: x is 1 east and -1 west.
 	/// </summary>
-	public Vector3 directionVector { get { return ToVector(_direction); } }
+	public Vector3 directionVector
+	{
+		get
+		{
+			switch (_direction)
+			{
+				case Direction.East:
+					return new Vector3(1f, 0f, 0f);
+				case Direction.West:
+					return new Vector3(-1f, 0f, 0f);
+				case Direction.North:
+					return new Vector3(0f, 1f, 0f);
+				case Direction.South:
+					return new Vector3(0f, -1f, 0f);
+			}
+			return Vector3.zero;
+		}
+	}
 
 #endregion
 
 #region Custom Methods
 
-	private void Awake()
+	void Awake()
 	{
-		Apply();
-	}
-
-	/// <summary>
-	/// The unit vector of a direction; zero for Null.
-	/// </summary>
-	public static Vector3 ToVector(Direction direction)
-	{
-		switch (direction)
-		{
-		case Direction.North:
-			return new Vector3(0f, 1f, 0f);
-		case Direction.East:
-			return new Vector3(1f, 0f, 0f);
-		case Direction.South:
-			return new Vector3(0f, -1f, 0f);
-		case Direction.West:
-			return new Vector3(-1f, 0f, 0f);
-		}
-		return Vector3.zero;
+		_direction = Normalize(_direction);
+		Refresh();
 	}
 
 	/// <summary>
@@ -74,47 +88,62 @@ public class CharacterDirection : MonoBehaviour
 	{
 		switch (_direction)
 		{
-		case Direction.North:
-			direction = Direction.South;
-			break;
-		case Direction.South:
-			direction = Direction.North;
-			break;
-		case Direction.West:
-			direction = Direction.East;
-			break;
-		default:
-			direction = Direction.West;
-			break;
+			case Direction.East:
+				direction = Direction.West;
+				break;
+			case Direction.West:
+				direction = Direction.East;
+				break;
+			case Direction.North:
+				direction = Direction.South;
+				break;
+			case Direction.South:
+				direction = Direction.North;
+				break;
 		}
 	}
 
 	/// <summary>
-	/// Faces a point: along whichever axis it is farther.
+	/// Faces the position: east or west, or north or south when it is more above or below than
+	/// beside.
 	/// </summary>
 	public void FacePosition(Vector3 position)
 	{
 		Vector3 delta = position - transform.position;
 		if (Mathf.Abs(delta.y) > Mathf.Abs(delta.x))
 		{
-			direction = delta.y > 0f ? Direction.North : Direction.South;
+			direction = delta.y > 0 ? Direction.North : Direction.South;
 		}
-		else if (delta.x != 0f)
+		else if (delta.x != 0)
 		{
-			direction = delta.x > 0f ? Direction.East : Direction.West;
+			direction = delta.x > 0 ? Direction.East : Direction.West;
 		}
 	}
 
-	private void Apply()
+	private void Refresh()
 	{
-		if (_direction != Direction.East && _direction != Direction.West)
+		if (animator == null)
 		{
-			return;
+			BattleCharacter battleCharacter = GetComponent<BattleCharacter>();
+			animator = battleCharacter != null && battleCharacter.animator != null ? battleCharacter.animator : GetComponentInChildren<AEAnimationControllerTk2d>();
 		}
-		Transform target = flipTarget != null ? flipTarget : transform;
-		Vector3 scale = target.localScale;
-		scale.x = Mathf.Abs(scale.x) * (_direction == Direction.East ? 1f : -1f);
-		target.localScale = scale;
+		if (animator != null && (_direction == Direction.East || _direction == Direction.West))
+		{
+			animator.flipH = _direction == Direction.West;
+		}
+	}
+
+	private static Direction Normalize(Direction value)
+	{
+		if (value == Direction.LEFT)
+		{
+			return Direction.West;
+		}
+		if (value == Direction.RIGHT)
+		{
+			return Direction.East;
+		}
+		return value;
 	}
 
 #endregion
