@@ -116,6 +116,7 @@ public class BattleCharacter : MonoBehaviour
 	public CharacterBadges badges;
 	public EnemyHealthBar healthBar;
 	public LootDropper lootDropper;
+	public ThreatMeter threatMeter;
 	public tk2dUIItem uiItem;
 
 	/// <summary>

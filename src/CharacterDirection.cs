@@ -56,24 +56,32 @@ public class CharacterDirection : MonoBehaviour
 	{
 		get
 		{
-			switch (_direction)
-			{
-				case Direction.East:
-					return new Vector3(1f, 0f, 0f);
-				case Direction.West:
-					return new Vector3(-1f, 0f, 0f);
-				case Direction.North:
-					return new Vector3(0f, 1f, 0f);
-				case Direction.South:
-					return new Vector3(0f, -1f, 0f);
-			}
-			return Vector3.zero;
+			return ToVector(_direction);
 		}
 	}
 
 #endregion
 
 #region Custom Methods
+
+	/// <summary>
+	/// The unit vector pointing in a direction.
+	/// </summary>
+	public static Vector3 ToVector(Direction direction)
+	{
+		switch (Normalize(direction))
+		{
+			case Direction.East:
+				return new Vector3(1f, 0f, 0f);
+			case Direction.West:
+				return new Vector3(-1f, 0f, 0f);
+			case Direction.North:
+				return new Vector3(0f, 1f, 0f);
+			case Direction.South:
+				return new Vector3(0f, -1f, 0f);
+		}
+		return Vector3.zero;
+	}
 
 	void Awake()
 	{

@@ -26,6 +26,16 @@ public class Encounter
 	public bool escapeEnabled = true;
 
 	/// <summary>
+	/// When false, the item bag cannot be opened in this battle.
+	/// </summary>
+	public bool itemsEnabled = true;
+
+	/// <summary>
+	/// Played when the battle is won, before the victory screen (the bosses' end events).
+	/// </summary>
+	public BattleEvent endEvent;
+
+	/// <summary>
 	/// When false, the definitions' extra drops are not given to the enemies.
 	/// </summary>
 	public bool additionalLootDropsEnabled = true;

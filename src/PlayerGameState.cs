@@ -178,6 +178,14 @@ public class PlayerGameState
 		}
 	}
 
+	/// <summary>
+	/// Unlocks the level of the database with that name.
+	/// </summary>
+	public void UnlockLevel(string levelName, bool save)
+	{
+		UnlockLevel(LevelDatabase.instance.levels.Find(l => l.name == levelName || l.levelName == levelName), save);
+	}
+
 	public void UnlockLevel(Level level, bool save)
 	{
 		PlayerGameStateLevel levelData = GetPlayerLevelData(level);

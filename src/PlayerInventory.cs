@@ -92,7 +92,7 @@ public class PlayerInventory
 	/// <summary>
 	/// The items held (count above 0), in the order they were first added.
 	/// </summary>
-	public List<Item> items
+	public List<Item> ItemList
 	{
 		get
 		{

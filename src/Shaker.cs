@@ -95,6 +95,14 @@ public class Shaker : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Shakes with the set intensity until StopShake.
+	/// </summary>
+	public void StartShaking(bool ignoreTimeScale)
+	{
+		StartShaking(positionIntensity, ignoreTimeScale);
+	}
+
+	/// <summary>
 	/// Stops at once and puts the object back in place.
 	/// </summary>
 	public void StopShake()

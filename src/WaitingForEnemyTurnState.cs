@@ -130,7 +130,11 @@ public class WaitingForEnemyTurnState : IBattleState
 
 		if (ability.targetType != TargetType.Self && ability.targetCount != TargetCount.All)
 		{
-			BattleCharacter target = pool[Random.Range(0, pool.Count)];
+			BattleCharacter target = enemy.threatMeter != null ? enemy.threatMeter.PickTarget(pool) : null;
+			if (target == null)
+			{
+				target = pool[Random.Range(0, pool.Count)];
+			}
 			pool.Clear();
 			pool.Add(target);
 		}

@@ -37,6 +37,7 @@ public class AfterEffectAnimation : MonoBehaviour
 	public bool loop;
 	public bool PlayBackwards;
 	public float opacity = 1f;
+	public float timeScale = 1f;
 	public int currentFrame;
 	[SerializeField] protected AEAnimationData _animationData = new AEAnimationData();
 	[SerializeField] protected GameObject _spritesHolder;
@@ -78,7 +79,7 @@ public class AfterEffectAnimation : MonoBehaviour
 
 	protected virtual void Update()
 	{
-		if (_isPlaying) Advance(Time.deltaTime);
+		if (_isPlaying) Advance(Time.deltaTime * timeScale);
 	}
 
 	void Advance(float dt)

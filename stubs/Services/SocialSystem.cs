@@ -9,6 +9,7 @@ public class AchievementData
 {
 	public string id;
 	public string title;
+	public string description;
 }
 
 /// <summary>The platform's achievements and sign-in.</summary>

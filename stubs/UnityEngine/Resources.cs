@@ -72,3 +72,12 @@ namespace UnityEngine
 		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
 	}
 }
+
+namespace UnityEngine
+{
+	/// <summary>A text file among the resources.</summary>
+	public partial class TextAsset : Object
+	{
+		public string text { get; set; } = "";
+	}
+}
