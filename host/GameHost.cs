@@ -26,6 +26,7 @@ public class GameHost
 	{
 		Engine.Reset();
 		HostInput.Clear();
+		SocialSystem.Reset();
 		ResetStatics();
 		System.IO.Directory.CreateDirectory(_dataPath);
 		Application.persistentDataPath = _dataPath;
@@ -46,8 +47,18 @@ public class GameHost
 			if (type.IsGenericTypeDefinition || type.Name.Contains("<")) continue;
 			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-			if (type.TypeInitializer != null) type.TypeInitializer.Invoke(null, null);
+			if (type.TypeInitializer != null) RunTypeInitializer(type);
 		}
+	}
+
+	/// <summary>Runs a type's static constructor again (reflection's Invoke does not run one that has already run).</summary>
+	static void RunTypeInitializer(Type type)
+	{
+		var method = new System.Reflection.Emit.DynamicMethod("cctor", null, Type.EmptyTypes, type.Module, true);
+		System.Reflection.Emit.ILGenerator il = method.GetILGenerator();
+		il.Emit(System.Reflection.Emit.OpCodes.Call, type.TypeInitializer);
+		il.Emit(System.Reflection.Emit.OpCodes.Ret);
+		((System.Action)method.CreateDelegate(typeof(System.Action)))();
 	}
 
 	/// <summary>Runs frames for the given seconds.</summary>

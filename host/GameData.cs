@@ -1,0 +1,74 @@
+// The game's data assets, made in code for the preparation scene: the item database (a heal potion, two badges, a key),
+// the level database (two levels of chapter A) and the game settings, with the items and levels by name for the other
+// scenes' builders.
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+public static class GameData
+{
+	/// <summary>The items of the database by display name: "Heal Potion", "Lion Badge", "Power Badge" and "Light Key".</summary>
+	public static readonly Dictionary<string, Item> items = new Dictionary<string, Item>();
+
+	/// <summary>The levels by asset name: "Level1" (unlocked by default) and "Level2", scenes of the same names.</summary>
+	public static readonly Dictionary<string, Level> levels = new Dictionary<string, Level>();
+
+	/// <summary>The item database of the last start.</summary>
+	public static ItemDatabase itemDatabase;
+
+	/// <summary>The level database of the last start.</summary>
+	public static LevelDatabase levelDatabase;
+
+	/// <summary>The pooled effect that the heal potion plays (its name is the pool's type).</summary>
+	public static GameObject healPotionEffect;
+
+	/// <summary>Makes the assets afresh; loading them (OnEnable) makes them the databases' and settings' instances.</summary>
+	public static void Create()
+	{
+		items.Clear();
+		levels.Clear();
+		Build.Asset<GameSettings>("GameSettings");
+
+		healPotionEffect = Engine.Prefab("HealPotionEffect", typeof(HealPotionEffect));
+		healPotionEffect.GetComponent<HealPotionEffect>().healAmount = 10;
+		Consumable potion = AddItem<Consumable>(1, "Heal Potion", 10);
+		Set(potion, typeof(Item), "_effect", healPotionEffect.GetComponent<ActionEffect>());
+		Set(potion, typeof(Consumable), "_canUseInExplore", true);
+		AddItem<Badge>(68, "Lion Badge", 50).canBeEquippedBy.Add(Character.Steven);
+		AddItem<Badge>(2, "Power Badge", 30).canBeEquippedBy.Add(Character.Steven);
+		AddItem<Key>(3, "Light Key", 0);
+		itemDatabase = Build.Asset<ItemDatabase>("ItemDatabase");
+		itemDatabase.items.AddRange(items.Values);
+
+		AddLevel("Level1", "1-1", true);
+		AddLevel("Level2", "1-2", false);
+		levelDatabase = Build.Asset<LevelDatabase>("LevelDatabase");
+		levelDatabase.levels.AddRange(levels.Values);
+	}
+
+	static T AddItem<T>(int uid, string name, int price) where T : Item
+	{
+		T item = Build.Asset<T>(name);
+		item.uid = uid;
+		item.itemName = name;
+		item.spriteName = "item_" + uid;
+		item.price = price;
+		items[name] = item;
+		return item;
+	}
+
+	static void AddLevel(string sceneName, string levelName, bool unlockedByDefault)
+	{
+		Level level = Build.Asset<Level>(sceneName);
+		level.sceneName = sceneName;
+		level.levelName = levelName;
+		level.unlockedByDefault = unlockedByDefault;
+		levels[sceneName] = level;
+	}
+
+	/// <summary>Sets a serialized field that the inspector would set and the class keeps protected.</summary>
+	static void Set(object target, System.Type type, string field, object value)
+	{
+		type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+	}
+}
