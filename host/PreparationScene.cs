@@ -1,5 +1,5 @@
 // The GamePreparation scene (scene 0), built in code: GamePreparation with its item and level databases, the game
-// settings, and the objects kept across scenes (save data, sound, the object pool with the popups' prefabs, the
+// settings, the English text of the menus, and the objects kept across scenes (save data, sound, the object pool with the popups' prefabs, the
 // achievements' watcher).
 using UnityEngine;
 
@@ -9,6 +9,7 @@ public static class PreparationScene
 	public static void Build()
 	{
 		GameData.Create();
+		Resources.Register("Languages/EN", new TextAsset { text = "MENUS\tRESET_CONFIRMATION\tReset all progress?\nMENUS\tYES_LABEL\tYes\nMENUS\tNO_LABEL\tNo" });
 		global::Build.Component<SaveUtility>("SaveUtility");
 		global::Build.Component<GFAudioManager>("GFAudioManager");
 		global::Build.Component<ObjectPool>("ObjectPool");
