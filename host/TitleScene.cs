@@ -17,7 +17,7 @@ public static class TitleScene
 		controller.tapToStart = global::Build.Button("TapToStart", controller.title.transform, Vector3.zero, 1024, 768);
 		controller.redLight = global::Build.Sprite("RedLight", controller.title.transform, "title_redlight").gameObject;
 		controller.titleMusic = Resources.Load<AudioClip>("Audio/Music/title_music");
-		controller.levelMap = LevelMap(root);
+		controller.levelMap = Map(root);
 
 		// Scene wiring: the settings button opens the menu.
 		SettingsMenu settings = Settings(root);
@@ -25,7 +25,7 @@ public static class TitleScene
 	}
 
 	/// <summary>The level map, hidden: chapter A with both levels and a second chapter, locked until unlocked.</summary>
-	static LevelMap LevelMap(Transform parent)
+	static LevelMap Map(Transform parent)
 	{
 		LevelMap map = global::Build.Component<LevelMap>("LevelMap", parent);
 		map.gameObject.AddComponent<Animation>();
