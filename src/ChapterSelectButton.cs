@@ -37,7 +37,7 @@ public class ChapterSelectButton : MonoBehaviour
 			if(levelSelectPage.isNewContent)
 			{
 				// Taken from the pool and returned in OnDisable.
-				exclamationMark = ObjectPool.instance.GetObjectByComponent<ExclamationMark>("New_Chapter_Exclamation", true);
+				exclamationMark = ObjectPool.instance.GetObjectByComponent<ExclamationMark>("New_Chapter_Exclamation");
 				exclamationMark.SetLayer(gameObject.layer);
 				exclamationMark.transform.parent = transform;
 				exclamationMark.transform.localPosition = new Vector3(28.0f, 30.0f, 0.0f);

@@ -66,7 +66,7 @@ public class LevelSelectButton : MonoBehaviour
 			// OnDisable.
 			if(_playerLevelData != null && !_playerLevelData.isComplete)
 			{
-				exclamationMark = ObjectPool.instance.GetObjectByComponent<ExclamationMark>("New_Stage_Exclamation", true);
+				exclamationMark = ObjectPool.instance.GetObjectByComponent<ExclamationMark>("New_Stage_Exclamation");
 				exclamationMark.SetLayer(gameObject.layer);
 				exclamationMark.transform.parent = transform;
 				exclamationMark.transform.localPosition = new Vector3(18.0f, 15.0f, 0.0f);
@@ -78,7 +78,7 @@ public class LevelSelectButton : MonoBehaviour
 			// The head marks the level currently being played.
 			if(PlayerGameState.instance.activeLevel != null && PlayerGameState.instance.activeLevel == level)
 			{
-				stevenHead = ObjectPool.instance.GetObjectByComponent<LevelMapStevenHead>("LevelMap_StevenHead", true);
+				stevenHead = ObjectPool.instance.GetObjectByComponent<LevelMapStevenHead>("LevelMap_StevenHead");
 				stevenHead.SetLayer(gameObject.layer);
 				stevenHead.transform.parent = transform;
 				stevenHead.transform.localPosition = new Vector3(-25.0f, 20.0f, 0.0f);

@@ -119,10 +119,10 @@ public class ObjectPool : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The component T of a copy of the object type (see GetObjectForType), inactive unless
-	/// active is set.
+	/// The component T of a copy of the object type (see GetObjectForType), active unless
+	/// active is false.
 	/// </summary>
-	public T GetObjectByComponent<T>(string objectType, bool active = false) where T : Component
+	public T GetObjectByComponent<T>(string objectType, bool active = true) where T : Component
 	{
 		GameObject obj = GetObjectForType(objectType, false, default(Vector3), active);
 		return obj != null ? obj.GetComponent<T>() : null;
