@@ -1,5 +1,5 @@
 // The cameras of a level's scene, built in code: the game camera (swipes between rooms, flasher, shaker, screen touch)
-// and the GUI camera (anchors, pause button and screen, battle GUI, currency counter, cinema bars, game over screen),
+// and the GUI camera (anchors, pause button and screen, battle GUI, currency counter, cinema bars, game over screen, labels),
 // and the pooled prefabs the level's code takes from the ObjectPool.
 using System.Collections.Generic;
 using UnityEngine;
@@ -59,6 +59,11 @@ public static class LevelGUI
 		gui.gameOverScreen = Build.Object("GameOverScreen", gui.anchorMiddleCenter, new Vector3(0, 0, -100));
 		gui.gameOverScreen.SetActive(false);
 		gui.pauseScreen = PauseScreen(gui.anchorMiddleCenter);
+
+		GUILabelManager labels = Build.Component<GUILabelManager>("GUILabelManager", go.transform);
+		labels.upperAnchor = gui.anchorUpperCenter;
+		labels.middleAnchor = gui.anchorMiddleCenter;
+		labels.lowerAnchor = gui.anchorLowerCenter;
 		return gui;
 	}
 

@@ -9,8 +9,8 @@ public static class Party
 	public static readonly string[] heroClips =
 	{
 		"idle", "idle_battle", "idle_hurt", "run_side", "run_north", "run_south", "jump", "land", "tapped", "hit", "death",
-		"activate", "deactivate", "revive", "heal", "healed", "shrug", "cbbp_itemSelect", "cbbp_outro", "itemCollect_intro",
-		"itemCollect_hold", "itemCollect_outro"
+		"activate", "deactivate", "revive", "heal", "healed", "shrug", "cbbp_itemSelect", "cbbp_idle", "cbbp_outro", "itemCollect_intro",
+		"itemCollect_hold", "itemCollect_outro", "searchChest"
 	};
 
 	/// <summary>The party's prefabs, Steven (the leader) first.</summary>
@@ -53,22 +53,28 @@ public static class Party
 		return go;
 	}
 
-	/// <summary>
-	/// An animator of blank clips under the parent, the first clip its default. Clips named idle* or run* loop over one
-	/// frame; the others play twelve frames (0.4 s) and end.
-	/// </summary>
+	/// <summary>An animator of blank clips (see Clips) on a new object under the parent, the first clip its default.</summary>
 	public static AEAnimationControllerTk2dNew Animator(string name, Transform parent, params string[] clips)
 	{
 		AEAnimationControllerTk2dNew controller = Build.Component<AEAnimationControllerTk2dNew>(name, parent);
+		Clips(controller, clips);
+		return controller;
+	}
+
+	/// <summary>
+	/// Gives the controller blank clips, the first its default. Clips named idle* or run* loop over one frame; the
+	/// others play twenty frames (2/3 s) and end.
+	/// </summary>
+	public static void Clips(AEAnimationController controller, params string[] clips)
+	{
 		foreach (string clip in clips)
 		{
 			AEAnimationTk2dNew anim = Build.Component<AEAnimationTk2dNew>(clip, controller.transform);
 			anim.loop = clip.StartsWith("idle") || clip.StartsWith("run");
-			anim.animationData.composition.totalFrames = anim.loop ? 1 : 12;
+			anim.animationData.composition.totalFrames = anim.loop ? 1 : 20;
 			controller.clips.Add(new AEClipTemplate { name = clip, anim = anim });
 		}
 		controller.defaultClip = controller.clips[0];
-		return controller;
 	}
 
 	/// <summary>A level table of five levels, 100 XP apart.</summary>

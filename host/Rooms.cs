@@ -19,21 +19,33 @@ public class Rooms
 	#region Levels
 
 	/// <summary>
-	/// Level 1: the start room (its warp pad), east of it a room whose event plays a sound; further rooms branch from
-	/// these.
+	/// Level 1. Along the bottom row, east from the start room: a room whose events play a sound and hand the party an
+	/// item, the chest room (the chest holds a light key), the room of the light door, and the end room with the exit
+	/// warp pad. North of the sound room the puzzle door's room, and beyond the door the healing pool; north of the
+	/// chest room the shop.
 	/// </summary>
 	public static void Level1(Rooms r)
 	{
 		Room start = r.StartRoom(0, 0);
 		Room sound = r.SoundRoom(1, 0);
+		Room chest = r.ChestRoom(2, 0);
+		Room door = r.DoorRoom(3, 0);
+		Room end = r.EndRoom(4, 0, GameData.levels["Level2"], LevelChapter.BlueSeaSpire);
 		r.Link(start, sound, Direction.East);
+		r.Link(sound, chest, Direction.East);
+		r.Link(chest, door, Direction.East);
+		r.Link(door, end, Direction.East);
+		Room puzzle = r.PuzzleRoom(1, 1);
+		r.Link(sound, puzzle, Direction.North);
+		r.Link(puzzle, r.PoolRoom(1, 2), Direction.North);
+		r.Link(chest, r.ShopRoom(2, 1), Direction.North);
 	}
 
-	/// <summary>Level 2: a start room and the room east of it.</summary>
+	/// <summary>Level 2: a start room, and east of it the end room whose warp pad leads back to the map.</summary>
 	public static void Level2(Rooms r)
 	{
 		Room start = r.StartRoom(0, 0);
-		r.Link(start, r.SoundRoom(1, 0), Direction.East);
+		r.Link(start, r.EndRoom(1, 0, null, LevelChapter.None), Direction.East);
 	}
 
 	#endregion
@@ -50,13 +62,254 @@ public class Rooms
 		return room;
 	}
 
-	/// <summary>A room whose event plays a sound on entering.</summary>
+	/// <summary>A room whose events play a sound and then run Steven to a star fruit he takes.</summary>
 	public Room SoundRoom(int x, int y)
 	{
 		Room room = Add("SoundRoom", x, y);
-		PlaySoundEvent sound = Event<PlaySoundEvent>(room, "SoundEvent");
-		sound.sound = new AudioClip { name = "sfx_room_sound" };
+		Event<PlaySoundEvent>(room, "SoundEvent").sound = new AudioClip { name = "sfx_room_sound" };
+		CollectItemEvent collect = Event<CollectItemEvent>(room, "CollectEvent", new Vector3(80, -60, 0));
+		collect.item = LevelItems.Get<Item>("Star Fruit");
+		collect.collectSound = new AudioClip { name = "sfx_item_collect" };
+		collect.putAwaySound = new AudioClip { name = "sfx_item_putaway" };
 		return room;
+	}
+
+	/// <summary>
+	/// The chest room: on entering, its event waits for the chest to be opened; the chest holds two heal potions and a
+	/// light key. A bush stands low in the room.
+	/// </summary>
+	public Room ChestRoom(int x, int y)
+	{
+		Room room = Add("ChestRoom", x, y);
+		TreasureChest chest = Chest(room, "Chest", new Vector3(100, 40, 0), GameData.items["Heal Potion"], 2, GameData.items["Light Key"], 1);
+		Event<WaitForTreasureChestEvent>(room, "WaitForChest").treasureChest = chest;
+		BushDarkener bush = Build.Component<BushDarkener>("Bush", room.transform, new Vector3(-200, -140, 0));
+		bush.sprite = bush.gameObject.AddComponent<tk2dSprite>();
+		return room;
+	}
+
+	/// <summary>The room whose east exit a light door keeps locked until a light key opens it.</summary>
+	public Room DoorRoom(int x, int y)
+	{
+		Room room = Add("DoorRoom", x, y);
+		LightDoor door = Build.Button("LightDoor", room.transform, new Vector3(300, 0, 0), 40, 120).gameObject.AddComponent<LightDoor>();
+		door.guid = "DoorRoom/LightDoor";
+		door.direction = Direction.East;
+		door.uiItem = door.GetComponent<tk2dUIItem>();
+		door.animator = door.gameObject.AddComponent<Animation>();
+		door.animator.AddClip(new AnimationClip { name = "Open", length = 0.5f }, "Open");
+		door.doorObject = Build.Sprite("Door", door.transform, "lightdoor").gameObject;
+		door.unlockSound = new AudioClip { name = "sfx_lightdoor_unlock" };
+		return room;
+	}
+
+	/// <summary>The end room: its exit warp pad ends the level, unlocking the next level and chapter.</summary>
+	public Room EndRoom(int x, int y, Level nextLevel, LevelChapter nextChapter)
+	{
+		Room room = Add("EndRoom", x, y);
+		WarpPad pad = WarpPad(room, "EndPad", new Vector3(100, 0, 0), WarpPadType.Exit);
+		pad.nextLevel = nextLevel;
+		pad.nextChapter = nextChapter;
+		pad.fadeOutEase = Holoville.HOTween.EaseType.Linear;
+		return room;
+	}
+
+	/// <summary>
+	/// The puzzle door's room: the door keeps the north exit shut until its three tap platforms (Red, Green, Blue) are
+	/// tapped in the order of the sequence key.
+	/// </summary>
+	public Room PuzzleRoom(int x, int y)
+	{
+		Room room = Add("PuzzleRoom", x, y);
+		GameObject go = Build.Object("PuzzleDoor", room.transform, new Vector3(0, 100, 0));
+		go.AddComponent<RoomObject>();
+		PuzzleDoor1 door = go.AddComponent<PuzzleDoor1>();
+		door.guid = "PuzzleRoom/PuzzleDoor";
+		door.animator = go.AddComponent<Animator>();
+		door.roomObject = go.GetComponent<RoomObject>();
+		door.rightDoor = Build.Sprite("RightDoor", go.transform, "puzzlewall_door_right").transform;
+		door.leftDoor = Build.Sprite("LeftDoor", go.transform, "puzzlewall_door_left").transform;
+		door.arm1 = Arm("Arm1", go.transform, PuzzleDoor1ArmType.Red);
+		door.arm2 = Arm("Arm2", go.transform, PuzzleDoor1ArmType.Orange);
+		door.arm3 = Arm("Arm3", go.transform, PuzzleDoor1ArmType.Green);
+		door.arm4 = Arm("Arm4", go.transform, PuzzleDoor1ArmType.Blue);
+		door.arm5 = Arm("Arm5", go.transform, PuzzleDoor1ArmType.Indigo);
+		door.arm3B = Build.Sprite("Arm3B", go.transform).gameObject;
+		door.arm3BGemHole = Build.Sprite("GemHole", door.arm3B.transform);
+		door.leftDust = Build.Component<ParticleSystem>("LeftDust", go.transform);
+		door.rightDust = Build.Component<ParticleSystem>("RightDust", go.transform);
+		door.rumbleSound = new AudioClip { name = "sfx_stage_puzzledoor_rumble" };
+		door.tapPlatforms = new List<PuzzleDoorTapPlatform>();
+		PuzzleDoorTapPlatformType[] types = { PuzzleDoorTapPlatformType.Red, PuzzleDoorTapPlatformType.Green, PuzzleDoorTapPlatformType.Blue };
+		for (int i = 0; i < types.Length; i++) door.tapPlatforms.Add(Platform("Platform" + (i + 1), go.transform, types[i]));
+		door.sequenceKey = SequenceKey(go.transform, door);
+		door.numTapPlatforms = types.Length;
+		door.type = PuzzleDoorType.TapSequence;
+		return room;
+	}
+
+	/// <summary>The healing pool's room: tapping the pool runs the party into it and heals the gems.</summary>
+	public Room PoolRoom(int x, int y)
+	{
+		Room room = Add("PoolRoom", x, y);
+		GameObject go = Build.Button("HealingPool", room.transform, new Vector3(0, 40, 0), 120, 60).gameObject;
+		go.AddComponent<RoomObject>();
+		HealingPool pool = go.AddComponent<HealingPool>();
+		pool.uiItem = go.GetComponent<tk2dUIItem>();
+		pool.animator = go.AddComponent<Animator>();
+		pool.inputDisabler = go.AddComponent<InputDisabler>();
+		HealingPoolEvent heal = Build.Component<HealingPoolEvent>("HealingPoolEvent", go.transform);
+		heal.healingPool = pool;
+		heal.healingPoolSound = new AudioClip { name = "sfx_healingpool" };
+		pool.roomEvent = heal;
+		return room;
+	}
+
+	/// <summary>
+	/// The shop's room: on entering, the shop shows its wares, a star fruit (left, 25) and the shield badge (right, 40,
+	/// sold once).
+	/// </summary>
+	public Room ShopRoom(int x, int y)
+	{
+		Room room = Add("ShopRoom", x, y);
+		Shop shop = Build.Component<Shop>("Shop", room.transform, new Vector3(0, 60, 0));
+		shop.room = room;
+		shop.idolController = Party.Animator("Idol", shop.transform, "idle");
+		shop.overlayController = Party.Animator("Overlay", shop.transform, "activate");
+		shop.leftRocks = Build.Component<ParticleSystem>("LeftRocks", shop.transform);
+		shop.rightRocks = Build.Component<ParticleSystem>("RightRocks", shop.transform);
+		shop.prism = Build.Object("Prism", shop.transform).transform;
+		shop.activateSound = new AudioClip { name = "sfx_shop_activate" };
+		shop.itemSelectSound = new AudioClip { name = "sfx_shop_select" };
+		shop.itemBoughtSound = new AudioClip { name = "sfx_shop_bought" };
+		shop.purchaseSounds = new List<string>();
+		shop.leftItem = ShopItem(LevelItems.Get<Item>("Star Fruit"), false, "");
+		shop.rightItem = ShopItem(LevelItems.Get<Item>("Shield Badge"), true, "ShopRoom/ShieldBadge");
+		shop.leftItemDisplay = ItemDisplay("ShopItemLeft", shop.transform, new Vector3(-120, 0, 0), shop.leftItem);
+		shop.centerItemDisplay = ItemDisplay("ShopItemCenter", shop.transform, new Vector3(0, 0, 0), null);
+		shop.rightItemDisplay = ItemDisplay("ShopItemRight", shop.transform, new Vector3(120, 0, 0), shop.rightItem);
+		shop.leftItemLight = Build.Sprite("LeftLight", shop.transform).gameObject;
+		shop.centerItemLight = Build.Sprite("CenterLight", shop.transform).gameObject;
+		shop.rightItemLight = Build.Sprite("RightLight", shop.transform).gameObject;
+
+		ShopDescriptionBubble bubble = Build.Component<ShopDescriptionBubble>("ShopDescription", shop.transform, new Vector3(0, 100, 0));
+		bubble.animator = bubble.gameObject.AddComponent<Animation>();
+		bubble.buyButton = Build.Button("Buy", bubble.transform, new Vector3(60, -20, 0));
+		bubble.costText = Build.Text("ShopCost", bubble.transform);
+		bubble.itemSprite = Build.Sprite("ShopItemIcon", bubble.transform);
+		bubble.itemNameTextMesh = Build.Text("ShopItemName", bubble.transform);
+		bubble.itemDescTextMesh = Build.Text("ShopItemDescription", bubble.transform);
+		shop.shopDescriptionBubble = bubble;
+		ShopCurrentInventory owned = Build.Component<ShopCurrentInventory>("ShopOwned", shop.transform);
+		owned.backing = owned.gameObject.AddComponent<tk2dSlicedSprite>();
+		owned.count = Build.Text("OwnedCount", owned.transform);
+		owned.icon = Build.Sprite("OwnedIcon", owned.transform);
+		shop.shopCurrentInventory = owned;
+		Event<ShopEvent>(room, "ShopEvent").shop = shop;
+		return room;
+	}
+
+	#endregion
+
+	#region Room objects
+
+	/// <summary>A treasure chest holding the items, each followed by its count.</summary>
+	public TreasureChest Chest(Room room, string name, Vector3 position, params object[] contents)
+	{
+		tk2dUIItem item = Build.Button(name, room.transform, position, 60, 40);
+		AEAnimationControllerTk2d animator = item.gameObject.AddComponent<AEAnimationControllerTk2d>();
+		Party.Clips(animator, "idle", "open");
+		TreasureChest chest = item.gameObject.AddComponent<TreasureChest>();
+		chest.guid = room.name + "/" + name;
+		chest.animator = animator;
+		chest.uiItem = item;
+		for (int i = 0; i < contents.Length; i += 2)
+		{
+			chest.items.Add((Item)contents[i]);
+			chest.itemCounts.Add((int)contents[i + 1]);
+		}
+		chest.voSounds = new List<string>();
+		chest.openSound = new AudioClip { name = "sfx_chest_open" };
+		chest.tapSound = new AudioClip { name = "sfx_chest_tap" };
+		chest.collectSound = new AudioClip { name = "sfx_item_collect" };
+		chest.putAwaySound = new AudioClip { name = "sfx_item_putaway" };
+		chest.interactiveRoomObject = item.gameObject.AddComponent<InteractiveRoomObject>();
+		chest.interactiveRoomObject.uiItem = item;
+		return chest;
+	}
+
+	static PuzzleDoor1Arm Arm(string name, Transform parent, PuzzleDoor1ArmType type)
+	{
+		tk2dUIItem item = Build.Button(name, parent, default(Vector3), 30, 30);
+		PuzzleDoor1Arm arm = item.gameObject.AddComponent<PuzzleDoor1Arm>();
+		arm.uiItem = item;
+		arm.animator = item.gameObject.AddComponent<Animator>();
+		arm.armSprite = Build.Sprite("Arm", item.transform);
+		arm.gemHoleSprite = Build.Sprite("GemHole", item.transform);
+		arm.gemSprite = Build.Sprite("Gem", item.transform);
+		arm.lineSprite = Build.Component<tk2dSlicedSprite>("Line", item.transform);
+		arm.lineSprite.gameObject.AddComponent<tk2dAnimationAdapter>();
+		arm.guid = parent.name + "/" + name;
+		arm.type = type;
+		return arm;
+	}
+
+	static PuzzleDoorTapPlatform Platform(string name, Transform parent, PuzzleDoorTapPlatformType type)
+	{
+		tk2dUIItem item = Build.Button(name, parent, default(Vector3), 60, 30);
+		PuzzleDoorTapPlatform platform = item.gameObject.AddComponent<PuzzleDoorTapPlatform>();
+		platform.uiItem = item;
+		platform.animator = item.gameObject.AddComponent<Animation>();
+		platform.icon = Build.Sprite("Icon", item.transform);
+		platform.iconCorrect = Build.Sprite("IconCorrect", item.transform);
+		platform.iconIncorrect = Build.Sprite("IconIncorrect", item.transform);
+		platform.correctLight = Build.Sprite("CorrectLight", item.transform);
+		platform.type = type;
+		return platform;
+	}
+
+	static PuzzleDoorSequenceKey SequenceKey(Transform parent, PuzzleDoor1 door)
+	{
+		PuzzleDoorSequenceKey key = Build.Component<PuzzleDoorSequenceKey>("SequenceKey", parent, new Vector3(200, 0, 0));
+		key.puzzleDoor = door;
+		key.backing = key.gameObject.AddComponent<tk2dSlicedSprite>();
+		key.symbol1 = Build.Sprite("Symbol1", key.transform);
+		key.symbol2 = Build.Sprite("Symbol2", key.transform);
+		key.symbol3 = Build.Sprite("Symbol3", key.transform);
+		key.symbol4 = Build.Sprite("Symbol4", key.transform);
+		key.symbol5 = Build.Sprite("Symbol5", key.transform);
+		key.symbol6 = Build.Sprite("Symbol6", key.transform);
+		key.connectionTopLeft = Build.Object("ConnectionTopLeft", key.transform).transform;
+		key.connectionBottomLeft = Build.Object("ConnectionBottomLeft", key.transform).transform;
+		key.connectionVertical = Build.Object("ConnectionVertical", key.transform).transform;
+		key.connectionTopRight = Build.Object("ConnectionTopRight", key.transform).transform;
+		key.connectionBottomRight = Build.Object("ConnectionBottomRight", key.transform).transform;
+		key.extraRock = Build.Object("ExtraRock", key.transform);
+		return key;
+	}
+
+	static ShopItem ShopItem(Item item, bool unique, string guid)
+	{
+		ShopItem shopItem = Build.Asset<ShopItem>(item.itemName);
+		shopItem.item = item;
+		shopItem.isUnique = unique;
+		shopItem.guid = guid;
+		return shopItem;
+	}
+
+	static ShopItemDisplay ItemDisplay(string name, Transform parent, Vector3 position, ShopItem shopItem)
+	{
+		tk2dUIItem item = Build.Button(name, parent, position, 40, 40);
+		ShopItemDisplay display = item.gameObject.AddComponent<ShopItemDisplay>();
+		display.uiItem = item;
+		display.inputDisabler = item.gameObject.AddComponent<InputDisabler>();
+		display.itemSprite = Build.Sprite("ItemSprite", item.transform);
+		display.countTextMesh = Build.Text(name + "Count", item.transform);
+		display.costHolder = Build.Object("CostHolder", item.transform).transform;
+		display.costTextMesh = Build.Text(name + "Cost", display.costHolder);
+		display.lightBitSprite = Build.Sprite("LightBit", display.costHolder);
+		display.shopItem = shopItem;
+		return display;
 	}
 
 	#endregion

@@ -12,6 +12,16 @@ public class RoomObject : MonoBehaviour
 
 #endregion
 
+#region Custom Methods
+
+	private void Awake()
+	{
+		// Found while the scene loads, when every room is still active.
+		_room = GetComponentInParent<Room>();
+	}
+
+#endregion
+
 #region Properties
 
 	/// <summary>
