@@ -1,26 +1,46 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
+/// <summary>Job: the level starts with the party in the start room; swipes take it from room to room.</summary>
 public class ExploringTests
 {
 	[Fact]
-	public void PartyStartsInTheStartRoomAndSwipesEastToTheNextRoom()
+	public void PartyStartsInTheStartRoomAndSwipesToARoomWhoseEventsPlayWithInputOff()
 	{
 		GameHost host = LevelStart.Start();
 		GameController game = GameController.instance;
 		Assert.Equal("StartRoom", game.curRoom.name);
-		Assert.Equal(4, game.party.Count);
 		Assert.True(game.party.All(p => p.gameObject.activeSelf));
 		Assert.True(game.isEnabled);
 
-		host.Run("drag 800 400 200 400", "wait 3");
+		host.Run("drag 800 400 200 400", "wait 1.5");
 		Assert.Equal("SoundRoom", game.curRoom.name);
-		Assert.Contains("Sound: sfx_room_sound", TestHost.Log());
 		Assert.Equal(game.curRoom.transform.position.x, GameCamera.instance.position.x, 1);
-		Assert.Equal(game.curRoomWaypoint.transform.position, game.leader.transform.position);
+		Assert.Contains("Sound: sfx_room_sound", TestHost.Log());
+		// The collect event plays: input is off, so a swipe back does nothing.
+		Assert.False(game.isEnabled);
+		host.Run("drag 200 400 800 400", "wait 1");
+		Assert.Equal("SoundRoom", game.curRoom.name);
+
+		host.Wait(5);
+		Assert.True(game.isEnabled);
+		Assert.Equal(1, PlayerInventory.instance.GetNumItems(LevelItems.Get<Item>("Star Fruit")));
+		Assert.False(game.prevRoom.gameObject.activeSelf);
 		for (int i = 1; i < 4; i++)
 			Assert.True(Vector3.Distance(game.party[i].transform.position, game.party[i - 1].transform.position) < 70);
-		Assert.False(game.prevRoom.gameObject.activeSelf);
+
+		// Back west and east again: the room's events are complete and do not play twice.
+		host.Run("drag 200 400 800 400", "wait 2");
+		Assert.Equal("StartRoom", game.curRoom.name);
+		host.Run("drag 800 400 200 400", "wait 2");
+		Assert.Equal("SoundRoom", game.curRoom.name);
+		Assert.Single(Regex.Matches(TestHost.Log(), "sfx_room_sound"));
+		Assert.True(game.isEnabled);
+
+		// No room lies south: a swipe that way leaves the party where it is.
+		host.Run("drag 500 200 500 600", "wait 2");
+		Assert.Equal("SoundRoom", game.curRoom.name);
 	}
 }
