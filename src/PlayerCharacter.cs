@@ -14,7 +14,8 @@ public class PlayerCharacter : MonoBehaviour
 	public Character character;
 	public BattleCharacter battleChar;
 	public CharacterLevel level;
-	public Follow follow;
+	[SerializeField]
+	private Follow _follow;
 	public GemHealthTap gemHealthTap;
 
 	/// <summary>
@@ -47,6 +48,21 @@ public class PlayerCharacter : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// The Follow that keeps the member behind the one before it; GameController adds it when the level starts.
+	/// </summary>
+	public Follow follow
+	{
+		get
+		{
+			if (_follow == null)
+			{
+				_follow = GetComponent<Follow>();
+			}
+			return _follow;
+		}
+	}
+
 	public tk2dUIItem uiItem
 	{
 		get
@@ -68,10 +84,6 @@ public class PlayerCharacter : MonoBehaviour
 		if (level == null)
 		{
 			level = GetComponent<CharacterLevel>();
-		}
-		if (follow == null)
-		{
-			follow = GetComponent<Follow>();
 		}
 		if (gemHealthTap == null)
 		{
