@@ -1,0 +1,35 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>Job: the shop shows its wares with prices and descriptions; buying takes the currency and gives the item.</summary>
+public class ShopTests
+{
+	[Fact]
+	public void ShopShowsItsItemsSellsForCurrencyAndRefusesWhenThereIsTooLittle()
+	{
+		GameHost host = LevelStart.Start();
+		host.Run("drag 800 400 200 400", "wait 7", "drag 800 400 200 400", "wait 2", "tap Chest", "wait 10", "drag 500 600 500 200", "wait 4");
+		Assert.Equal("ShopRoom", GameController.instance.curRoom.name);
+		string look = host.Execute("look");
+		Assert.Contains("ShopItemLeft", look);
+		Assert.Contains("ShopItemRight", look);
+		Assert.DoesNotContain("ShopItemCenter", look);
+		PlayerInventory.instance.SetCurrency(50, false);
+
+		host.Run("tap ShopItemLeft", "wait 2");
+		look = host.Execute("look");
+		Assert.Contains("ShopItemName: \"STAR FRUIT\"", look);
+		Assert.Contains("ShopItemDescription: \"A SWEET FRUIT OF LIGHT\"", look);
+		Assert.Contains("ShopCost: \"25\"", look);
+		host.Run("tap Buy", "wait 3");
+		Assert.Equal(25, PlayerInventory.instance.currency);
+		Assert.Equal(2, PlayerInventory.instance.GetNumItems(LevelItems.Get<Item>("Star Fruit")));
+		Assert.Equal(25, SaveUtility.GetInt("currency"));
+
+		// The badge costs 40: with 25 the purchase is refused.
+		host.Run("tap ShopItemRight", "wait 2", "tap Buy", "wait 1");
+		Assert.Equal(25, PlayerInventory.instance.currency);
+		Assert.Equal(0, PlayerInventory.instance.GetNumItems(LevelItems.Get<Item>("Shield Badge")));
+		Assert.Contains("NOT_ENOUGH_LIGHT_STONES", host.Execute("look"));
+	}
+}
