@@ -39,8 +39,11 @@ public static class GameData
 		AddItem<Key>(3, "Light Key", 0);
 		itemDatabase = Build.Asset<ItemDatabase>("ItemDatabase");
 		itemDatabase.items.AddRange(items.Values);
+		itemDatabase.items.AddRange(LevelItems.All());
 
-		AddLevel("Level1", "1-1", true);
+		Level level1 = AddLevel("Level1", "1-1", true);
+		level1.chestCount = 1;
+		level1.otherSecretsCount = 1;
 		AddLevel("Level2", "1-2", false);
 		levelDatabase = Build.Asset<LevelDatabase>("LevelDatabase");
 		levelDatabase.levels.AddRange(levels.Values);
@@ -57,13 +60,14 @@ public static class GameData
 		return item;
 	}
 
-	static void AddLevel(string sceneName, string levelName, bool unlockedByDefault)
+	static Level AddLevel(string sceneName, string levelName, bool unlockedByDefault)
 	{
 		Level level = Build.Asset<Level>(sceneName);
 		level.sceneName = sceneName;
 		level.levelName = levelName;
 		level.unlockedByDefault = unlockedByDefault;
 		levels[sceneName] = level;
+		return level;
 	}
 
 	/// <summary>Sets a serialized field that the inspector would set and the class keeps protected.</summary>

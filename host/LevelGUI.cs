@@ -1,6 +1,7 @@
 // The cameras of a level's scene, built in code: the game camera (swipes between rooms, flasher, shaker, screen touch)
 // and the GUI camera (anchors, pause button and screen, battle GUI, currency counter, cinema bars, game over screen, labels),
 // and the pooled prefabs the level's code takes from the ObjectPool.
+using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -175,7 +176,7 @@ public static class LevelGUI
 		RequiredPrefabs required = Build.Component<RequiredPrefabs>("RequiredPrefabs");
 		required.prefabs = new List<GameObject>();
 		required.counts = new List<int>();
-		foreach (GameObject prefab in Pooled.Prefabs())
+		foreach (GameObject prefab in Pooled.Prefabs().Concat(new[] { TitleScene.MapPrefab() }))
 		{
 			required.prefabs.Add(prefab);
 			required.counts.Add(1);

@@ -18,9 +18,6 @@ public static class LevelScene
 	/// </summary>
 	public static GameController Make(System.Action<Rooms> fill)
 	{
-		// The rooms' own items join the database when scene 0 has not listed them (GameData should).
-		foreach (Item item in LevelItems.All())
-			if (ItemDatabase.instance.GetItemById(item.uid) == null) ItemDatabase.instance.items.Add(item);
 		LevelGUI.GameCamera();
 		LevelGUI.GUICamera();
 		BattleController battle = Build.Component<BattleController>("BattleController");

@@ -9,7 +9,7 @@ public static class PreparationScene
 	public static void Build()
 	{
 		GameData.Create();
-		Resources.Register("Languages/EN", new TextAsset { text = "MENUS\tRESET_CONFIRMATION\tReset all progress?\nMENUS\tYES_LABEL\tYes\nMENUS\tNO_LABEL\tNo" });
+		Resources.Register("Languages/EN", new TextAsset { text = "MENUS\tRESET_CONFIRMATION\tReset all progress?\nMENUS\tYES_LABEL\tYes\nMENUS\tNO_LABEL\tNo\nTUTORIALS\tNOT_ENOUGH_LIGHT_STONES\tNot enough light stones" });
 		global::Build.Component<SaveUtility>("SaveUtility");
 		global::Build.Component<GFAudioManager>("GFAudioManager");
 		global::Build.Component<ObjectPool>("ObjectPool");

@@ -17,17 +17,23 @@ public static class TitleScene
 		controller.tapToStart = global::Build.Button("TapToStart", controller.title.transform, Vector3.zero, 1024, 768);
 		controller.redLight = global::Build.Sprite("RedLight", controller.title.transform, "title_redlight").gameObject;
 		controller.titleMusic = Resources.Load<AudioClip>("Audio/Music/title_music");
-		controller.levelMap = Map(root);
+		controller.levelMap = Map(global::Build.Object("LevelMap", root));
 
 		// Scene wiring: the settings button opens the menu.
 		SettingsMenu settings = Settings(root);
 		global::Build.Button("SettingsButton", controller.title.transform, new Vector3(450, 330, 0)).OnClick += () => settings.gameObject.SetActive(true);
 	}
 
-	/// <summary>The level map, hidden: chapter A with both levels and a second chapter, locked until unlocked.</summary>
-	static LevelMap Map(Transform parent)
+	/// <summary>The level map as the pool's prefab "LevelMapNew", which the end of a level opens.</summary>
+	public static GameObject MapPrefab()
 	{
-		LevelMap map = global::Build.Component<LevelMap>("LevelMap", parent);
+		return Map(Engine.Prefab("LevelMapNew")).gameObject;
+	}
+
+	/// <summary>The level map on the object, hidden: chapter A with both levels and a second chapter, locked until unlocked.</summary>
+	static LevelMap Map(GameObject go)
+	{
+		LevelMap map = go.AddComponent<LevelMap>();
 		map.gameObject.AddComponent<Animation>();
 		map.homeButton = global::Build.Button("HomeButton", map.transform, new Vector3(-450, 330, 0));
 		map.stevenSketch = global::Build.Sprite("StevenSketch", map.transform, "levelmap_steven", new Vector3(-300, -200, 0));

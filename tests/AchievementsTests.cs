@@ -22,6 +22,7 @@ public class AchievementsTests
 	{
 		GameHost host = TestHost.Start(null, 2);
 		PlayerInventory.instance.AddItem(GameData.items["Power Badge"], 1, true);
+		PlayerInventory.instance.AddItem(LevelItems.Get<Item>("Shield Badge"), 1, true);
 		Assert.False(SocialSystem.IsAchievementUnlocked("SUATL_magictreasurejunk"));
 		PlayerInventory.instance.AddItem(GameData.items["Lion Badge"], 1, true);
 		Assert.True(SocialSystem.IsAchievementUnlocked("SUATL_magictreasurejunk"));
@@ -37,7 +38,10 @@ public class AchievementsTests
 		state.AddLight(CharacterColor.Violet, false);
 		Assert.True(SocialSystem.IsAchievementUnlocked("SUATL_wellalwayssavetheday"));
 
-		// Every active level must be perfected; an inactive one does not count.
+		// Every active level must be perfected (its chest, its puzzle door and its end); an inactive one does not count.
+		state.StartLevel(GameData.levels["Level1"], false);
+		state.OpenChest("Chest", false);
+		state.SolvePuzzleDoor("PuzzleDoor", false);
 		state.FinishLevel(GameData.levels["Level1"], false);
 		Assert.False(SocialSystem.IsAchievementUnlocked("SUATL_perfectporkchop"));
 		GameData.levels["Level2"].isActive = false;

@@ -9,8 +9,6 @@ public static class LevelStart
 	public static GameHost Start(string level = "Level1", string dataPath = null, float seconds = 6)
 	{
 		GameHost host = TestHost.Start(dataPath, 0);
-		foreach (Item item in LevelItems.All())
-			if (ItemDatabase.instance.GetItemById(item.uid) == null) ItemDatabase.instance.items.Add(item);
 		host.Run("wait 2", "tap TapToStart", "wait 2", "tap ChapterA", "wait 1", "tap " + level, "wait 1");
 		host.Wait(seconds);
 		return host;

@@ -30,6 +30,6 @@ public class ShopTests
 		host.Run("tap ShopItemRight", "wait 2", "tap Buy", "wait 1");
 		Assert.Equal(25, PlayerInventory.instance.currency);
 		Assert.Equal(0, PlayerInventory.instance.GetNumItems(LevelItems.Get<Item>("Shield Badge")));
-		Assert.Contains("NOT_ENOUGH_LIGHT_STONES", host.Execute("look"));
+		Assert.Contains("Not enough light stones", host.Execute("look"));
 	}
 }

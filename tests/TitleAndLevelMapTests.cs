@@ -39,6 +39,8 @@ public class TitleAndLevelMapTests
 		PlayerGameState state = PlayerGameState.instance;
 		Level level1 = GameData.levels["Level1"];
 		state.StartLevel(level1, false);
+		state.OpenChest("Chest", false);
+		state.SolvePuzzleDoor("PuzzleDoor", false);
 		state.FinishLevel(level1, false);
 		state.UnlockLevel("Level2", false);
 		state.UnlockChapter(LevelChapter.BlueSeaSpire, false);

@@ -32,5 +32,10 @@ public class WarpPadTests
 		Assert.StartsWith("scene: 4 Level2", host.Execute("look"));
 		Assert.Equal("Level2", PlayerGameState.instance.activeLevel.name);
 		Assert.Equal("StartRoom", GameController.instance.curRoom.name);
+
+		// Level 2 has no next level: its end pad shows the level map.
+		host.Run("wait 6", "drag 800 400 200 400", "wait 4", "tap Continue", "wait 3");
+		Assert.True(Object.FindObjectOfType<LevelMap>().gameObject.activeInHierarchy);
+		Assert.NotNull(GameHost.FindItem("Level1"));
 	}
 }
