@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// <summary>
 /// Shows the tutorials' and hints' text labels and pointing hands. A label is a pooled
 /// "GUILabel" text mesh placed at the anchor of its TextAnchor row plus an offset, and known by
-/// its text. A hand is a pooled "TutorialHand": ShowHand places one on the GUI and ShowGameHand one
+/// its text; a row shows one label at a time. A hand is a pooled "TutorialHand": ShowHand places one on the GUI and ShowGameHand one
 /// in the game world, each replacing the last of its kind.
 /// </summary>
 public class GUILabelManager : MonoBehaviour
@@ -67,10 +67,20 @@ public class GUILabelManager : MonoBehaviour
 	/// <summary>
 	/// Shows a text label. A duration above 0 removes it after that many seconds (real seconds
 	/// with ignoreTimeScale, so it also runs while the game is paused); -1 keeps it until
-	/// RemoveLabel. Showing a text already shown moves that label.
+	/// RemoveLabel. Showing a text already shown moves that label; another text shown on the same
+	/// row goes.
 	/// </summary>
 	public void ShowLabel(string text, TextAnchor anchor, Vector3 offset, float duration = -1f, bool ignoreTimeScale = false, string sortingLayerName = "Default")
 	{
+		// One label a row: a new text takes the place of the one shown at the same anchor.
+		foreach (KeyValuePair<string, tk2dTextMesh> shown in new List<KeyValuePair<string, tk2dTextMesh>>(_labels))
+		{
+			if (shown.Key != text && shown.Value != null && shown.Value.transform.parent == GetAnchor(anchor))
+			{
+				RemoveLabel(shown.Key);
+			}
+		}
+
 		tk2dTextMesh label;
 		if (!_labels.TryGetValue(text, out label) || label == null)
 		{
