@@ -1,5 +1,5 @@
 // The conversation rooms of level 2, built in code with blank art: a room where Steven, Garnet and Pearl talk (a choice
-// that branches, a reward for the right answer), and north of it a room where the party finds the shield badge, after
+// that branches, a reward for the right answer), and south of it a room where the party finds the shield badge, after
 // which (the first badge found) the pooled badge tutorial shows how to wear it. They bring the dialogue's GUI parts
 // (Dialogue) into the level.
 using UnityEngine;
@@ -10,14 +10,14 @@ public static class ConversationRooms
 	public const string rightId = "well_done", wrongId = "not_so";
 
 	/// <summary>
-	/// The talk room at x, y and the badge room north of it, linked, with the dialogue's GUI parts; returns the talk
+	/// The talk room at x, y and the badge room south of it, linked, with the dialogue's GUI parts; returns the talk
 	/// room.
 	/// </summary>
 	public static Room Conversations(this Rooms r, int x, int y)
 	{
 		Dialogue.Add(BadgeTutorial());
 		Room talk = r.TalkRoom(x, y);
-		r.Link(talk, r.BadgeRoom(x, y + 1), Direction.North);
+		r.Link(talk, r.BadgeRoom(x, y - 1), Direction.South);
 		return talk;
 	}
 

@@ -46,7 +46,7 @@ public class Rooms
 	{
 		Room start = r.StartRoom(0, 0);
 		r.Link(start, r.EndRoom(1, 0, null, LevelChapter.None), Direction.East);
-		r.Link(start, r.Conversations(0, 1), Direction.North);
+		r.Link(start, r.Conversations(0, -1), Direction.South);
 	}
 
 	#endregion
