@@ -5,9 +5,12 @@ using Xunit;
 
 public class ConversationTests
 {
+	/// <summary>The swipes from the start room to the talk room (south of it) and back.</summary>
+	const string toTalk = "drag 512 100 512 600", fromTalk = "drag 512 600 512 100";
+
 	/// <summary>
-	/// Starts level 2 in its start room (the talk room is south of it, swiped to by a drag up), the level unlocked
-	/// and the given room events completed in the save first; the save folder is given back for a later start.
+	/// Starts level 2 in its start room, the level unlocked and the given room events completed in the save first; the
+	/// save folder is given back for a later start.
 	/// </summary>
 	static GameHost StartLevel2(out string path, params string[] completedEvents)
 	{
@@ -54,7 +57,7 @@ public class ConversationTests
 		GameController game = GameController.instance;
 		PlayerCharacter garnet = game.playerCharacterDict[Character.Garnet];
 
-		host.Run("drag 512 100 512 600", "wait 3");
+		host.Run(toTalk, "wait 3");
 		Assert.Equal("TalkRoom", game.curRoom.name);
 		DialogueTree tree = Object.FindObjectOfType<DialogueTree>();
 		Assert.Equal(new[] { "Steven: Garnet, what is this place?" }, Bubbles());
@@ -93,7 +96,7 @@ public class ConversationTests
 		Assert.DoesNotContain("That is not how we do things.", string.Join("\n", Engine.log));
 
 		int lines = Count("Sound: sfx_bubble_appear");
-		host.Run("drag 512 600 512 100", "wait 3", "drag 512 100 512 600", "wait 3");
+		host.Run(fromTalk, "wait 3", toTalk, "wait 3");
 		Assert.Equal("TalkRoom", game.curRoom.name);
 		Assert.Equal(lines, Count("Sound: sfx_bubble_appear"));
 		Assert.Empty(Bubbles());
@@ -104,7 +107,7 @@ public class ConversationTests
 	{
 		string path;
 		GameHost host = StartLevel2(out path);
-		host.Run("drag 512 100 512 600", "wait 3", "touch 500 300", "wait 2", "touch 500 300", "wait 2");
+		host.Run(toTalk, "wait 3", "touch 500 300", "wait 2", "touch 500 300", "wait 2");
 		DialogueTree tree = Object.FindObjectOfType<DialogueTree>();
 		TapChoice(host, "Run away");
 		host.Run("wait 3");
@@ -120,7 +123,7 @@ public class ConversationTests
 		Assert.True(GameController.instance.isEnabled);
 
 		host = LevelStart.Start("Level2", path);
-		host.Run("drag 512 100 512 600", "wait 3");
+		host.Run(toTalk, "wait 3");
 		Assert.Equal("TalkRoom", GameController.instance.curRoom.name);
 		Assert.Empty(Bubbles());
 		Assert.DoesNotContain("Sound: sfx_bubble_appear", Engine.log);
@@ -136,9 +139,9 @@ public class ConversationTests
 		PauseScreen pause = GUICamera.instance.pauseScreen;
 		Badge badge = LevelItems.Get<Badge>("Shield Badge");
 
-		host.Run("drag 512 100 512 600", "wait 3");
+		host.Run(toTalk, "wait 3");
 		Assert.Equal("TalkRoom", game.curRoom.name);
-		host.Run("drag 512 100 512 600", "wait 8");
+		host.Run(toTalk, "wait 8");
 		Assert.Equal("BadgeRoom", game.curRoom.name);
 		Assert.Contains(badge, PlayerGameState.instance.activeInventory.badges);
 		Assert.Equal(new[] { "Garnet: A badge. Let me show you how to wear it." }, Bubbles());
