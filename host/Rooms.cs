@@ -22,7 +22,7 @@ public class Rooms
 	/// Level 1. Along the bottom row, east from the start room: a room whose events play a sound and hand the party an
 	/// item, the chest room (the chest holds a light key), the room of the light door, and the end room with the exit
 	/// warp pad. North of the sound room the puzzle door's room, and beyond the door the healing pool; north of the
-	/// chest room the shop.
+	/// chest room the shop; south of the start room the talk room, and south of it the badge room (ConversationRooms).
 	/// </summary>
 	public static void Level1(Rooms r)
 	{
@@ -39,6 +39,7 @@ public class Rooms
 		r.Link(sound, puzzle, Direction.North);
 		r.Link(puzzle, r.PoolRoom(1, 2), Direction.North);
 		r.Link(chest, r.ShopRoom(2, 1), Direction.North);
+		r.Link(start, r.Conversations(0, -1), Direction.South);
 	}
 
 	/// <summary>Level 2: a start room, and east of it the end room whose warp pad leads back to the map.</summary>
@@ -46,7 +47,6 @@ public class Rooms
 	{
 		Room start = r.StartRoom(0, 0);
 		r.Link(start, r.EndRoom(1, 0, null, LevelChapter.None), Direction.East);
-		r.Link(start, r.Conversations(0, -1), Direction.South);
 	}
 
 	#endregion

@@ -9,17 +9,16 @@ public class ConversationTests
 	const string toTalk = "drag 512 100 512 600", fromTalk = "drag 512 600 512 100";
 
 	/// <summary>
-	/// Starts level 2 in its start room, the level unlocked and the given room events completed in the save first; the
+	/// Starts level 1 in its start room, the given room events completed in the save first; the
 	/// save folder is given back for a later start.
 	/// </summary>
-	static GameHost StartLevel2(out string path, params string[] completedEvents)
+	static GameHost StartLevel1(out string path, params string[] completedEvents)
 	{
 		path = TestHost.NewDataPath();
 		TestHost.Start(path, 0);
-		PlayerGameState.instance.UnlockLevel("Level2", true);
-		PlayerGameState.instance.SetActiveLevel(GameData.levels["Level2"]);
+		PlayerGameState.instance.SetActiveLevel(GameData.levels["Level1"]);
 		foreach (string guid in completedEvents) PlayerGameState.instance.CompleteRoomEvent(guid, true);
-		return LevelStart.Start("Level2", path);
+		return LevelStart.Start("Level1", path);
 	}
 
 	/// <summary>The speech bubbles shown, oldest first, each as "speaker: text".</summary>
@@ -53,7 +52,7 @@ public class ConversationTests
 	public void TalkShowsEachSpeakersLinesBranchesOnTheChoiceGivesTheRewardAndPlaysOnce()
 	{
 		string path;
-		GameHost host = StartLevel2(out path);
+		GameHost host = StartLevel1(out path);
 		GameController game = GameController.instance;
 		PlayerCharacter garnet = game.playerCharacterDict[Character.Garnet];
 
@@ -106,7 +105,7 @@ public class ConversationTests
 	public void WrongAnswerGoesToItsOwnLineWithoutRewardAndTheTalkStaysDoneInTheNextVisit()
 	{
 		string path;
-		GameHost host = StartLevel2(out path);
+		GameHost host = StartLevel1(out path);
 		host.Run(toTalk, "wait 3", "touch 500 300", "wait 2", "touch 500 300", "wait 2");
 		DialogueTree tree = Object.FindObjectOfType<DialogueTree>();
 		TapChoice(host, "Run away");
@@ -122,7 +121,7 @@ public class ConversationTests
 		host.Run("touch 500 300", "wait 2");
 		Assert.True(GameController.instance.isEnabled);
 
-		host = LevelStart.Start("Level2", path);
+		host = LevelStart.Start("Level1", path);
 		host.Run(toTalk, "wait 3");
 		Assert.Equal("TalkRoom", GameController.instance.curRoom.name);
 		Assert.Empty(Bubbles());
@@ -134,7 +133,7 @@ public class ConversationTests
 	public void BadgeTutorialWalksThroughEquippingTheFirstBadgeFoundAndFinishes()
 	{
 		string path;
-		GameHost host = StartLevel2(out path, "TalkRoom/TalkEvent");
+		GameHost host = StartLevel1(out path, "TalkRoom/TalkEvent");
 		GameController game = GameController.instance;
 		PauseScreen pause = GUICamera.instance.pauseScreen;
 		Badge badge = LevelItems.Get<Badge>("Shield Badge");
