@@ -25,6 +25,7 @@ public static class LevelScene
 
 		RoomMap map = Build.Component<RoomMap>("RoomMap");
 		map.sortManager = map.gameObject.AddComponent<SortManager>();
+		Battle.Add();
 		var rooms = new Rooms(map);
 		fill(rooms);
 
@@ -34,7 +35,7 @@ public static class LevelScene
 		game.explorationMusic = new AudioClip { name = "music_explore" };
 		game.gameSettings = GameSettings.instance;
 		game.itemDatabase = ItemDatabase.instance;
-		game.playerCharacters = Party.Prefabs();
+		game.playerCharacters = Battle.Arm(Party.Prefabs());
 		game.stageStartSounds = new List<string> { "sfx_stage_start" };
 		game.stageCompleteSounds = new List<string> { "sfx_stage_complete" };
 		LevelGUI.Pool();

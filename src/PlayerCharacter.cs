@@ -14,7 +14,8 @@ public class PlayerCharacter : MonoBehaviour
 	public Character character;
 	public BattleCharacter battleChar;
 	public CharacterLevel level;
-	public Follow follow;
+	[SerializeField]
+	private Follow _follow;
 	public GemHealthTap gemHealthTap;
 
 	/// <summary>
@@ -47,6 +48,21 @@ public class PlayerCharacter : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// The follow part that the game controller adds to each hero after the leader (null for the leader).
+	/// </summary>
+	public Follow follow
+	{
+		get
+		{
+			if (_follow == null)
+			{
+				_follow = GetComponent<Follow>();
+			}
+			return _follow;
+		}
+	}
+
 	public tk2dUIItem uiItem
 	{
 		get
@@ -68,10 +84,6 @@ public class PlayerCharacter : MonoBehaviour
 		if (level == null)
 		{
 			level = GetComponent<CharacterLevel>();
-		}
-		if (follow == null)
-		{
-			follow = GetComponent<Follow>();
 		}
 		if (gemHealthTap == null)
 		{

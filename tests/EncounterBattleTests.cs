@@ -1,0 +1,82 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Job: a battle from an encounter, turn by turn, to its victory or defeat.</summary>
+public class EncounterBattleTests
+{
+	[Fact]
+	public void TheEncounterIsFoughtTurnByTurnToAVictoryThatGivesXPCurrencyAndLoot()
+	{
+		GameHost host = BattleStart.Start();
+		host.Go("north");
+		BattleController battle = BattleController.instance;
+		GameController game = GameController.instance;
+		Assert.Equal(BattleState.SelectingAction, battle.stateType);
+		Assert.Equal(3, battle.starCount);
+		Assert.Equal(2, battle.enemies.Count);
+		Assert.True(GUICamera.instance.battleGUI.gameObject.activeSelf);
+
+		// Rocket Punch costs 9 stars: it cannot be chosen. Short Punch, with both taps in time, beats a scorpion.
+		host.Run("tap GarnetTap");
+		host.TapAction("Rocket Punch");
+		Assert.Equal(BattleState.SelectingAction, battle.stateType);
+		host.TapAction("Short Punch");
+		Assert.Equal(BattleState.SelectingTargets, battle.stateType);
+		host.Run("tap IndigoScorpionTap");
+		Assert.True(host.TapStar());
+		Assert.True(host.TapStar());
+		host.Run("wait 3");
+		Assert.Single(battle.enemies);
+		Assert.Contains("IndigoScorpion is defeated", TestHost.Log());
+		Assert.Contains("Dropped Heal Potion", TestHost.Log());
+		Assert.Equal(BattleState.SelectingAction, battle.stateType);
+		Assert.False(battle.CanAct(game.party[1].battleChar));
+
+		// The enemies' turn: the scorpion left stings a hero, who blocks with a tap; the next turn adds three stars.
+		host.Run("tap EndTurn");
+		Assert.True(host.TapStar());
+		host.Run("wait 4");
+		Assert.Contains(game.party, p => p.battleChar.stats.hitPoints < p.battleChar.stats.calculatedHitPoints);
+		Assert.Equal(BattleState.SelectingAction, battle.stateType);
+		Assert.Equal(6, battle.starCount);
+
+		host.Run("tap GarnetTap");
+		host.TapAction("Short Punch");
+		host.Run("tap IndigoScorpionTap");
+		host.TapStar();
+		host.TapStar();
+		host.Run("wait 8");
+		Assert.Equal(BattleResult.Victory, battle.battleResult);
+		Assert.All(game.party, p => Assert.Equal(80, p.level.xp));
+		Assert.True(PlayerInventory.instance.currency > 0);
+		Assert.Equal(2, PlayerInventory.instance.GetNumItems(GameData.items["Heal Potion"]));
+		Assert.False(GUICamera.instance.battleGUI.gameObject.activeSelf);
+		Assert.True(game.curRoom.onEnterRoomEvents[0].isComplete);
+	}
+
+	[Fact]
+	public void KnockedOutHeroesLeaveTheTurnAndTheFallOfTheLastEndsTheBattleInALoss()
+	{
+		GameHost host = BattleStart.Start();
+		host.Go("north");
+		BattleController battle = BattleController.instance;
+		GameController game = GameController.instance;
+		for (int i = 1; i < 4; i++)
+		{
+			game.party[i].battleChar.stats.hitPoints = 0;
+			game.party[i].battleChar.MarkAsDead();
+		}
+		game.party[0].battleChar.stats.hitPoints = 1;
+
+		// The fallen gems can neither act nor be targeted: both stings go for Steven, and the first beats him.
+		host.Run("tap GarnetTap");
+		Assert.Null(PlayerActionSelector.selectedCharacter);
+		host.Run("tap EndTurn", "wait 8");
+		Assert.True(game.party[0].battleChar.stats.isDead);
+		Assert.All(game.party.Skip(1), p => Assert.Equal(0, p.battleChar.stats.hitPoints));
+		Assert.Equal(BattleResult.Loss, battle.battleResult);
+		Assert.True(GUICamera.instance.gameOverScreen.activeSelf);
+		Assert.False(game.curRoom.onEnterRoomEvents[0].isComplete);
+	}
+}
