@@ -48,6 +48,7 @@ public static class Enemies
 		go.GetComponent<CharacterStats>().SetData(new CharacterStatsData { hitPoints = hitPoints, attack = attack, defense = defense });
 		go.GetComponent<CharacterLevel>().levelTable = Party.LevelTable(name + "Levels");
 		go.GetComponent<CharacterDirection>().direction = Direction.West;
+		go.GetComponent<MovementControls>().runSpeed = 300;
 		LootDropper loot = go.GetComponent<LootDropper>();
 		loot.items.Add(GameData.items["Heal Potion"]);
 		loot.chances.Add(100);

@@ -17,10 +17,11 @@ public static class BattleStart
 		return host;
 	}
 
-	/// <summary>Swipes to the room the given way (north, east, west) and waits for the battle to begin.</summary>
+	/// <summary>Swipes to the room the given way (north, south, east, west) and runs the given seconds.</summary>
 	public static void Go(this GameHost host, string way, float seconds = 4)
 	{
-		string drag = way == "north" ? "drag 512 600 512 150" : way == "east" ? "drag 800 400 200 400" : "drag 200 400 800 400";
+		string drag = way == "north" ? "drag 512 600 512 150" : way == "south" ? "drag 512 150 512 600"
+			: way == "east" ? "drag 800 400 200 400" : "drag 200 400 800 400";
 		host.Run(drag, "wait " + seconds);
 	}
 
