@@ -29,6 +29,7 @@ public static class Battle
 		Ability("Whip It Good", 1, TargetType.Enemy, TargetCount.All, AmethystBasicAttack());
 		List<GameObject> prefabs = Prefabs();
 		prefabs.AddRange(Enemies.Prefabs());
+		prefabs.AddRange(BattleItems.Prefabs());
 
 		GUICamera gui = Object.FindObjectOfType<GUICamera>();
 		GemGUIs(gui.battleGUI);
@@ -55,6 +56,10 @@ public static class Battle
 		AEAnimationControllerTk2dNew animator = hero.GetComponentInChildren<AEAnimationControllerTk2dNew>();
 		var list = new List<LevelUpReward>();
 		Clips(animator, 12, "block");
+		bc.statusIcons = Build.Object("StatusIcons", hero.transform, new Vector3(0, 50, 0)).transform;
+		pc.levelUpSounds.Add("vo_levelup");
+		pc.upgradeSounds.Add("vo_upgrade");
+		if (bc is GemBC) ((GemBC)bc).givenItemSounds.Add("vo_thanks");
 		switch (pc.character)
 		{
 			case Character.Steven:
@@ -220,13 +225,19 @@ public static class Battle
 		for (int i = 0; i < 3; i++)
 		{
 			GemGUI gem = Build.Button("GemGUI" + (i + 1), gui.transform, new Vector3(-200 + i * 70, 0, 0), 60, 40).gameObject.AddComponent<GemGUI>();
-			gem.uiItem = gem.GetComponent<tk2dUIItem>();
-			gem.faceSprite = Build.Sprite("Face", gem.transform);
-			gem.levelText = Build.Text("Level", gem.transform);
-			gem.harmonyBar = Bar("HarmonyBar", gem.transform, -10);
-			gem.xpBar = Bar("XPBar", gem.transform, -16);
+			Panel(gem);
 			gui.gemGUIs.Add(gem);
 		}
+	}
+
+	/// <summary>Fills a hero panel: its tap item, face, level, harmony bar and XP bar.</summary>
+	public static void Panel(GemGUI gem)
+	{
+		gem.uiItem = gem.GetComponent<tk2dUIItem>();
+		gem.faceSprite = Build.Sprite("Face", gem.transform);
+		gem.levelText = Build.Text("Level", gem.transform);
+		gem.harmonyBar = Bar("HarmonyBar", gem.transform, -10);
+		gem.xpBar = Bar("XPBar", gem.transform, -16);
 	}
 
 	/// <summary>A bar 50 wide: a backing and a fill.</summary>
@@ -260,6 +271,7 @@ public static class Battle
 		list.Add(Engine.Prefab("LightBit_ParticleSystem", typeof(LightBitParticles)));
 		list.Add(ItemDropDescription());
 		list.Add(Label());
+		list.Add(StatusIcon());
 		return list;
 	}
 
@@ -354,6 +366,15 @@ public static class Battle
 	{
 		GameObject go = Engine.Prefab("ItemDrop_Description", typeof(ItemDropDescription));
 		go.GetComponent<ItemDropDescription>().nameText = Build.Text("ItemName", go.transform);
+		return go;
+	}
+
+	static GameObject StatusIcon()
+	{
+		GameObject go = Engine.Prefab(StatusEffect.ICON_TYPE, typeof(StatusIconSprite), typeof(Animator));
+		StatusIconSprite icon = go.GetComponent<StatusIconSprite>();
+		icon.animator = go.GetComponent<Animator>();
+		icon.sprite = Build.Sprite("Icon", go.transform);
 		return go;
 	}
 

@@ -34,6 +34,7 @@ public static class GameData
 		Consumable potion = AddItem<Consumable>(1, "Heal Potion", 10);
 		Set(potion, typeof(Item), "_effect", healPotionEffect.GetComponent<ActionEffect>());
 		Set(potion, typeof(Consumable), "_canUseInExplore", true);
+		Set(potion, typeof(Consumable), "_targetType", TargetType.Ally);
 		AddItem<Badge>(68, "Lion Badge", 50).canBeEquippedBy.Add(Character.Steven);
 		AddItem<Badge>(2, "Power Badge", 30).canBeEquippedBy.Add(Character.Steven);
 		AddItem<Key>(3, "Light Key", 0);

@@ -11,6 +11,7 @@ public static class BattleStart
 	{
 		GameHost host = TestHost.Start(null, 0);
 		host.Run("wait 2");
+		foreach (Item item in BattleItems.All()) ItemDatabase.instance.items.Add(item);
 		PlayerGameState.instance.UnlockLevel("Level2", false);
 		host.Run("tap TapToStart", "wait 2", "tap ChapterA", "wait 1", "tap Level2", "wait 1");
 		host.Wait(seconds);

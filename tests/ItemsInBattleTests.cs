@@ -1,0 +1,86 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Job: items used in battle do their work on their targets and are used up.</summary>
+public class ItemsInBattleTests
+{
+	[Fact]
+	public void StevenGivesAPotionFromTheBackpackOnceATurnAndItIsUsedUp()
+	{
+		GameHost host = BattleStart.Start();
+		Item potion = GameData.items["Heal Potion"];
+		PlayerInventory.instance.AddItem(potion, 2, false);
+		host.Go("north");
+		GameController game = GameController.instance;
+		game.party[1].battleChar.stats.hitPoints = 5;
+
+		// The first tap on the item shows its description; the second picks it; then the target.
+		host.Run("tap StevenTap");
+		PlayerActionSelector.GetItemsButton().uiItem.SimulateClick();
+		host.Run("wait 1.5");
+		host.TapAction("Heal Potion");
+		Assert.Equal(BattleState.SelectingAction, BattleController.instance.stateType);
+		host.TapAction("Heal Potion");
+		host.Run("tap GarnetTap", "wait 4");
+		Assert.Equal(15, game.party[1].battleChar.stats.hitPoints);
+		Assert.Equal(1, PlayerInventory.instance.GetNumItems(potion));
+		Assert.True(BattleController.instance.itemUsed);
+
+		// Only one item a turn: the backpack is now closed to Steven.
+		host.Run("tap StevenTap");
+		Assert.False(PlayerActionSelector.GetItemsButton().isEnabled);
+	}
+
+	[Fact]
+	public void EachItemEffectDoesItsWorkOnItsTarget()
+	{
+		GameHost host = BattleStart.Start();
+		foreach (Consumable item in BattleItems.items.Values) PlayerInventory.instance.AddItem(item, 1, false);
+		host.Go("north");
+		BattleController battle = BattleController.instance;
+		GameController game = GameController.instance;
+		PlayerCharacter steven = game.party[0];
+		BattleCharacter garnet = game.party[1].battleChar, amethyst = game.party[2].battleChar, pearl = game.party[3].battleChar;
+		System.Action<string, BattleCharacter> use = (name, target) =>
+		{
+			battle.PerformAction(steven, new List<BattleCharacter> { target }, BattleItems.items[name]);
+			host.Run("wait 4");
+			Assert.Equal(0, PlayerInventory.instance.GetNumItems(BattleItems.items[name]));
+		};
+
+		garnet.AddStatusEffect(typeof(AttackDown), 3);
+		garnet.AddStatusEffect(typeof(AttackUp), 3);
+		use("Cure", garnet);
+		Assert.Null(garnet.GetComponent<AttackDown>());
+		Assert.NotNull(garnet.GetComponent<AttackUp>());
+
+		amethyst.stats.hitPoints = 0;
+		amethyst.MarkAsDead();
+		use("Revive Gem", amethyst);
+		Assert.False(amethyst.properties.isFallen);
+		Assert.Equal(8, amethyst.stats.hitPoints);
+
+		use("Attack Up", pearl);
+		Assert.NotNull(pearl.GetComponent<AttackUp>());
+		Assert.Equal(StatusEffect.ICON_TYPE, pearl.statusIcons.GetChild(0).name);
+
+		use("Bagel Sandwich", steven.battleChar);
+		Assert.Equal(5, battle.players.Count);
+		Assert.IsType<BagelSandwichBC>(battle.players[4]);
+
+		int stars = battle.starCount;
+		use("Star Fruit", steven.battleChar);
+		Assert.Equal(stars + 2, battle.starCount);
+
+		use("Star Discount", steven.battleChar);
+		Assert.Equal(0, garnet.GetAbilityStarCost(Battle.abilities["Rocket Punch"]));
+
+		// A star point dropped in battle is used when picked up, not kept.
+		stars = battle.starCount;
+		BattleHelper.DropItem(BattleItems.items["Star Point"], 1, battle.enemies[0]);
+		host.Run("wait 1.5", "tap ItemDrop", "wait 1");
+		Assert.Equal(stars + 1, battle.starCount);
+	}
+}
