@@ -209,10 +209,32 @@ public static class Battle
 		m.sweetSpotFrames = new List<int> { 14, 15, 16 };
 		m.missFrames = new List<int> { 0, 1, 2, 27, 28, 29 };
 		breaker.meterPrefab = meter;
+		_effects.Add(ShieldBreakerFX());
 		breaker.impactFrame = 12;
 		breaker.shakeDuration = 0.3f;
 		_effects.Add(meter);
 		return breaker.gameObject;
+	}
+
+	/// <summary>The smash of the shield breaker: a sprite playing one of its four clips, gone when it ends.</summary>
+	static GameObject ShieldBreakerFX()
+	{
+		GameObject go = Engine.Prefab("ShieldBreakerFX", typeof(ShieldBreakerFX), typeof(tk2dSprite), typeof(tk2dSpriteAnimator), typeof(Sortable), typeof(SelfDestruct));
+		ShieldBreakerFX fx = go.GetComponent<ShieldBreakerFX>();
+		fx.sprite = go.GetComponent<tk2dSprite>();
+		fx.animator = go.GetComponent<tk2dSpriteAnimator>();
+		fx.sortable = go.GetComponent<Sortable>();
+		fx.selfDestruct = go.GetComponent<SelfDestruct>();
+		fx.animator.Library = new tk2dSpriteAnimation { name = "ShieldBreakerFX" };
+		var clips = new List<tk2dSpriteAnimationClip>();
+		for (int i = 1; i <= 4; i++)
+		{
+			var frames = new tk2dSpriteAnimationFrame[6];
+			for (int f = 0; f < frames.Length; f++) frames[f] = new tk2dSpriteAnimationFrame();
+			clips.Add(new tk2dSpriteAnimationClip { name = "shield_break_fx_" + i, fps = 30, frames = frames, wrapMode = tk2dSpriteAnimationClip.WrapMode.Once });
+		}
+		fx.animator.Library.clips = clips.ToArray();
+		return go;
 	}
 
 	#endregion
