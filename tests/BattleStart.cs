@@ -7,9 +7,9 @@ using UnityEngine;
 public static class BattleStart
 {
 	/// <summary>Starts the host, unlocks Level 2, goes into it through the title and the level map, and runs it a while.</summary>
-	public static GameHost Start(float seconds = 6)
+	public static GameHost Start(string dataPath = null, float seconds = 6)
 	{
-		GameHost host = TestHost.Start(null, 0);
+		GameHost host = TestHost.Start(dataPath, 0);
 		host.Run("wait 2");
 		foreach (Item item in BattleItems.All()) ItemDatabase.instance.items.Add(item);
 		PlayerGameState.instance.UnlockLevel("Level2", false);
