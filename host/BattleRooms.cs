@@ -13,12 +13,16 @@ public static class BattleRooms
 		return room;
 	}
 
-	/// <summary>A room whose ambush (an Indigo scorpion, every time the party comes in) lets the enemies act first.</summary>
+	/// <summary>
+	/// A room whose ambush (an Indigo scorpion, each time the party comes back to the room, not the first time) lets
+	/// the enemies act first.
+	/// </summary>
 	public static Room AmbushRoom(this Rooms r, int x, int y)
 	{
 		Room room = r.Add("AmbushRoom", x, y);
 		AmbushEncounterEvent ambush = r.Event<AmbushEncounterEvent>(room, "Ambush");
 		ambush.ambushChance = 1;
+		ambush.backtrackOnly = true;
 		Encounter(r, ambush, "IndigoScorpion");
 		return room;
 	}

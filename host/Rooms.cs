@@ -31,15 +31,16 @@ public class Rooms
 
 	/// <summary>
 	/// Level 2: a start room and the room east of it; the battles (BattleRooms): an encounter north of the start, an
-	/// ambush south of the start, a shielded enemy west of the start.
+	/// ambush west of the start (when the party comes back) and a shielded enemy north of the ambush.
 	/// </summary>
 	public static void Level2(Rooms r)
 	{
 		Room start = r.StartRoom(0, 0);
 		r.Link(start, r.SoundRoom(1, 0), Direction.East);
 		r.Link(start, r.EncounterRoom(0, 1), Direction.North);
-		r.Link(start, r.AmbushRoom(0, -1), Direction.South);
-		r.Link(start, r.ShieldRoom(-1, 0), Direction.West);
+		Room ambush = r.AmbushRoom(-1, 0);
+		r.Link(start, ambush, Direction.West);
+		r.Link(ambush, r.ShieldRoom(-1, 1), Direction.North);
 	}
 
 	#endregion

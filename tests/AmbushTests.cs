@@ -6,19 +6,27 @@ using Xunit;
 public class AmbushTests
 {
 	[Fact]
-	public void InAnAmbushTheEnemiesActBeforeTheParty()
+	public void TheAmbushWaitsForThePartyToComeBackAndThenTheEnemiesActFirst()
 	{
 		GameHost host = BattleStart.Start();
-		host.Go("south", 5);
 		BattleController battle = BattleController.instance;
 		GameController game = GameController.instance;
+		host.Go("west", 2);
 		Assert.Equal("AmbushRoom", game.curRoom.name);
+		Assert.Empty(battle.enemies);
+		Assert.True(game.isEnabled);
+
+		host.Go("east", 2);
+		host.Go("west", 1);
+		Assert.Equal("AmbushRoom", game.curRoom.name);
+
+		// The scorpion stings before the party's first turn (no stars yet).
+		for (int i = 0; i < 300 && game.party.All(p => p.battleChar.stats.hitPoints == p.battleChar.stats.calculatedHitPoints); i++) Engine.Step();
 		Assert.Equal(BattleState.WaitingForEnemyTurn, battle.stateType);
 		Assert.Equal(0, battle.starCount);
-		Assert.All(game.party, p => Assert.Equal(p.battleChar.stats.calculatedHitPoints, p.battleChar.stats.hitPoints));
+		Assert.Single(battle.enemies);
 
-		host.Run("wait 5");
-		Assert.Contains(game.party, p => p.battleChar.stats.hitPoints < p.battleChar.stats.calculatedHitPoints);
+		host.Run("wait 3");
 		Assert.Equal(BattleState.SelectingAction, battle.stateType);
 		Assert.Equal(3, battle.starCount);
 	}

@@ -27,7 +27,8 @@ public class ShieldTests
 		GameHost host = BattleStart.Start();
 		GameController game = GameController.instance;
 		game.party[1].battleChar.AddAbility(Battle.abilities["Shield Breaker"]);
-		host.Go("west", 6);
+		host.Go("west", 2);
+		host.Go("north", 6);
 		BattleController battle = BattleController.instance;
 		ShieldedBC enemy = (ShieldedBC)battle.enemies[0];
 		Assert.True(enemy.isShielded);
