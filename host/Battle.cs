@@ -10,9 +10,6 @@ public static class Battle
 	/// <summary>The heroes' abilities by name, made afresh with each level scene.</summary>
 	public static readonly Dictionary<string, Ability> abilities = new Dictionary<string, Ability>();
 
-	/// <summary>The rewards of the heroes' level tables by character, offered at level 2.</summary>
-	public static readonly Dictionary<Character, List<LevelUpReward>> rewards = new Dictionary<Character, List<LevelUpReward>>();
-
 	/// <summary>
 	/// Adds the battle parts to a level's scene (before its rooms, which take the enemies' prefabs): the abilities and
 	/// their effects, the enemies, the hero panels on the battle GUI, the label manager and the pooled prefabs.
@@ -20,7 +17,6 @@ public static class Battle
 	public static void Add()
 	{
 		abilities.Clear();
-		rewards.Clear();
 		_effects.Clear();
 		Ability("Heal", 2, TargetType.Ally, TargetCount.One, StevenHeal());
 		Ability("Short Punch", 0, TargetType.Enemy, TargetCount.One, GarnetBasicAttack());
@@ -83,7 +79,6 @@ public static class Battle
 				list.Add(Reward(5, LevelUpRewardType.Stat, CharacterStatsType.Luck, 1, null));
 				break;
 		}
-		rewards[pc.character] = list;
 		hero.GetComponent<CharacterLevel>().levelTable.levels[1].rewards.AddRange(list);
 	}
 
