@@ -42,11 +42,18 @@ public class Rooms
 		r.Link(start, r.Conversations(0, -1), Direction.South);
 	}
 
-	/// <summary>Level 2: a start room, and east of it the end room whose warp pad leads back to the map.</summary>
+	/// <summary>
+	/// Level 2: a start room, and east of it the end room whose warp pad leads back to the map; the battles (BattleRooms): an encounter north of the start, an
+	/// ambush west of the start (when the party comes back) and a shielded enemy north of the ambush.
+	/// </summary>
 	public static void Level2(Rooms r)
 	{
 		Room start = r.StartRoom(0, 0);
 		r.Link(start, r.EndRoom(1, 0, null, LevelChapter.None), Direction.East);
+		r.Link(start, r.EncounterRoom(0, 1), Direction.North);
+		Room ambush = r.AmbushRoom(-1, 0);
+		r.Link(start, ambush, Direction.West);
+		r.Link(ambush, r.ShieldRoom(-1, 1), Direction.North);
 	}
 
 	#endregion
