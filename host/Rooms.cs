@@ -43,8 +43,9 @@ public class Rooms
 	}
 
 	/// <summary>
-	/// Level 2: a start room, and east of it the end room whose warp pad leads back to the map; the battles (BattleRooms): an encounter north of the start, an
-	/// ambush west of the start (when the party comes back) and a shielded enemy north of the ambush.
+	/// Level 2: a start room, and east of it the end room whose warp pad leads back to the map; the battles
+	/// (BattleRooms): an encounter north of the start, an ambush west of the start (when the party comes back) and a
+	/// shielded enemy north of the ambush.
 	/// </summary>
 	public static void Level2(Rooms r)
 	{
