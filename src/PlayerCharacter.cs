@@ -49,7 +49,7 @@ public class PlayerCharacter : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The follow part that the game controller adds to each hero after the leader (null for the leader).
+	/// The Follow that keeps the member behind the one before it; GameController adds it when the level starts.
 	/// </summary>
 	public Follow follow
 	{
