@@ -31,6 +31,7 @@ public static class Enemies
 		var list = new List<GameObject>(prefabs.Values);
 		list.Add(sting.effect.gameObject);
 		list.Add(ShieldOverlay());
+		list.AddRange(EnemyKinds.Prefabs());
 		return list;
 	}
 

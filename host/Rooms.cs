@@ -50,7 +50,9 @@ public class Rooms
 		Room start = r.StartRoom(0, 0);
 		r.Link(start, r.EndRoom(1, 0, null, LevelChapter.None), Direction.East);
 		r.Link(start, r.EncounterRoom(0, 1), Direction.North);
-		r.Link(start, r.AmbushRoom(0, -1), Direction.South);
+		Room ambush = r.AmbushRoom(0, -1);
+		r.Link(start, ambush, Direction.South);
+		r.Link(ambush, r.SeaRoom(0, -2), Direction.South);
 		r.Link(start, r.ShieldRoom(-1, 0), Direction.West);
 	}
 

@@ -1,0 +1,137 @@
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Job: each enemy acts on its turn with its own attacks and states, and the hero it attacks can block with a timed tap.</summary>
+public class EnemyAttackTests
+{
+	[Fact]
+	public void TheSeaFishBiteZapPuffUpThrowStarsAndShieldEachOtherWithBubbles()
+	{
+		GameHost host = EnemyBattle.Enter("SeaRoom");
+		BattleController battle = BattleController.instance;
+		BattleCharacter angler = battle.enemies[0], jelly = battle.enemies[1], star = battle.enemies[3];
+		BluePufferFishBC puffer = (BluePufferFishBC)battle.enemies[2];
+		Assert.Equal("Blue Angler Fish", angler.characterName);
+		angler.abilities.RemoveAll(a => a.name != "Defend Bubble");
+		EnemyBattle.Watch(battle);
+
+		// The angler fish blows a bubble round a fish; the jelly fish's zap is blocked and does not paralyse; the
+		// puffer fish puffs up (its spike is its next move); the star fish's three stars all land.
+		host.Run("tap EndTurn");
+		Assert.True(host.Window<BlueJellyFishAttack>());
+		host.Run("touch 512 384");
+		Assert.True(host.Window<BlueStarFishAttack>());
+		host.Run("wait 5");
+		Assert.Equal(BattleState.SelectingAction, battle.stateType);
+		BattleCharacter bubbled = battle.enemies.Single(e => e.GetComponent<BlueAnglerFishBubble>() != null);
+		Assert.NotEqual(angler, bubbled);
+		Assert.True(EnemyBattle.By("Jelly Zap").Single().blocked);
+		Assert.DoesNotContain("gets Paralyze", TestHost.Log());
+		Assert.Equal(BluePufferFishState.PuffedUp, puffer.state);
+		Assert.Equal("Spike", puffer.abilities.Single().name);
+		Assert.Equal(3, EnemyBattle.By("Star Throw").Count(h => !h.blocked && h.amount > 0));
+
+		// A hit on the bubbled fish does nothing but pop the bubble.
+		host.Run("tap GarnetTap");
+		host.TapAction("Short Punch");
+		host.Run("tap " + bubbled.name.Replace("(Clone)", "") + "Tap");
+		host.TapStar();
+		host.TapStar();
+		host.Run("wait 4");
+		Assert.Contains(bubbled.characterName + " takes 0 damage", TestHost.Log());
+		Assert.Null(bubbled.GetComponent<BlueAnglerFishBubble>());
+		Assert.True(bubbled.stats.hitPoints < bubbled.stats.calculatedHitPoints);
+
+		// The angler fish bites, blocked; the jelly fish's zap lands and paralyses its target; the puffer fish spikes
+		// and deflates. The misses counted (the spike and two stars: the zap ends before its miss counts) make the
+		// third star stop the battle with a reminder until the player taps, and that tap blocks it.
+		angler.abilities.Add(Battle.abilities["Bite"]);
+		angler.abilities.RemoveAll(a => a.name != "Bite");
+		EnemyBattle.hits.Clear();
+		host.Run("tap EndTurn");
+		Assert.True(host.Window<BlueAnglerFishAttack>());
+		host.Run("touch 512 384");
+		Assert.True(host.Until(() => Time.timeScale == 0, 16));
+		Assert.Equal(4, EnemyBattle.hits.Count(h => !h.blocked));
+		host.Run("wait 1");
+		Assert.Equal(0, Time.timeScale);
+		host.Run("touch 512 384", "wait 6");
+		Assert.Equal(1, Time.timeScale);
+		Assert.Equal(BattleState.SelectingAction, battle.stateType);
+		Assert.True(EnemyBattle.By("Bite").Single().blocked);
+		BattleCharacter paralysed = battle.players.Single(p => p.GetComponent<Paralyze>() != null);
+		Assert.Equal(EnemyBattle.By("Jelly Zap").Single().to, paralysed);
+		Assert.False(battle.CanAct(paralysed));
+		Assert.Equal(BluePufferFishState.Default, puffer.state);
+		Assert.Equal("Puff Up", puffer.abilities.Single().name);
+		Assert.False(EnemyBattle.By("Spike").Single().blocked);
+		Assert.Equal(new[] { false, false, true }, EnemyBattle.By("Star Throw").Select(h => h.blocked));
+	}
+}
+
+/// <summary>Enters the battle rooms south of Level 2's ambush and watches the enemies' moves.</summary>
+static class EnemyBattle
+{
+	/// <summary>Starts Level 2 and goes south through the ambush room (its ambush held off) to the named room's battle.</summary>
+	public static GameHost Enter(string roomName)
+	{
+		GameHost host = BattleStart.Start();
+		RoomMap map = GameController.instance.roomMap;
+		((AmbushEncounterEvent)map.rooms.First(r => r.name == "AmbushRoom").onEnterRoomEvents[0]).ambushChance = 0;
+		Room room = map.rooms.First(r => r.name == roomName);
+		while (GameController.instance.curRoom != room) host.Go("south", 6);
+		return host;
+	}
+
+	static readonly FieldInfo _checkForBonusTap = typeof(ActionEffect).GetField("checkForBonusTap", BindingFlags.Instance | BindingFlags.NonPublic);
+
+	/// <summary>Runs frames until the block window of an action of the type opens (at most the given seconds).</summary>
+	public static bool Window<T>(this GameHost host, float seconds = 8) where T : ActionEffect
+	{
+		for (int i = 0; i < seconds * 30; i++)
+		{
+			if (ActionEffect.activeActions.Any(a => a is T && (bool)_checkForBonusTap.GetValue(a))) return true;
+			Engine.Step();
+		}
+		return false;
+	}
+
+	/// <summary>Runs frames until the condition holds (at most the given seconds of frames).</summary>
+	public static bool Until(this GameHost host, System.Func<bool> condition, float seconds)
+	{
+		for (int i = 0; i < seconds * 30; i++)
+		{
+			if (condition()) return true;
+			Engine.Step();
+		}
+		return false;
+	}
+
+	/// <summary>A hit taken in the battle: who dealt it with what, to whom, how much, and whether it was blocked.</summary>
+	public class Hit
+	{
+		public BattleCharacter from, to;
+		public string action;
+		public int amount;
+		public bool blocked;
+	}
+
+	/// <summary>The hits taken by the battle's fighters since they were watched (see Watch).</summary>
+	public static readonly System.Collections.Generic.List<Hit> hits = new System.Collections.Generic.List<Hit>();
+
+	/// <summary>Records every hit that the battle's heroes and enemies take from now on in hits.</summary>
+	public static void Watch(BattleController battle)
+	{
+		hits.Clear();
+		foreach (BattleCharacter bc in battle.players.Concat(battle.enemies))
+		{
+			BattleCharacter to = bc;
+			to.DamageDealtFrom += (amount, blocked, from, action) => hits.Add(new Hit { from = from[0], to = to, action = action == null ? null : action.actionName, amount = amount, blocked = blocked });
+		}
+	}
+
+	/// <summary>The hits dealt with the named action.</summary>
+	public static System.Collections.Generic.List<Hit> By(string action) { return hits.Where(h => h.action == action).ToList(); }
+}
