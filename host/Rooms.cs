@@ -52,7 +52,9 @@ public class Rooms
 		r.Link(start, r.EncounterRoom(0, 1), Direction.North);
 		Room ambush = r.AmbushRoom(0, -1);
 		r.Link(start, ambush, Direction.South);
-		r.Link(ambush, r.SeaRoom(0, -2), Direction.South);
+		Room sea = r.SeaRoom(0, -2);
+		r.Link(ambush, sea, Direction.South);
+		r.Link(sea, r.GardenRoom(0, -3), Direction.South);
 		r.Link(start, r.ShieldRoom(-1, 0), Direction.West);
 	}
 

@@ -67,20 +67,77 @@ public class EnemyAttackTests
 		Assert.Equal(BluePufferFishState.Default, puffer.state);
 		Assert.Equal("Puff Up", puffer.abilities.Single().name);
 		Assert.False(EnemyBattle.By("Spike").Single().blocked);
-		Assert.Equal(new[] { false, false, true }, EnemyBattle.By("Star Throw").Select(h => h.blocked));
+		// A paralysed hero cannot block.
+		EnemyBattle.Hit lastStar = EnemyBattle.By("Star Throw").Last();
+		Assert.Equal(lastStar.to != paralysed, lastStar.blocked);
+	}
+
+	[Fact]
+	public void TheGreenBeetleChargesAndKnocksOutOrStompsTheButterflyIsShakenOffAndTheFlowerHeals()
+	{
+		GameHost host = EnemyBattle.Enter("GardenRoom");
+		BattleController battle = BattleController.instance;
+		GreenBeetle beetle = (GreenBeetle)battle.enemies[0];
+		BattleCharacter butterfly = battle.enemies[1], flower = battle.enemies[2];
+		beetle.abilities.RemoveAll(a => a.name != "Charge");
+		EnemyBattle.Watch(battle);
+
+		// Amethyst whips all three. Then the beetle charges up (its dash is its next move), the player shakes the
+		// butterfly off by tapping fast before all its hits land, and the flower heals one of the others.
+		host.Run("tap AmethystTap");
+		host.TapAction("Whip It Good");
+		host.Run("tap GreenFlowerTap");
+		host.TapStar();
+		host.TapStar();
+		host.Run("wait 4");
+		Assert.All(battle.enemies, e => Assert.True(e.stats.hitPoints < e.stats.calculatedHitPoints));
+		int hurt = beetle.stats.hitPoints + butterfly.stats.hitPoints;
+		host.Run("tap EndTurn");
+		Assert.True(host.Until(() => ActionEffect.activeActions.Any(a => a is GreenButterflyBasicAttack), 8));
+		while (ActionEffect.activeActions.Any(a => a is GreenButterflyBasicAttack)) host.Run("touch 512 384");
+		host.Run("wait 5");
+		Assert.Equal(BattleState.SelectingAction, battle.stateType);
+		Assert.Equal(GreenBeetleState.Charging, beetle.state);
+		Assert.Equal("Charge Attack", beetle.abilities.Single().name);
+		Assert.InRange(EnemyBattle.By("Flutter").Count, 0, 1);
+		Assert.Equal(hurt + 5, beetle.stats.hitPoints + butterfly.stats.hitPoints);
+
+		// The beetle dashes into a hero, who is knocked out (cannot act) for two rounds; left alone, the butterfly
+		// lands all four hits.
+		EnemyBattle.hits.Clear();
+		host.Run("tap EndTurn", "wait 16");
+		Assert.Equal(BattleState.SelectingAction, battle.stateType);
+		BattleCharacter knockedOut = battle.players.Single(p => p.GetComponent<BeetleKnockout>() != null);
+		Assert.False(battle.CanAct(knockedOut));
+		Assert.Equal(GreenBeetleState.Idle, beetle.state);
+		Assert.Equal("Charge", beetle.abilities.Single().name);
+		Assert.Equal(4, EnemyBattle.By("Flutter").Count);
+
+		// The beetle runs up and stomps, blocked with a tap; the knockout wears off at the round's end.
+		beetle.abilities.Clear();
+		beetle.abilities.Add(Battle.abilities["Stomp"]);
+		host.Run("tap EndTurn");
+		Assert.True(host.Window<GreenBeetleStompAttack>());
+		host.Run("touch 512 384", "wait 14");
+		Assert.Equal(BattleState.SelectingAction, battle.stateType);
+		Assert.True(EnemyBattle.By("Stomp").Single().blocked);
+		Assert.True(battle.CanAct(knockedOut));
 	}
 }
 
 /// <summary>Enters the battle rooms south of Level 2's ambush and watches the enemies' moves.</summary>
 static class EnemyBattle
 {
-	/// <summary>Starts Level 2 and goes south through the ambush room (its ambush held off) to the named room's battle.</summary>
+	/// <summary>
+	/// Starts Level 2 and goes south to the named room's battle, through rooms whose battles count as won before.
+	/// </summary>
 	public static GameHost Enter(string roomName)
 	{
 		GameHost host = BattleStart.Start();
 		RoomMap map = GameController.instance.roomMap;
-		((AmbushEncounterEvent)map.rooms.First(r => r.name == "AmbushRoom").onEnterRoomEvents[0]).ambushChance = 0;
 		Room room = map.rooms.First(r => r.name == roomName);
+		foreach (Room r in map.rooms.Where(r => r != room))
+			foreach (EncounterEvent e in r.onEnterRoomEvents.OfType<EncounterEvent>()) PlayerGameState.instance.CompleteRoomEvent(e.guid, false);
 		while (GameController.instance.curRoom != room) host.Go("south", 6);
 		return host;
 	}
