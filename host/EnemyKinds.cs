@@ -62,7 +62,7 @@ public static class EnemyKinds
 	/// <summary>A fish: an enemy whose name is its prefab's spaced out ("BlueAnglerFish" is "Blue Angler Fish").</summary>
 	static GameObject Fish(string name, System.Type type, params Ability[] abilities)
 	{
-		GameObject go = Enemies.Enemy(name, type, 12, 3, 1, 40, abilities);
+		GameObject go = Enemy(name, type, 12, 3, 1, 40, abilities);
 		go.GetComponent<BattleCharacter>().characterName = System.Text.RegularExpressions.Regex.Replace(name, "(?<=[a-z])(?=[A-Z])", " ");
 		return go;
 	}
@@ -101,7 +101,7 @@ public static class EnemyKinds
 		GreenBeetleChargeAttack dash = Battle.Effect<GreenBeetleChargeAttack>("GreenBeetleChargeAttack");
 		GreenBeetleStompAttack stomp = Battle.Effect<GreenBeetleStompAttack>("GreenBeetleStompAttack");
 		stomp.attackSound = new AudioClip { name = "sfx_beetle_stomp" };
-		GreenBeetle beetle = Enemies.Enemy("GreenBeetle", typeof(GreenBeetle), 16, 3, 1, 50,
+		GreenBeetle beetle = Enemy("GreenBeetle", typeof(GreenBeetle), 16, 3, 1, 50,
 			Ability("Charge", TargetType.Self, charge), Ability("Stomp", TargetType.Enemy, stomp)).GetComponent<GreenBeetle>();
 		beetle.chargingAbilities.Add(Ability("Charge Attack", TargetType.Enemy, dash));
 		Clips(beetle.gameObject, 20, false, "charge_intro", "dash_outro");
@@ -112,14 +112,14 @@ public static class EnemyKinds
 		GreenButterflyBasicAttack flutter = Battle.Effect<GreenButterflyBasicAttack>("GreenButterflyBasicAttack");
 		flutter.hitFrames = new List<int> { 50, 80, 110, 140 };
 		flutter.attackSound = new AudioClip { name = "sfx_butterfly_attack" };
-		GameObject butterfly = Enemies.Enemy("GreenButterfly", typeof(BattleCharacter), 12, 2, 0, 40, Ability("Flutter", TargetType.Enemy, flutter));
+		GameObject butterfly = Enemy("GreenButterfly", typeof(BattleCharacter), 12, 2, 0, 40, Ability("Flutter", TargetType.Enemy, flutter));
 		Clips(butterfly, 190, false, "attack");
 		GameObject tapTap = Engine.Prefab("Butterfly_TapTap", typeof(Animator));
 
 		GreenFlowerHealerHeal heal = Battle.Effect<GreenFlowerHealerHeal>("GreenFlowerHealerHeal");
 		heal.healAmount = 5;
 		heal.healSound = new AudioClip { name = "sfx_flower_heal" };
-		GameObject flower = Enemies.Enemy("GreenFlower", typeof(BattleCharacter), 10, 1, 0, 30, Ability("Flower Heal", TargetType.Ally, heal));
+		GameObject flower = Enemy("GreenFlower", typeof(BattleCharacter), 10, 1, 0, 30, Ability("Flower Heal", TargetType.Ally, heal));
 		GameObject healFX = Engine.Prefab("Green_FlowerHealFX");
 		Build.Component<ParticleSorter>("Particles", healFX.transform);
 		Build.Component<AEAnimationTk2dNew>("Flowers", healFX.transform).animationData.composition.totalFrames = 20;
@@ -135,28 +135,58 @@ public static class EnemyKinds
 	static void Caves(List<GameObject> list)
 	{
 		Ability sting = Battle.abilities["Sting"];
-		ThiefBC thief = Enemies.Enemy("Thief", typeof(ThiefBC), 10, 3, 0, 40, sting).GetComponent<ThiefBC>();
+		ThiefBC thief = Enemy("Thief", typeof(ThiefBC), 10, 3, 0, 40, sting).GetComponent<ThiefBC>();
 		thief.stealthActivateSound = new AudioClip { name = "sfx_thief_stealth" };
 		thief.threatMeter = thief.gameObject.AddComponent<ThreatMeter>();
 		Clips(thief.gameObject, 20, false, "invisibleDance");
 
-		BuriedBC buried = Enemies.Enemy("BuriedScorpion", typeof(BuriedBC), 10, 3, 0, 40, sting).GetComponent<BuriedBC>();
+		BuriedBC buried = Enemy("BuriedScorpion", typeof(BuriedBC), 10, 3, 0, 40, sting).GetComponent<BuriedBC>();
 		buried.knockUpSound = new AudioClip { name = "sfx_knockup" };
 		buried.burySound = new AudioClip { name = "sfx_bury" };
 		Clips(buried.gameObject, 20, false, "hit_underground", "knockUp", "bury");
 		Clips(buried.gameObject, 1, true, "idle_underground");
+		AEAnimationControllerTk2dNew animator = buried.GetComponentInChildren<AEAnimationControllerTk2dNew>();
+		animator.defaultClip = animator.GetClipByName("idle_underground");
 		buried.threatMeter = buried.gameObject.AddComponent<ThreatMeter>();
 
 		TutorialIndigoScorpionBasicAttack lesson = Battle.Effect<TutorialIndigoScorpionBasicAttack>("TutorialIndigoScorpionBasicAttack");
 		lesson.hitFrame = 12;
-		GameObject tutor = Enemies.Enemy("TutorialScorpion", typeof(BattleCharacter), 8, 3, 0, 40, Ability("Tutorial Sting", TargetType.Enemy, lesson));
+		GameObject tutor = Enemy("TutorialScorpion", typeof(BattleCharacter), 8, 3, 0, 40, Ability("Tutorial Sting", TargetType.Enemy, lesson));
 
-		list.AddRange(new[] { thief.gameObject, buried.gameObject, tutor, lesson.gameObject });
+		list.AddRange(new[] { thief.gameObject, buried.gameObject, tutor, lesson.gameObject, ShieldBreakerFX() });
+	}
+
+	/// <summary>The smashes of Garnet's shield breaker, which knocks the buried scorpion up: four clips of ten frames.</summary>
+	static GameObject ShieldBreakerFX()
+	{
+		GameObject go = Engine.Prefab("ShieldBreakerFX", typeof(ShieldBreakerFX), typeof(tk2dSprite), typeof(tk2dSpriteAnimator), typeof(Sortable), typeof(SelfDestruct));
+		ShieldBreakerFX fx = go.GetComponent<ShieldBreakerFX>();
+		fx.sprite = go.GetComponent<tk2dSprite>();
+		fx.animator = go.GetComponent<tk2dSpriteAnimator>();
+		fx.sortable = go.GetComponent<Sortable>();
+		fx.selfDestruct = go.GetComponent<SelfDestruct>();
+		fx.animator.Library = new tk2dSpriteAnimation();
+		fx.animator.Library.clips = new tk2dSpriteAnimationClip[4];
+		for (int i = 0; i < 4; i++)
+		{
+			var frames = new tk2dSpriteAnimationFrame[10];
+			for (int f = 0; f < 10; f++) frames[f] = new tk2dSpriteAnimationFrame();
+			fx.animator.Library.clips[i] = new tk2dSpriteAnimationClip { name = "shield_break_fx_" + (i + 1), frames = frames, wrapMode = tk2dSpriteAnimationClip.WrapMode.Once };
+		}
+		return go;
 	}
 
 	#endregion
 
 	#region Helpers
+
+	/// <summary>An enemy (see Enemies.Enemy) that idles in its battle pose, its only place.</summary>
+	static GameObject Enemy(string name, System.Type type, int hitPoints, int attack, int defense, int xp, params Ability[] abilities)
+	{
+		GameObject go = Enemies.Enemy(name, type, hitPoints, attack, defense, xp, abilities);
+		go.GetComponent<BattleCharacter>().inBattle = true;
+		return go;
+	}
 
 	/// <summary>An enemy's ability of no star cost on one target of the type.</summary>
 	static Ability Ability(string name, TargetType targetType, ActionEffect effect)

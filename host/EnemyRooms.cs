@@ -1,6 +1,7 @@
 // The rooms south of Level 2's ambush, each an encounter of one family of enemies, built in code with blank art as an
 // extension of the room builder (Rooms) placed by Rooms.Level2: the blue sea fish, the green beetle, butterfly and
-// flower, and the cave's thief and buried scorpion.
+// flower, and the cave's thief, buried scorpion and
+// the scorpion of the battle tutorial.
 using UnityEngine;
 
 public static class EnemyRooms
@@ -17,10 +18,10 @@ public static class EnemyRooms
 		return Room(r, "GardenRoom", x, y, "GreenBeetle", "GreenButterfly", "GreenFlower");
 	}
 
-	/// <summary>A room whose encounter is a thief and a buried scorpion.</summary>
+	/// <summary>A room whose encounter is a thief, a buried scorpion and the tutorial's scorpion.</summary>
 	public static Room CaveRoom(this Rooms r, int x, int y)
 	{
-		return Room(r, "CaveRoom", x, y, "Thief", "BuriedScorpion");
+		return Room(r, "CaveRoom", x, y, "Thief", "BuriedScorpion", "TutorialScorpion");
 	}
 
 	static Room Room(Rooms r, string name, int x, int y, params string[] enemies)

@@ -54,7 +54,9 @@ public class Rooms
 		r.Link(start, ambush, Direction.South);
 		Room sea = r.SeaRoom(0, -2);
 		r.Link(ambush, sea, Direction.South);
-		r.Link(sea, r.GardenRoom(0, -3), Direction.South);
+		Room garden = r.GardenRoom(0, -3);
+		r.Link(sea, garden, Direction.South);
+		r.Link(garden, r.CaveRoom(0, -4), Direction.South);
 		r.Link(start, r.ShieldRoom(-1, 0), Direction.West);
 	}
 

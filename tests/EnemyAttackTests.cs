@@ -123,6 +123,58 @@ public class EnemyAttackTests
 		Assert.True(EnemyBattle.By("Stomp").Single().blocked);
 		Assert.True(battle.CanAct(knockedOut));
 	}
+
+	[Fact]
+	public void TheThiefAndTheScorpionsStingTheTutorialsShowsHowToBlockAndTheBuriedOneIsKnockedUpForTwoRounds()
+	{
+		GameHost host = EnemyBattle.Enter("CaveRoom");
+		BattleController battle = BattleController.instance;
+		ThiefBC thief = (ThiefBC)battle.enemies[0];
+		BuriedBC buried = (BuriedBC)battle.enemies[1];
+		EnemyBattle.Watch(battle);
+		Assert.True(buried.properties.isUnderground);
+		Assert.Equal("idle_underground", buried.animator.currentClip.name);
+
+		// The thief and the buried scorpion sting, both blocked. The tutorial's scorpion stops the battle as its star
+		// grows, with the hand showing how to block, until the player taps; the tap blocks.
+		host.Run("tap EndTurn");
+		Assert.True(host.TapStar());
+		Assert.True(host.TapStar());
+		Assert.True(host.Until(() => Time.timeScale == 0, 8));
+		Assert.Contains(Object.FindObjectsOfType<TutorialHand>(), h => h.gameObject.activeInHierarchy);
+		host.Run("touch 512 384", "wait 5");
+		Assert.Equal(1, Time.timeScale);
+		Assert.Equal(BattleState.SelectingAction, battle.stateType);
+		Assert.Equal(battle.enemies, EnemyBattle.hits.Select(h => h.from));
+		Assert.All(EnemyBattle.hits, h => Assert.True(h.blocked));
+
+		// Garnet's shield breaker, stopped in the meter's sweet spot, knocks the buried scorpion up out of the ground.
+		BattleCharacter garnet = battle.players[1];
+		garnet.AddAbility(Battle.abilities["Shield Breaker"]);
+		host.Run("tap GarnetTap");
+		host.TapAction("Shield Breaker");
+		host.Run("tap BuriedScorpionTap");
+		Assert.True(host.Until(() => Object.FindObjectsOfType<ShieldBreakerMeter>().Any(m => m.animator.currentClip.name == "idle" && m.animator.currentAnim.currentFrame == 13), 4));
+		host.Run("touch 512 384", "wait 5");
+		Assert.False(buried.properties.isUnderground);
+		Assert.Equal(2, buried.aboveGroundCounter);
+		Assert.Equal("idle_battle", buried.animator.currentClip.name);
+		Assert.True(buried.stats.hitPoints < buried.stats.calculatedHitPoints);
+
+		// It stays up for the rest of this round and the next, then burrows back down.
+		host.Run("tap EndTurn");
+		for (int i = 0; i < 3; i++) Assert.True(host.TapStar(8));
+		host.Run("wait 3");
+		Assert.Equal(BattleState.SelectingAction, battle.stateType);
+		Assert.Equal(1, buried.aboveGroundCounter);
+		host.Run("tap EndTurn");
+		for (int i = 0; i < 3; i++) Assert.True(host.TapStar(8));
+		Assert.True(host.Until(() => battle.stateType == BattleState.SelectingAction, 8));
+		host.Run("wait 1");
+		Assert.True(buried.properties.isUnderground);
+		Assert.Equal("idle_underground", buried.animator.currentClip.name);
+		Assert.Equal(9, EnemyBattle.hits.Count(h => h.blocked));
+	}
 }
 
 /// <summary>Enters the battle rooms south of Level 2's ambush and watches the enemies' moves.</summary>
