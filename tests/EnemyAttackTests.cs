@@ -190,7 +190,7 @@ static class EnemyBattle
 		Room room = map.rooms.First(r => r.name == roomName);
 		foreach (Room r in map.rooms.Where(r => r != room))
 			foreach (EncounterEvent e in r.onEnterRoomEvents.OfType<EncounterEvent>()) PlayerGameState.instance.CompleteRoomEvent(e.guid, false);
-		while (GameController.instance.curRoom != room) host.Go("south", 6);
+		for (int i = 0; i < 6 && GameController.instance.curRoom != room; i++) host.Go("south", 6);
 		return host;
 	}
 
