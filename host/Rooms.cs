@@ -45,7 +45,7 @@ public class Rooms
 	/// <summary>
 	/// Level 2: a start room, and east of it the end room whose warp pad leads back to the map; the battles
 	/// (BattleRooms): an encounter north of the start, an ambush west of the start (when the party comes back) and a
-	/// shielded enemy north of the ambush.
+	/// shielded enemy north of the ambush; the enemies' rooms (EnemyRooms) south of the start, one below the other.
 	/// </summary>
 	public static void Level2(Rooms r)
 	{
@@ -55,6 +55,11 @@ public class Rooms
 		Room ambush = r.AmbushRoom(-1, 0);
 		r.Link(start, ambush, Direction.West);
 		r.Link(ambush, r.ShieldRoom(-1, 1), Direction.North);
+		Room sea = r.SeaRoom(0, -1);
+		r.Link(start, sea, Direction.South);
+		Room garden = r.GardenRoom(0, -2);
+		r.Link(sea, garden, Direction.South);
+		r.Link(garden, r.CaveRoom(0, -3), Direction.South);
 	}
 
 	#endregion

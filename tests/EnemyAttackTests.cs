@@ -1,0 +1,246 @@
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Job: each enemy acts on its turn with its own attacks and states, and the hero it attacks can block with a timed tap.</summary>
+public class EnemyAttackTests
+{
+	[Fact]
+	public void TheSeaFishBiteZapPuffUpThrowStarsAndShieldEachOtherWithBubbles()
+	{
+		GameHost host = EnemyBattle.Enter("SeaRoom");
+		BattleController battle = BattleController.instance;
+		BattleCharacter angler = battle.enemies[0], jelly = battle.enemies[1], star = battle.enemies[3];
+		BluePufferFishBC puffer = (BluePufferFishBC)battle.enemies[2];
+		Assert.Equal("Blue Angler Fish", angler.characterName);
+		angler.abilities.RemoveAll(a => a.name != "Defend Bubble");
+		EnemyBattle.Watch(battle);
+
+		// The angler fish blows a bubble round a fish; the jelly fish's zap is blocked and does not paralyse; the
+		// puffer fish puffs up (its spike is its next move); the star fish's three stars all land.
+		host.Run("tap EndTurn");
+		Assert.True(host.Window<BlueJellyFishAttack>());
+		host.Run("touch 512 384");
+		Assert.True(host.Window<BlueStarFishAttack>());
+		host.Run("wait 5");
+		Assert.Equal(BattleState.SelectingAction, battle.stateType);
+		BattleCharacter bubbled = battle.enemies.Single(e => e.GetComponent<BlueAnglerFishBubble>() != null);
+		Assert.NotEqual(angler, bubbled);
+		Assert.True(EnemyBattle.By("Jelly Zap").Single().blocked);
+		Assert.DoesNotContain("gets Paralyze", TestHost.Log());
+		Assert.Equal(BluePufferFishState.PuffedUp, puffer.state);
+		Assert.Equal("Spike", puffer.abilities.Single().name);
+		Assert.Equal(3, EnemyBattle.By("Star Throw").Count(h => !h.blocked && h.amount > 0));
+
+		// A hit on the bubbled fish does nothing but pop the bubble.
+		host.Run("tap GarnetTap");
+		host.TapAction("Short Punch");
+		host.Run("tap " + bubbled.name.Replace("(Clone)", "") + "Tap");
+		host.TapStar();
+		host.TapStar();
+		host.Run("wait 4");
+		Assert.Contains(bubbled.characterName + " takes 0 damage", TestHost.Log());
+		Assert.Null(bubbled.GetComponent<BlueAnglerFishBubble>());
+		Assert.True(bubbled.stats.hitPoints < bubbled.stats.calculatedHitPoints);
+
+		// The angler fish bites, blocked; the jelly fish's zap lands and paralyses its target; the puffer fish spikes
+		// and deflates. The misses counted (the spike and two stars: the zap ends before its miss counts) make the
+		// third star stop the battle with a reminder until the player taps, and that tap blocks it.
+		angler.abilities.Add(Battle.abilities["Bite"]);
+		angler.abilities.RemoveAll(a => a.name != "Bite");
+		EnemyBattle.hits.Clear();
+		host.Run("tap EndTurn");
+		Assert.True(host.Window<BlueAnglerFishAttack>());
+		host.Run("touch 512 384");
+		Assert.True(host.Until(() => Time.timeScale == 0, 16));
+		Assert.Equal(4, EnemyBattle.hits.Count(h => !h.blocked));
+		host.Run("wait 1");
+		Assert.Equal(0, Time.timeScale);
+		host.Run("touch 512 384", "wait 6");
+		Assert.Equal(1, Time.timeScale);
+		Assert.Equal(BattleState.SelectingAction, battle.stateType);
+		Assert.True(EnemyBattle.By("Bite").Single().blocked);
+		BattleCharacter paralysed = battle.players.Single(p => p.GetComponent<Paralyze>() != null);
+		Assert.Equal(EnemyBattle.By("Jelly Zap").Single().to, paralysed);
+		Assert.False(battle.CanAct(paralysed));
+		Assert.Equal(BluePufferFishState.Default, puffer.state);
+		Assert.Equal("Puff Up", puffer.abilities.Single().name);
+		Assert.False(EnemyBattle.By("Spike").Single().blocked);
+		// A paralysed hero cannot block.
+		EnemyBattle.Hit lastStar = EnemyBattle.By("Star Throw").Last();
+		Assert.Equal(lastStar.to != paralysed, lastStar.blocked);
+	}
+
+	[Fact]
+	public void TheGreenBeetleChargesAndKnocksOutOrStompsTheButterflyIsShakenOffAndTheFlowerHeals()
+	{
+		GameHost host = EnemyBattle.Enter("GardenRoom");
+		BattleController battle = BattleController.instance;
+		GreenBeetle beetle = (GreenBeetle)battle.enemies[0];
+		BattleCharacter butterfly = battle.enemies[1], flower = battle.enemies[2];
+		beetle.abilities.RemoveAll(a => a.name != "Charge");
+		EnemyBattle.Watch(battle);
+
+		// Amethyst whips all three. Then the beetle charges up (its dash is its next move), the player shakes the
+		// butterfly off by tapping fast before all its hits land, and the flower heals one of the others.
+		host.Run("tap AmethystTap");
+		host.TapAction("Whip It Good");
+		host.Run("tap GreenFlowerTap");
+		host.TapStar();
+		host.TapStar();
+		host.Run("wait 4");
+		Assert.All(battle.enemies, e => Assert.True(e.stats.hitPoints < e.stats.calculatedHitPoints));
+		int hurt = beetle.stats.hitPoints + butterfly.stats.hitPoints;
+		host.Run("tap EndTurn");
+		Assert.True(host.Until(() => ActionEffect.activeActions.Any(a => a is GreenButterflyBasicAttack), 8));
+		while (ActionEffect.activeActions.Any(a => a is GreenButterflyBasicAttack)) host.Run("touch 512 384");
+		host.Run("wait 5");
+		Assert.Equal(BattleState.SelectingAction, battle.stateType);
+		Assert.Equal(GreenBeetleState.Charging, beetle.state);
+		Assert.Equal("Charge Attack", beetle.abilities.Single().name);
+		Assert.InRange(EnemyBattle.By("Flutter").Count, 0, 1);
+		Assert.Equal(hurt + 5, beetle.stats.hitPoints + butterfly.stats.hitPoints);
+
+		// The beetle dashes into a hero, who is knocked out (cannot act) for two rounds; left alone, the butterfly
+		// lands all four hits.
+		EnemyBattle.hits.Clear();
+		host.Run("tap EndTurn", "wait 16");
+		Assert.Equal(BattleState.SelectingAction, battle.stateType);
+		BattleCharacter knockedOut = battle.players.Single(p => p.GetComponent<BeetleKnockout>() != null);
+		Assert.False(battle.CanAct(knockedOut));
+		Assert.Equal(GreenBeetleState.Idle, beetle.state);
+		Assert.Equal("Charge", beetle.abilities.Single().name);
+		Assert.Equal(4, EnemyBattle.By("Flutter").Count);
+
+		// The beetle runs up and stomps, blocked with a tap; the knockout wears off at the round's end.
+		beetle.abilities.Clear();
+		beetle.abilities.Add(Battle.abilities["Stomp"]);
+		host.Run("tap EndTurn");
+		Assert.True(host.Window<GreenBeetleStompAttack>());
+		host.Run("touch 512 384", "wait 14");
+		Assert.Equal(BattleState.SelectingAction, battle.stateType);
+		Assert.True(EnemyBattle.By("Stomp").Single().blocked);
+		Assert.True(battle.CanAct(knockedOut));
+	}
+
+	[Fact]
+	public void TheThiefAndTheScorpionsStingTheTutorialsShowsHowToBlockAndTheBuriedOneIsKnockedUpForTwoRounds()
+	{
+		GameHost host = EnemyBattle.Enter("CaveRoom");
+		BattleController battle = BattleController.instance;
+		ThiefBC thief = (ThiefBC)battle.enemies[0];
+		BuriedBC buried = (BuriedBC)battle.enemies[1];
+		EnemyBattle.Watch(battle);
+		Assert.True(buried.properties.isUnderground);
+		Assert.Equal("idle_underground", buried.animator.currentClip.name);
+
+		// The thief and the buried scorpion sting, both blocked. The tutorial's scorpion stops the battle as its star
+		// grows, with the hand showing how to block, until the player taps; the tap blocks.
+		host.Run("tap EndTurn");
+		Assert.True(host.TapStar());
+		Assert.True(host.TapStar());
+		Assert.True(host.Until(() => Time.timeScale == 0, 8));
+		Assert.Contains(Object.FindObjectsOfType<TutorialHand>(), h => h.gameObject.activeInHierarchy);
+		host.Run("touch 512 384", "wait 5");
+		Assert.Equal(1, Time.timeScale);
+		Assert.Equal(BattleState.SelectingAction, battle.stateType);
+		Assert.Equal(battle.enemies, EnemyBattle.hits.Select(h => h.from));
+		Assert.All(EnemyBattle.hits, h => Assert.True(h.blocked));
+
+		// Garnet's shield breaker, stopped in the meter's sweet spot, knocks the buried scorpion up out of the ground.
+		BattleCharacter garnet = battle.players[1];
+		garnet.AddAbility(Battle.abilities["Shield Breaker"]);
+		host.Run("tap GarnetTap");
+		host.TapAction("Shield Breaker");
+		host.Run("tap BuriedScorpionTap");
+		Assert.True(host.Until(() => Object.FindObjectsOfType<ShieldBreakerMeter>().Any(m => m.animator.currentClip.name == "idle" && m.animator.currentAnim.currentFrame == 13), 4));
+		host.Run("touch 512 384", "wait 5");
+		Assert.False(buried.properties.isUnderground);
+		Assert.Equal(2, buried.aboveGroundCounter);
+		Assert.Equal("idle_battle", buried.animator.currentClip.name);
+		Assert.True(buried.stats.hitPoints < buried.stats.calculatedHitPoints);
+
+		// It stays up for the rest of this round and the next, then burrows back down.
+		host.Run("tap EndTurn");
+		for (int i = 0; i < 3; i++) Assert.True(host.TapStar(8));
+		host.Run("wait 3");
+		Assert.Equal(BattleState.SelectingAction, battle.stateType);
+		Assert.Equal(1, buried.aboveGroundCounter);
+		host.Run("tap EndTurn");
+		for (int i = 0; i < 3; i++) Assert.True(host.TapStar(8));
+		Assert.True(host.Until(() => battle.stateType == BattleState.SelectingAction, 8));
+		host.Run("wait 1");
+		Assert.True(buried.properties.isUnderground);
+		Assert.Equal("idle_underground", buried.animator.currentClip.name);
+		Assert.Equal(9, EnemyBattle.hits.Count(h => h.blocked));
+	}
+}
+
+/// <summary>Enters the battle rooms south of Level 2's start and watches the enemies' moves.</summary>
+static class EnemyBattle
+{
+	/// <summary>
+	/// Starts Level 2 and goes south to the named room's battle, through rooms whose battles count as won before.
+	/// </summary>
+	public static GameHost Enter(string roomName)
+	{
+		GameHost host = BattleStart.Start();
+		RoomMap map = GameController.instance.roomMap;
+		Room room = map.rooms.First(r => r.name == roomName);
+		foreach (Room r in map.rooms.Where(r => r != room))
+			foreach (EncounterEvent e in r.onEnterRoomEvents.OfType<EncounterEvent>()) PlayerGameState.instance.CompleteRoomEvent(e.guid, false);
+		for (int i = 0; i < 6 && GameController.instance.curRoom != room; i++) host.Go("south", 6);
+		return host;
+	}
+
+	static readonly FieldInfo _checkForBonusTap = typeof(ActionEffect).GetField("checkForBonusTap", BindingFlags.Instance | BindingFlags.NonPublic);
+
+	/// <summary>Runs frames until the block window of an action of the type opens (at most the given seconds).</summary>
+	public static bool Window<T>(this GameHost host, float seconds = 8) where T : ActionEffect
+	{
+		for (int i = 0; i < seconds * 30; i++)
+		{
+			if (ActionEffect.activeActions.Any(a => a is T && (bool)_checkForBonusTap.GetValue(a))) return true;
+			Engine.Step();
+		}
+		return false;
+	}
+
+	/// <summary>Runs frames until the condition holds (at most the given seconds of frames).</summary>
+	public static bool Until(this GameHost host, System.Func<bool> condition, float seconds)
+	{
+		for (int i = 0; i < seconds * 30; i++)
+		{
+			if (condition()) return true;
+			Engine.Step();
+		}
+		return false;
+	}
+
+	/// <summary>A hit taken in the battle: who dealt it with what, to whom, how much, and whether it was blocked.</summary>
+	public class Hit
+	{
+		public BattleCharacter from, to;
+		public string action;
+		public int amount;
+		public bool blocked;
+	}
+
+	/// <summary>The hits taken by the battle's fighters since they were watched (see Watch).</summary>
+	public static readonly System.Collections.Generic.List<Hit> hits = new System.Collections.Generic.List<Hit>();
+
+	/// <summary>Records every hit that the battle's heroes and enemies take from now on in hits.</summary>
+	public static void Watch(BattleController battle)
+	{
+		hits.Clear();
+		foreach (BattleCharacter bc in battle.players.Concat(battle.enemies))
+		{
+			BattleCharacter to = bc;
+			to.DamageDealtFrom += (amount, blocked, from, action) => hits.Add(new Hit { from = from[0], to = to, action = action == null ? null : action.actionName, amount = amount, blocked = blocked });
+		}
+	}
+
+	/// <summary>The hits dealt with the named action.</summary>
+	public static System.Collections.Generic.List<Hit> By(string action) { return hits.Where(h => h.action == action).ToList(); }
+}
