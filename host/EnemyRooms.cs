@@ -1,4 +1,4 @@
-// The rooms south of Level 2's ambush, each an encounter of one family of enemies, built in code with blank art as an
+// The rooms south of Level 2's start, each an encounter of one family of enemies, built in code with blank art as an
 // extension of the room builder (Rooms) placed by Rooms.Level2: the blue sea fish, the green beetle, butterfly and
 // flower, and the cave's thief, buried scorpion and
 // the scorpion of the battle tutorial.
