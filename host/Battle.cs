@@ -45,6 +45,7 @@ public static class Battle
 	public static List<GameObject> Arm(List<GameObject> heroes)
 	{
 		foreach (GameObject hero in heroes) Arm(hero);
+		HeroAbilities.Arm(heroes);
 		return heroes;
 	}
 
@@ -152,7 +153,7 @@ public static class Battle
 	{
 		StevenHeal heal = Effect<StevenHeal>("StevenHeal");
 		heal.healAmount = 6;
-		heal.healFrame = 20;
+		heal.healFrame = 12;
 		return heal.gameObject;
 	}
 

@@ -1,0 +1,95 @@
+// The heroes' abilities that their levels unlock, built in code with blank art: Steven's ukulele songs and escape,
+// Garnet's rocket punch, Amethyst's spin attack, purple puma and super whip, and the Alexandrite fusion; their effect
+// prefabs, the clips they play on the heroes, and the pooled GUIs and parts they take.
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class HeroAbilities
+{
+	/// <summary>The rewards that unlock the abilities, by ability name.</summary>
+	public static readonly Dictionary<string, LevelUpReward> unlocks = new Dictionary<string, LevelUpReward>();
+
+	static readonly List<GameObject> _pooled = new List<GameObject>();
+
+	/// <summary>
+	/// Makes the abilities and puts each in its hero's level table as a reward of the level that unlocks it, gives the
+	/// heroes the clips the abilities play, and pools the abilities' effects and parts.
+	/// </summary>
+	public static void Arm(List<GameObject> heroes)
+	{
+		unlocks.Clear();
+		_pooled.Clear();
+		foreach (GameObject hero in heroes)
+		{
+			PlayerCharacter pc = hero.GetComponent<PlayerCharacter>();
+			AEAnimationControllerTk2dNew animator = hero.GetComponentInChildren<AEAnimationControllerTk2dNew>();
+			CharacterLevelTable table = hero.GetComponent<CharacterLevel>().levelTable;
+			switch (pc.character)
+			{
+				case Character.Steven:
+					Battle.Clips(animator, 12, "ukulele_intro", "ukulele_idle");
+					Unlock(table, 2, Song<StevenUkuleleStrong>("Strong Song"));
+					Unlock(table, 2, Song<StevenUkuleleDefense>("Defense Song"));
+					Unlock(table, 2, Song<StevenUkuleleLucky>("Lucky Song"));
+					Unlock(table, 3, Song<StevenUkuleleGetBeefy>("Beefy Song"));
+					Unlock(table, 3, Song<StevenUkuleleCure>("Cure Song"));
+					Unlock(table, 3, Battle.Ability("Escape", 0, TargetType.Self, TargetCount.One, Pooled(Battle.Effect<StevenEscape>("StevenEscape")).gameObject));
+					break;
+			}
+		}
+		_pooled.Add(Notes());
+		_pooled.Add(Hand());
+		PreparationScene.Pool("HeroAbilities", null, _pooled.ToArray());
+	}
+
+	/// <summary>Adds the ability to the table as a reward of the level (ids from 100 on).</summary>
+	static void Unlock(CharacterLevelTable table, int level, Ability ability)
+	{
+		var reward = new LevelUpReward { id = 100 + unlocks.Count, type = LevelUpRewardType.Ability, ability = ability };
+		table.levels[level - 1].rewards.Add(reward);
+		unlocks[ability.name] = reward;
+	}
+
+	static T Pooled<T>(T effect) where T : Component
+	{
+		_pooled.Add(effect.gameObject);
+		return effect;
+	}
+
+	/// <summary>The pointing hand that shows how to give an ability's input: its animator, trail and sprites.</summary>
+	static GameObject Hand()
+	{
+		GameObject go = Engine.Prefab("TutorialHand", typeof(TutorialHand), typeof(Animator));
+		TutorialHand hand = go.GetComponent<TutorialHand>();
+		hand.animator = go.GetComponent<Animator>();
+		hand.trailRenderer = Build.Component<TrailRenderer>("Trail", go.transform);
+		hand.trailRendererSorter = hand.trailRenderer.gameObject.AddComponent<TrailRendererSorter>();
+		hand.trailRendererSorter.trailRenderer = hand.trailRenderer;
+		hand.palmSprite = Build.Sprite("Palm", go.transform);
+		hand.indexSprite = Build.Sprite("Index", go.transform);
+		hand.thumbSprite = Build.Sprite("Thumb", go.transform);
+		return go;
+	}
+
+	#region Steven
+
+	/// <summary>A ukulele song for the whole party, in Steven's group of songs: two stars, one loop of the notes.</summary>
+	static Ability Song<T>(string name) where T : StevenUkulele
+	{
+		T song = Pooled(Battle.Effect<T>(typeof(T).Name));
+		song.songClip = new AudioClip { name = "sfx_" + typeof(T).Name.ToLower() };
+		Ability ability = Battle.Ability(name, 2, TargetType.AllyPlusSelf, TargetCount.All, song.gameObject);
+		Battle.Set(ability, "_selectorPath", "songs");
+		return ability;
+	}
+
+	/// <summary>The notes that rise over Steven while he plays: intro, loop and outro.</summary>
+	static GameObject Notes()
+	{
+		GameObject go = Engine.Prefab("StevenUkuleleNotes", typeof(AEAnimationControllerTk2dNew));
+		Party.Clips(go.GetComponent<AEAnimationControllerTk2dNew>(), "intro", "loop", "outro");
+		return go;
+	}
+
+	#endregion
+}

@@ -1,0 +1,86 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Job: each hero's abilities, unlocked by the hero's level, chosen on the action selector in a battle, each taking
+/// the input its GUI asks for and doing its damage, healing or status to its targets.
+/// </summary>
+public class HeroAbilityTests
+{
+	[Fact]
+	public void StevensSongsBuffTheWholePartyHisHealMendsAHeroAndHisEscapeEndsTheBattle()
+	{
+		GameHost host = BattleStart.Start();
+		GameController game = GameController.instance;
+		PlayerCharacter steven = game.party[0];
+		Unlock(steven, 2, "Strong Song", "Defense Song", "Lucky Song");
+		host.Go("north");
+		BattleController battle = BattleController.instance;
+
+		// Level 2 unlocks three songs, grouped on one button; the level 3 songs and the escape are not offered yet.
+		host.Run("tap StevenTap");
+		Assert.DoesNotContain(Object.FindObjectsOfType<ActionButton>(), b => b.gameObject.activeInHierarchy && b.action != null && b.action.actionName == "Escape");
+		host.TapGroup("songs");
+		Assert.Equal(new[] { "Defense Song", "Lucky Song", "Strong Song" }, Shown());
+		host.TapAction("Defense Song");
+		host.Run("wait 6");
+		Assert.All(game.party, p => Assert.Contains(p.battleChar.statusEffects, e => e is DefenseUp));
+		Assert.Equal(1, battle.starCount);
+		Assert.Equal(BattleState.SelectingAction, battle.stateType);
+
+		// Stings hurt even when blocked; the heal mends the hero hurt most by six.
+		EndTurn(host);
+		PlayerCharacter hurt = game.party.OrderBy(p => p.battleChar.stats.hitPoints - p.battleChar.stats.calculatedHitPoints).First();
+		int hitPoints = hurt.battleChar.stats.hitPoints;
+		Assert.True(hitPoints < hurt.battleChar.stats.calculatedHitPoints);
+		host.Run("tap StevenTap");
+		host.TapAction("Heal");
+		host.Run("tap " + hurt.character + "Tap", "wait 3");
+		Assert.Equal(System.Math.Min(hitPoints + 6, hurt.battleChar.stats.calculatedHitPoints), hurt.battleChar.stats.hitPoints);
+
+		// Level 3 unlocks the escape: the party runs and, as the chance holds, the battle ends without a fight.
+		Unlock(steven, 3, "Strong Song", "Defense Song", "Lucky Song", "Escape");
+		EndTurn(host);
+		host.Run("tap StevenTap");
+		host.TapAction("Escape");
+		host.Run("wait 4");
+		Assert.Equal(BattleResult.Escape, battle.battleResult);
+	}
+
+	/// <summary>Ends the party's turn and runs the enemies' turn, blocking each attack, until the party may act again.</summary>
+	static void EndTurn(GameHost host)
+	{
+		host.Run("tap EndTurn", "wait 0.5");
+		for (int i = 0; i < 40 && BattleController.instance.stateType != BattleState.SelectingAction; i++) host.TapStar(0.5f);
+	}
+
+	/// <summary>The names of the actions on the open action selector's buttons, in order.</summary>
+	static string[] Shown()
+	{
+		return Object.FindObjectsOfType<ActionButton>().Where(b => b.gameObject.activeInHierarchy && b.action != null).Select(b => b.action.actionName).OrderBy(n => n).ToArray();
+	}
+
+	/// <summary>
+	/// Gives the hero the level and the rewards that unlock the named abilities, as the game restores a hero's saved
+	/// level when a level starts.
+	/// </summary>
+	static void Unlock(PlayerCharacter hero, int level, params string[] abilities)
+	{
+		var data = new CharacterLevelData { level = level, lastRewardLevel = level, xp = (level - 1) * 100 };
+		data.rewards.AddRange(abilities.Select(a => HeroAbilities.unlocks[a].id));
+		hero.level.SetData(data);
+	}
+}
+
+/// <summary>The action selector's group buttons.</summary>
+public static class ActionGroups
+{
+	/// <summary>Taps the group button of the open action selector that opens the named group.</summary>
+	public static void TapGroup(this GameHost host, string group)
+	{
+		ActionButton button = Object.FindObjectsOfType<ActionButton>().First(b => b.gameObject.activeInHierarchy && b.actions.Count > 0 && b.actions[0].selectorPath == group);
+		button.uiItem.SimulateClick();
+		host.Run("wait 0.5");
+	}
+}
