@@ -35,6 +35,10 @@ public static class HeroAbilities
 					Unlock(table, 3, Song<StevenUkuleleCure>("Cure Song"));
 					Unlock(table, 3, Battle.Ability("Escape", 0, TargetType.Self, TargetCount.One, Pooled(Battle.Effect<StevenEscape>("StevenEscape")).gameObject));
 					break;
+				case Character.Garnet:
+					Battle.Clips(animator, 12, "rocketPunch_intro", "rocketPunch_idle", "rocketPunch_outro");
+					Battle.Set(Battle.abilities["Rocket Punch"], "_effect", RocketPunch());
+					break;
 			}
 		}
 		_pooled.Add(Notes());
@@ -88,6 +92,41 @@ public static class HeroAbilities
 	{
 		GameObject go = Engine.Prefab("StevenUkuleleNotes", typeof(AEAnimationControllerTk2dNew));
 		Party.Clips(go.GetComponent<AEAnimationControllerTk2dNew>(), "intro", "loop", "outro");
+		return go;
+	}
+
+	#endregion
+
+	#region Garnet
+
+	/// <summary>
+	/// The rocket punch: two crosshairs, each stopped by a tap, and the two fists that fly to them, explode and splash;
+	/// with its explosion and splash.
+	/// </summary>
+	static GarnetRocketPunch RocketPunch()
+	{
+		GarnetRocketPunch punch = Pooled(Battle.Effect<GarnetRocketPunch>("GarnetRocketPunch"));
+		GameObject target = Engine.Prefab("GarnetRocketPunchTarget", typeof(GarnetRocketPunchTarget));
+		target.GetComponent<GarnetRocketPunchTarget>().targetSprite = Build.Sprite("Crosshair", target.transform);
+		_pooled.Add(target);
+		_pooled.Add(Fist("Garnet_RocketFist_Front"));
+		_pooled.Add(Fist("Garnet_RocketFist_Back"));
+		_pooled.Add(Engine.Prefab("Garnet_RocketPunch_Explosion", typeof(tk2dSprite), typeof(tk2dSpriteAnimator)));
+		GameObject splash = Engine.Prefab("Amethyst_SonicBall_SplashFX", typeof(SelfDestruct));
+		splash.GetComponent<SelfDestruct>().time = 0.5f;
+		_pooled.Add(splash);
+		return punch;
+	}
+
+	/// <summary>A rocket fist: its animation, fist, fire and smoke.</summary>
+	static GameObject Fist(string name)
+	{
+		GameObject go = Engine.Prefab(name, typeof(GarnetRocketFist));
+		GarnetRocketFist fist = go.GetComponent<GarnetRocketFist>();
+		fist.animator = Build.Component<Animation>("Fist", go.transform);
+		fist.fistSprite = Build.Sprite("FistSprite", fist.animator.transform);
+		fist.fireSprite = Build.Sprite("Fire", fist.animator.transform).gameObject.AddComponent<tk2dSpriteAnimator>();
+		fist.smokeParticles = Build.Component<ParticleSystem>("Smoke", fist.animator.transform).gameObject.AddComponent<ParticleSorter>();
 		return go;
 	}
 

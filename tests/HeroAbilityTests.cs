@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -46,6 +47,60 @@ public class HeroAbilityTests
 		host.TapAction("Escape");
 		host.Run("wait 4");
 		Assert.Equal(BattleResult.Escape, battle.battleResult);
+	}
+
+	[Fact]
+	public void GarnetsRocketPunchHitsHardWhereItsCrosshairsStopAndHerShortPunchChainsOnlyOnTimedTaps()
+	{
+		GameHost host = BattleStart.Start();
+		host.Go("north");
+		BattleController battle = BattleController.instance;
+		EndTurn(host);
+		EndTurn(host);
+		Assert.Equal(9, battle.starCount);
+
+		// Two taps stop two sweeping crosshairs: the fist sent to the enemy under the first hits it for one and a half
+		// times her attack, the fist sent to empty ground only splashes; the other scorpion, near the first, takes
+		// the first fist's splash of a half.
+		host.Run("tap GarnetTap");
+		host.TapAction("Rocket Punch");
+		host.Run("tap IndigoScorpionTap");
+		BattleCharacter locked = StopCrosshair(host, 1, true);
+		Assert.NotNull(locked);
+		Assert.Null(StopCrosshair(host, 2, false));
+		host.Run("wait 5");
+		BattleCharacter other = battle.enemies.First(e => e != locked);
+		Assert.Equal(8 - 6, locked.stats.hitPoints);
+		Assert.Equal(8 - 2, other.stats.hitPoints);
+		Assert.Equal(0, battle.starCount);
+
+		// Without a tap on the star after the first punch, the short punch ends with that one punch.
+		EndTurn(host);
+		host.Run("tap GarnetTap");
+		host.TapAction("Short Punch");
+		other.uiItem.SimulateClick();
+		host.Run("wait 6");
+		Assert.Equal(8 - 2 - 4, other.stats.hitPoints);
+	}
+
+	/// <summary>
+	/// Runs frames until the rocket punch's crosshair of that number (1 or 2) sweeps over an enemy (or over none), taps,
+	/// and returns the enemy it stopped on.
+	/// </summary>
+	static BattleCharacter StopCrosshair(GameHost host, int number, bool onEnemy)
+	{
+		FieldInfo field = typeof(GarnetRocketPunch).GetField("punchTarget" + number, BindingFlags.Instance | BindingFlags.NonPublic);
+		// The first is placed as the hand shows; the second where the first stopped, a quarter second after it.
+		for (int i = 0; i < 90 && number == 1 && !Object.FindObjectsOfType<TutorialHand>().Any(h => h.gameObject.activeInHierarchy); i++) Engine.Step();
+		if (number == 2) host.Run("wait 0.3");
+		GarnetRocketPunchTarget crosshair = null;
+		for (int i = 0; i < 300 && (crosshair == null || (crosshair.curTarget != null) != onEnemy); i++)
+		{
+			Engine.Step();
+			crosshair = (GarnetRocketPunchTarget)field.GetValue(ActionEffect.activeActions.OfType<GarnetRocketPunch>().First());
+		}
+		host.Run("touch 512 384");
+		return crosshair.curTarget;
 	}
 
 	/// <summary>Ends the party's turn and runs the enemies' turn, blocking each attack, until the party may act again.</summary>
