@@ -39,8 +39,16 @@ public static class HeroAbilities
 					Battle.Clips(animator, 12, "rocketPunch_intro", "rocketPunch_idle", "rocketPunch_outro");
 					Battle.Set(Battle.abilities["Rocket Punch"], "_effect", RocketPunch());
 					break;
+				case Character.Amethyst:
+					Battle.Clips(animator, 12, "sonicBall_transform", "sonicBall_idle", "sonicBall_attack", "sonicBall_tapped", "attack2_idle");
+					Battle.Clips(animator, 24, "purplePuma_transform", "purplePuma_idle", "purplePuma_attack1", "purplePuma_attack2", "purplePuma_attack3", "attack1_p1");
+					Unlock(table, 2, Battle.Ability("Spin Attack", 2, TargetType.Enemy, TargetCount.One, SpinAttack()));
+					Unlock(table, 2, Battle.Ability("Super Whip", 3, TargetType.Enemy, TargetCount.All, SuperWhip()));
+					Unlock(table, 3, Battle.Ability("Purple Puma", 3, TargetType.Enemy, TargetCount.One, PurplePuma()));
+					break;
 			}
 		}
+		foreach (GameObject enemy in Enemies.prefabs.Values) HitTarget(enemy);
 		_pooled.Add(Notes());
 		_pooled.Add(Hand());
 		PreparationScene.Pool("HeroAbilities", null, _pooled.ToArray());
@@ -73,6 +81,18 @@ public static class HeroAbilities
 		hand.indexSprite = Build.Sprite("Index", go.transform);
 		hand.thumbSprite = Build.Sprite("Thumb", go.transform);
 		return go;
+	}
+
+	/// <summary>
+	/// Tags an enemy as one and gives it the collider, on the HitTargets layer, that swipes and thrown things hit.
+	/// </summary>
+	static void HitTarget(GameObject enemy)
+	{
+		enemy.tag = "Enemy";
+		BoxCollider2D box = Build.Component<BoxCollider2D>("HitTarget", enemy.transform, new Vector3(0, 20, 0));
+		box.size = new Vector2(30, 40);
+		box.gameObject.AddComponent<HitTarget>();
+		box.gameObject.layer = LayerMask.NameToLayer("HitTargets");
 	}
 
 	#region Steven
@@ -128,6 +148,55 @@ public static class HeroAbilities
 		fist.fireSprite = Build.Sprite("Fire", fist.animator.transform).gameObject.AddComponent<tk2dSpriteAnimator>();
 		fist.smokeParticles = Build.Component<ParticleSystem>("Smoke", fist.animator.transform).gameObject.AddComponent<ParticleSorter>();
 		return go;
+	}
+
+	#endregion
+
+	#region Amethyst
+
+	/// <summary>The spin attack: its tap meter (taps in three seconds) and the butterfly that shows each tap.</summary>
+	static GameObject SpinAttack()
+	{
+		AmethystSpinAttack spin = Pooled(Battle.Effect<AmethystSpinAttack>("AmethystSpinAttack"));
+		GameObject go = Engine.Prefab("AmethystSpinAttackGUI", typeof(AmethystSpinAttackGUI), typeof(Animator));
+		AmethystSpinAttackGUI gui = go.GetComponent<AmethystSpinAttackGUI>();
+		gui.meterFill = Build.Sprite("MeterFill", go.transform).transform;
+		gui.label = Build.Text("SpinLabel", go.transform);
+		_pooled.Add(go);
+		_pooled.Add(Engine.Prefab("Butterfly_TapTap", typeof(Animator)));
+		return spin.gameObject;
+	}
+
+	/// <summary>The purple puma: its three bells, each rung by a tap as its ring closes, and one to three leaps.</summary>
+	static GameObject PurplePuma()
+	{
+		AmethystPurplePuma puma = Pooled(Battle.Effect<AmethystPurplePuma>("AmethystPurplePuma"));
+		puma.startRoarFrame = 4;
+		puma.startJumpFrame = 8;
+		puma.endJumpFrame = 12;
+		puma.attack1HitFrames = new List<int> { 14 };
+		puma.attack2HitFrames = new List<int> { 14, 18 };
+		puma.attack3HitFrames = new List<int> { 14, 18, 22 };
+		puma.transformSounds = new List<AudioClip>();
+		GameObject go = Engine.Prefab("AmethystPurplePumaGUI", typeof(AmethystPurplePumaGUI), typeof(Animator));
+		AmethystPurplePumaGUI gui = go.GetComponent<AmethystPurplePumaGUI>();
+		for (int i = 0; i < 3; i++)
+		{
+			gui.bells.Add(Build.Sprite("Bell" + (i + 1), go.transform, "", new Vector3(-60 + i * 60, 0, 0)));
+			gui.rings.Add(Build.Sprite("Ring" + (i + 1), gui.bells[i].transform).transform);
+		}
+		_pooled.Add(go);
+		return puma.gameObject;
+	}
+
+	/// <summary>The super whip: swipes across the enemies for three seconds from the first; its timer bars and slashes.</summary>
+	static GameObject SuperWhip()
+	{
+		AmethystSuperWhip whip = Pooled(Battle.Effect<AmethystSuperWhip>("AmethystSuperWhip"));
+		whip.whipSounds = new List<AudioClip> { new AudioClip { name = "sfx_amethyst_whip" } };
+		whip.voSounds = new List<AudioClip>();
+		_pooled.Add(Engine.Prefab("GUISprite", typeof(tk2dSprite)));
+		return whip.gameObject;
 	}
 
 	#endregion

@@ -83,6 +83,77 @@ public class HeroAbilityTests
 		Assert.Equal(8 - 2 - 4, other.stats.hitPoints);
 	}
 
+	[Fact]
+	public void AmethystsWhipSpinAndPumaHitHarderForMoreSwipesTapsAndBells()
+	{
+		GameHost host = BattleStart.Start();
+		GameController game = GameController.instance;
+		Unlock(game.party[2], 3, "Spin Attack", "Super Whip", "Purple Puma");
+		host.Go("north");
+		BattleController battle = BattleController.instance;
+
+		// Each swipe across both scorpions whips each of them for three quarters of her attack.
+		host.Run("tap AmethystTap");
+		host.TapAction("Super Whip");
+		host.Run("wait 2");
+		Swipe(host);
+		host.Run("wait 0.5");
+		Swipe(host);
+		host.Run("wait 5");
+		Assert.All(battle.enemies, e => Assert.Equal(8 - 2 - 2, e.stats.hitPoints));
+		Assert.Equal(BattleState.SelectingAction, battle.stateType);
+
+		// Twenty taps in the spin's three seconds rate it great: one and three quarters of her attack.
+		EndTurn(host);
+		host.Run("tap AmethystTap");
+		host.TapAction("Spin Attack");
+		host.Run("tap IndigoScorpionTap");
+		for (int i = 0; i < 90 && !Object.FindObjectsOfType<AmethystSpinAttackGUI>().Any(g => g.gameObject.activeInHierarchy); i++) Engine.Step();
+		host.Run("wait 0.3");
+		for (int i = 0; i < 20; i++) host.Run("touch 512 384");
+		host.Run("wait 6");
+		Assert.Contains("Spin attack: 20 taps, Great", TestHost.Log());
+		Assert.Contains("IndigoScorpion takes 5 damage", TestHost.Log());
+		Assert.Single(battle.enemies);
+
+		// Two of the three bells rung in time: the puma leaps at the scorpion left twice, for its last harmony.
+		EndTurn(host);
+		host.Run("tap AmethystTap");
+		host.TapAction("Purple Puma");
+		host.Run("tap IndigoScorpionTap");
+		RingBell(host, true);
+		RingBell(host, true);
+		RingBell(host, false);
+		host.Run("wait 6");
+		Assert.Contains("Purple puma: 2 bells", TestHost.Log());
+		Assert.Contains("IndigoScorpion takes 3 damage, harmony 1/8\nIndigoScorpion takes 3 damage, harmony 0/8", TestHost.Log());
+		Assert.Equal(BattleResult.Victory, battle.battleResult);
+	}
+
+	/// <summary>Taps as the next bell's ring closes on it (or early, well before).</summary>
+	static void RingBell(GameHost host, bool inTime)
+	{
+		AmethystPurplePumaGUI gui = null;
+		for (int i = 0; i < 150; i++)
+		{
+			gui = Object.FindObjectsOfType<AmethystPurplePumaGUI>().FirstOrDefault(g => g.gameObject.activeInHierarchy);
+			Transform ring = gui == null ? null : gui.rings.FirstOrDefault(r => r.gameObject.activeSelf);
+			if (ring != null && ring.localScale.x <= (inTime ? 1.05f : 2.5f)) break;
+			Engine.Step();
+		}
+		host.Run("touch 512 384");
+	}
+
+	/// <summary>Swipes across the enemies' hit targets, from before the first to past the last.</summary>
+	static void Swipe(GameHost host)
+	{
+		Vector3[] hits = Object.FindObjectsOfType<HitTarget>().Select(h => h.transform.position).OrderBy(p => p.x).ToArray();
+		Vector3 along = (hits[hits.Length - 1] - hits[0]).normalized;
+		Camera camera = GameCamera.instance.camera;
+		Vector3 from = camera.WorldToScreenPoint(hits[0] - along * 30), to = camera.WorldToScreenPoint(hits[hits.Length - 1] + along * 30);
+		host.Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "drag {0} {1} {2} {3}", from.x, from.y, to.x, to.y));
+	}
+
 	/// <summary>
 	/// Runs frames until the rocket punch's crosshair of that number (1 or 2) sweeps over an enemy (or over none), taps,
 	/// and returns the enemy it stopped on.
