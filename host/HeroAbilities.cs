@@ -19,11 +19,21 @@ public static class HeroAbilities
 	{
 		unlocks.Clear();
 		_pooled.Clear();
+		Ability fusion = Battle.Ability("Alexandrite Fusion", 3, TargetType.Enemy, TargetCount.All, Fusion());
+		Battle.Set(fusion, "_numUsesPerBattle", 1);
+		var alexandrite = new LevelUpReward { id = 99, name = "alexandrite", type = LevelUpRewardType.Ability, ability = fusion };
+		unlocks[fusion.name] = alexandrite;
 		foreach (GameObject hero in heroes)
 		{
 			PlayerCharacter pc = hero.GetComponent<PlayerCharacter>();
 			AEAnimationControllerTk2dNew animator = hero.GetComponentInChildren<AEAnimationControllerTk2dNew>();
 			CharacterLevelTable table = hero.GetComponent<CharacterLevel>().levelTable;
+			if (pc.character != Character.Steven)
+			{
+				table.miscRewards.Add(alexandrite);
+				BattleCharacter bc = hero.GetComponent<BattleCharacter>();
+				if (bc.statusIcons == null) bc.statusIcons = Build.Object("StatusIcons", hero.transform, new Vector3(0, 50, 0)).transform;
+			}
 			switch (pc.character)
 			{
 				case Character.Steven:
@@ -197,6 +207,51 @@ public static class HeroAbilities
 		whip.voSounds = new List<AudioClip>();
 		_pooled.Add(Engine.Prefab("GUISprite", typeof(tk2dSprite)));
 		return whip.gameObject;
+	}
+
+	#endregion
+
+	#region Alexandrite
+
+	/// <summary>
+	/// The fusion of the three gems: the backgrounds, the gems' dance, the fusing, Steven's face, the giant fusion
+	/// that lands, roars and strikes three times, and the beams the gems leave by.
+	/// </summary>
+	static GameObject Fusion()
+	{
+		AlexandriteFusionAttack attack = Pooled(Battle.Effect<AlexandriteFusionAttack>("AlexandriteFusionAttack"));
+		attack.landFrame = 20;
+		attack.roarFrame = 40;
+		attack.hitFrames = new List<int> { 80, 100, 120 };
+		_pooled.Add(Engine.Prefab("Alexandrite_BG1", typeof(Animator)));
+		_pooled.Add(Engine.Prefab("Alexandrite_BG2", typeof(Animator)));
+		GameObject dance = Engine.Prefab("Alexandrite_GemsDance", typeof(AlexandriteGemsDance));
+		dance.GetComponent<AlexandriteGemsDance>().dance = Composition("Dance", dance.transform, 90);
+		dance.GetComponent<AlexandriteGemsDance>().gems = Composition("Gems", dance.transform, 90);
+		_pooled.Add(dance);
+		GameObject fuse = Engine.Prefab("Alexandrite_Fuse", typeof(AlexandriteFuse));
+		fuse.GetComponent<AlexandriteFuse>().alexandrite = Composition("Alexandrite", fuse.transform, 80);
+		fuse.GetComponent<AlexandriteFuse>().gems = Composition("Gems", fuse.transform, 80);
+		_pooled.Add(fuse);
+		_pooled.Add(Composition("Alexandrite_Steven", null, 60).gameObject);
+		_pooled.Add(Composition("Alexandrite_BigAlexandrite", null, 170).gameObject);
+		foreach (string gem in new[] { "Garnet", "Pearl", "Amethyst" })
+		{
+			GameObject beam = Engine.Prefab(gem + "_Alexandrite_Intro", typeof(SelfDestruct));
+			beam.GetComponent<SelfDestruct>().time = 0.5f;
+			_pooled.Add(beam);
+		}
+		return attack.gameObject;
+	}
+
+	/// <summary>An animation of one clip, "default", of the given frames (a prefab when it has no parent).</summary>
+	static AEAnimationControllerTk2dNew Composition(string name, Transform parent, int frames)
+	{
+		AEAnimationControllerTk2dNew controller = parent == null ? Engine.Prefab(name, typeof(AEAnimationControllerTk2dNew)).GetComponent<AEAnimationControllerTk2dNew>()
+			: Build.Component<AEAnimationControllerTk2dNew>(name, parent);
+		Battle.Clips(controller, frames, "default");
+		controller.defaultClip = controller.clips[0];
+		return controller;
 	}
 
 	#endregion

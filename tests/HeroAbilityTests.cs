@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -128,6 +129,34 @@ public class HeroAbilityTests
 		Assert.Contains("Purple puma: 2 bells", TestHost.Log());
 		Assert.Contains("IndigoScorpion takes 3 damage, harmony 1/8\nIndigoScorpion takes 3 damage, harmony 0/8", TestHost.Log());
 		Assert.Equal(BattleResult.Victory, battle.battleResult);
+	}
+
+	[Fact]
+	public void TheAlexandriteFusionNeedsEveryGemAtFullHarmonyAndStrikesAllTheEnemies()
+	{
+		GameHost host = BattleStart.Start();
+		GameController game = GameController.instance;
+		Unlock(game.party[1], 1, "Alexandrite Fusion");
+		host.Go("north");
+		BattleController battle = BattleController.instance;
+
+		// With Pearl's harmony short of full, the gems cannot fuse.
+		CharacterStats pearl = game.party[3].battleChar.stats;
+		pearl.hitPoints -= 1;
+		host.Run("tap GarnetTap");
+		host.TapAction("Alexandrite Fusion");
+		Assert.Equal(BattleState.SelectingAction, battle.stateType);
+		Assert.Contains(Object.FindObjectsOfType<tk2dTextMesh>(), t => t.gameObject.activeInHierarchy && t.text == "NEED_FULL_HARMONY");
+
+		// At full harmony they fuse: the giant gem strikes both scorpions three times with the three gems' attack, and
+		// the gems come back.
+		pearl.hitPoints += 1;
+		host.TapAction("Alexandrite Fusion");
+		host.Run("wait 20");
+		Assert.Equal(6, Regex.Matches(TestHost.Log(), "IndigoScorpion takes").Count);
+		Assert.Equal(BattleResult.Victory, battle.battleResult);
+		Assert.True(SocialSystem.IsAchievementUnlocked("SUATL_reallyreallygiantwoman"));
+		Assert.All(game.party.Skip(1), p => Assert.True(p.battleChar.animator.gameObject.activeSelf));
 	}
 
 	/// <summary>Taps as the next bell's ring closes on it (or early, well before).</summary>
