@@ -10,12 +10,12 @@ public static class ConversationRooms
 	public const string rightId = "well_done", wrongId = "not_so";
 
 	/// <summary>
-	/// The talk room at x, y and the badge room south of it, linked, with the dialogue's GUI parts; returns the talk
-	/// room.
+	/// The talk room at x, y and the badge room south of it, linked, with the badge tutorial in the pool; returns the
+	/// talk room.
 	/// </summary>
 	public static Room Conversations(this Rooms r, int x, int y)
 	{
-		Dialogue.Add(BadgeTutorial());
+		PreparationScene.Pool("BadgeTutorialPrefab", null, BadgeTutorial());
 		Room talk = r.TalkRoom(x, y);
 		r.Link(talk, r.BadgeRoom(x, y - 1), Direction.South);
 		return talk;

@@ -11,14 +11,12 @@ public static class Dialogue
 	public const float clipLength = 0.3f;
 
 	/// <summary>
-	/// Adds the parts to the level being built: the pooled prefabs, with the others given (through a RequiredPrefabs
-	/// object), and the tutorial highlighter on the GUI camera's middle anchor.
+	/// Adds the parts to the level being built: the pooled prefabs (through a RequiredPrefabs object), and the tutorial
+	/// highlighter on the GUI camera's middle anchor.
 	/// </summary>
-	public static void Add(params GameObject[] pooled)
+	public static void Add()
 	{
-		var prefabs = new List<GameObject> { Tree(), Engine.Prefab("DialogueTreeStarParticles", typeof(ParticleSystem)), Hand() };
-		prefabs.AddRange(pooled);
-		PreparationScene.Pool("DialoguePrefabs", null, prefabs.ToArray());
+		PreparationScene.Pool("DialoguePrefabs", null, Tree(), Engine.Prefab("DialogueTreeStarParticles", typeof(ParticleSystem)), Hand());
 		GUICamera gui = Object.FindObjectOfType<GUICamera>();
 		TutorialHighlighter highlighter = Build.Component<TutorialHighlighter>("TutorialHighlighter", gui.anchorMiddleCenter, new Vector3(0, 0, -150));
 		highlighter.tintSprite = Build.Sprite("Tint", highlighter.transform, "blank");

@@ -15,7 +15,6 @@ public static class EnemyKinds
 		Green(list);
 		Caves(list);
 		list.Add(Target());
-		list.Add(Hand());
 		return list;
 	}
 
@@ -212,21 +211,6 @@ public static class EnemyKinds
 	{
 		GameObject go = Engine.Prefab("Projectile_Target", typeof(ProjectileTarget), typeof(Animator));
 		go.GetComponent<ProjectileTarget>().animator = go.GetComponent<Animator>();
-		return go;
-	}
-
-	/// <summary>The tutorial's hand, which the tap star's reminder and the tutorial sting show: its sprites and trail.</summary>
-	static GameObject Hand()
-	{
-		GameObject go = Engine.Prefab("TutorialHand", typeof(TutorialHand), typeof(Animator));
-		TutorialHand hand = go.GetComponent<TutorialHand>();
-		hand.animator = go.GetComponent<Animator>();
-		hand.trailRenderer = Build.Component<TrailRenderer>("Trail", go.transform);
-		hand.trailRendererSorter = hand.trailRenderer.gameObject.AddComponent<TrailRendererSorter>();
-		hand.trailRendererSorter.trailRenderer = hand.trailRenderer;
-		hand.palmSprite = Build.Sprite("Palm", go.transform);
-		hand.indexSprite = Build.Sprite("Index", go.transform);
-		hand.thumbSprite = Build.Sprite("Thumb", go.transform);
 		return go;
 	}
 

@@ -60,7 +60,6 @@ public static class HeroAbilities
 		}
 		foreach (GameObject enemy in Enemies.prefabs.Values) HitTarget(enemy);
 		_pooled.Add(Notes());
-		_pooled.Add(Hand());
 		PreparationScene.Pool("HeroAbilities", null, _pooled.ToArray());
 	}
 
@@ -76,21 +75,6 @@ public static class HeroAbilities
 	{
 		_pooled.Add(effect.gameObject);
 		return effect;
-	}
-
-	/// <summary>The pointing hand that shows how to give an ability's input: its animator, trail and sprites.</summary>
-	static GameObject Hand()
-	{
-		GameObject go = Engine.Prefab("TutorialHand", typeof(TutorialHand), typeof(Animator));
-		TutorialHand hand = go.GetComponent<TutorialHand>();
-		hand.animator = go.GetComponent<Animator>();
-		hand.trailRenderer = Build.Component<TrailRenderer>("Trail", go.transform);
-		hand.trailRendererSorter = hand.trailRenderer.gameObject.AddComponent<TrailRendererSorter>();
-		hand.trailRendererSorter.trailRenderer = hand.trailRenderer;
-		hand.palmSprite = Build.Sprite("Palm", go.transform);
-		hand.indexSprite = Build.Sprite("Index", go.transform);
-		hand.thumbSprite = Build.Sprite("Thumb", go.transform);
-		return go;
 	}
 
 	/// <summary>

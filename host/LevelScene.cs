@@ -26,6 +26,7 @@ public static class LevelScene
 		RoomMap map = Build.Component<RoomMap>("RoomMap");
 		map.sortManager = map.gameObject.AddComponent<SortManager>();
 		Battle.Add();
+		Dialogue.Add();
 		var rooms = new Rooms(map);
 		fill(rooms);
 
