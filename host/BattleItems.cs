@@ -33,6 +33,7 @@ public static class BattleItems
 		Item("Bagel Sandwich", 24, TargetType.Self, Effect<BagelSandwichItemEffect>("BagelSandwichItemEffect"));
 		Item("Star Fruit", 25, TargetType.Self, Effect<StarFruitActionEffect>("StarFruitActionEffect"));
 		StarPointDiscountEffect discount = Effect<StarPointDiscountEffect>("StarPointDiscountEffect");
+		discount.discountAmount = -5;
 		Item("Star Discount", 26, TargetType.Self, discount);
 		return new List<Item>(items.Values);
 	}

@@ -1039,8 +1039,8 @@ public class BattleCharacter : MonoBehaviour
 	}
 
 	/// <summary>
-	/// What the action costs this character in star points: its cost less its upgrades'
-	/// discounts and the battle's next-action discount, at least 0.
+	/// What the action costs this character in star points: its cost (which carries the battle's
+	/// next-action discount) less its upgrades' discounts, at least 0.
 	/// </summary>
 	public int GetAbilityStarCost(IAction action)
 	{
@@ -1050,8 +1050,7 @@ public class BattleCharacter : MonoBehaviour
 		}
 		int discount = 0;
 		ForEachUpgrade(action, u => discount += u.starCostDiscount);
-		int battleDiscount = BattleController.instance != null ? BattleController.instance.nextActionDiscount : 0;
-		return Mathf.Max(0, action.starCost - discount + battleDiscount);
+		return Mathf.Max(0, action.starCost - discount);
 	}
 
 	private void ForEachUpgrade(IAction action, System.Action<AbilityUpgrade> step)

@@ -74,8 +74,9 @@ public class ItemsInBattleTests
 		use("Star Fruit", steven.battleChar);
 		Assert.Equal(stars + 2, battle.starCount);
 
+		// The discount (5) lowers the next ability's cost once: Rocket Punch costs 4 instead of 9.
 		use("Star Discount", steven.battleChar);
-		Assert.Equal(0, garnet.GetAbilityStarCost(Battle.abilities["Rocket Punch"]));
+		Assert.Equal(4, garnet.GetAbilityStarCost(Battle.abilities["Rocket Punch"]));
 
 		// A star point dropped in battle is used when picked up, not kept.
 		stars = battle.starCount;
