@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job: items used in battle do their work on their targets and are used up.</summary>
+/// <summary>Job: items used in battle (and the XP gem, while exploring) do their work on their targets and are used up.</summary>
 public class ItemsInBattleTests
 {
 	[Fact]
@@ -83,5 +83,32 @@ public class ItemsInBattleTests
 		BattleHelper.DropItem(BattleItems.items["Star Point"], 1, battle.enemies[0]);
 		host.Run("wait 1.5", "tap ItemDrop", "wait 1");
 		Assert.Equal(stars + 1, battle.starCount);
+	}
+
+	[Fact]
+	public void TheXPGemGivenFromTheBackpackWhileExploringFillsAGemsLevel()
+	{
+		GameHost host = BattleStart.Start();
+		Item gem = BattleItems.items["XP Gem"];
+		PlayerInventory.instance.AddItem(gem, 1, false);
+		CharacterLevel garnet = GameController.instance.party[1].level;
+
+		// Outside battles the backpack opens over Steven; the gem goes to Garnet, whose panel drops in as the XP fills.
+		host.Run("tap StevenTap");
+		PlayerActionSelector.GetItemsButton().uiItem.SimulateClick();
+		host.Run("wait 1.5");
+		host.TapAction("XP Gem");
+		host.TapAction("XP Gem");
+		host.Run("tap GarnetTap", "wait 1.5");
+		Assert.Equal(0, PlayerInventory.instance.GetNumItems(gem));
+		Assert.Equal(2, garnet.level);
+		Assert.Equal(100, garnet.xp);
+		Assert.Contains("text Level: \"2\"", host.Execute("look"));
+		Assert.Contains("Sound: sfx_levelup", TestHost.Log());
+
+		// Then the level-up popup offers the level's rewards.
+		host.Run("wait 4", "tap Reward1", "wait 3");
+		Assert.Equal(5, GameController.instance.party[1].battleChar.stats.calculatedAttack);
+		Assert.Equal(2, garnet.data.lastRewardLevel);
 	}
 }
