@@ -61,6 +61,7 @@ public static class Battle
 			case Character.Steven:
 				Clips(animator, 36, "heal", "cbbp_intro", "cbbp_idle");
 				bc.abilities.Add(abilities["Heal"]);
+				if (abilities.ContainsKey("Encourage")) bc.abilities.Add(abilities["Encourage"]);
 				list.Add(Reward(1, LevelUpRewardType.Stat, CharacterStatsType.HitPoints, 5, null));
 				break;
 			case Character.Garnet:

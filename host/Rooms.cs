@@ -22,7 +22,9 @@ public class Rooms
 	/// Level 1. Along the bottom row, east from the start room: a room whose events play a sound and hand the party an
 	/// item, the chest room (the chest holds a light key), the room of the light door, and the end room with the exit
 	/// warp pad. North of the sound room the puzzle door's room, and beyond the door the healing pool; north of the
-	/// chest room the shop; south of the start room the talk room, and south of it the badge room (ConversationRooms).
+	/// chest room the shop; south of the start room the talk room, and south of it the badge room (ConversationRooms);
+	/// south of the sound, chest and door rooms the battle tutorials: the first battle, the shield breaker's and the
+	/// backpack's (TutorialRooms).
 	/// </summary>
 	public static void Level1(Rooms r)
 	{
@@ -40,6 +42,9 @@ public class Rooms
 		r.Link(puzzle, r.PoolRoom(1, 2), Direction.North);
 		r.Link(chest, r.ShopRoom(2, 1), Direction.North);
 		r.Link(start, r.Conversations(0, -1), Direction.South);
+		r.Link(sound, r.TutorialRoom(1, -1), Direction.South);
+		r.Link(chest, r.ShieldTutorialRoom(2, -1), Direction.South);
+		r.Link(door, r.ItemTutorialRoom(3, -1), Direction.South);
 	}
 
 	/// <summary>

@@ -187,6 +187,8 @@ public class GUILabelManager : MonoBehaviour
 
 		if (hand.gameObject.activeInHierarchy)
 		{
+			// Off its parent, so that a parent hidden during the fade (a closing selector's button) cannot stop it.
+			hand.transform.parent = transform;
 			hand.FadeOut(handFadeTime);
 		}
 		else

@@ -1,0 +1,117 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Job: the battle tutorials guide each step of their battles (and the backpack's after it) and finish.</summary>
+public class BattleTutorialTests
+{
+	/// <summary>The texts of the tutorial labels shown.</summary>
+	static List<string> Labels()
+	{
+		return Object.FindObjectsOfType<tk2dTextMesh>().Where(t => t.gameObject.activeInHierarchy && t.name == "GUILabel").Select(t => t.text).ToList();
+	}
+
+	/// <summary>What the tutorial hands shown point at, each "type@parent" (not those fading out).</summary>
+	static List<string> Hands()
+	{
+		return Object.FindObjectsOfType<TutorialHand>().Where(h => h.gameObject.activeInHierarchy && h.transform.parent != GUILabelManager.instance.transform)
+			.Select(h => h.type + "@" + (h.transform.parent != null ? h.transform.parent.name : "")).ToList();
+	}
+
+	/// <summary>Runs a conversation of one line to its end (the line shows, a touch closes it).</summary>
+	static void Talk(GameHost host)
+	{
+		host.Run("wait 2", "touch 500 300", "wait 2");
+	}
+
+	/// <summary>Goes from level 1's start to the room south of the room the given way (east once or more).</summary>
+	static GameController GoSouthOf(GameHost host, int east)
+	{
+		for (int i = 0; i < east; i++) host.Go("east", 6);
+		host.Go("south");
+		return GameController.instance;
+	}
+
+	[Fact]
+	public void TheFirstBattleTutorialLeadsGarnetAmethystAndStevenStepByStepToAVictory()
+	{
+		GameHost host = LevelStart.Start("Level1");
+		GameController game = GoSouthOf(host, 1);
+		BattleController battle = BattleController.instance;
+		Assert.Equal("TutorialRoom", game.curRoom.name);
+		Talk(host);
+		host.Run("wait 2");
+		Talk(host);
+		Assert.False(BattleHelper.useCriticalDamage);
+
+		// Garnet's step: only she opens, only Short Punch goes; each hit but the last stops time until a tap.
+		Assert.Equal(new[] { "TUTORIAL_BATTLE_2" }, Labels());
+		Assert.Equal(new[] { "Point@Garnet(Clone)" }, Hands());
+		Assert.False(GUICamera.instance.battleGUI.endTurnButton.gameObject.activeSelf);
+		host.Run("tap AmethystTap");
+		Assert.Null(PlayerActionSelector.selectedCharacter);
+		host.Run("tap GarnetTap");
+		Assert.Equal(new[] { "TUTORIAL_BATTLE_3" }, Labels());
+		host.TapAction("Short Punch");
+		Assert.Equal(new[] { "TUTORIAL_BATTLE_4" }, Labels());
+		host.Run("tap TutorialScorpionTap", "wait 1");
+		Assert.Equal(0, Time.timeScale);
+		Assert.Equal(new[] { "TUTORIAL_BATTLE_5" }, Labels());
+		host.Run("touch 500 300", "wait 1");
+		Assert.Equal(0, Time.timeScale);
+		host.Run("touch 500 300", "wait 4");
+		Assert.Equal(1, Time.timeScale);
+		Assert.True(battle.enemies[0].stats.hitPoints < 30);
+
+		// Amethyst's step, her whip as the tutorial's own.
+		Talk(host);
+		Assert.Equal(new[] { "TUTORIAL_BATTLE_6" }, Labels());
+		host.Run("tap AmethystTap");
+		host.TapAction("Whip It Good");
+		host.Run("wait 1");
+		Assert.Equal(new[] { "TUTORIAL_BATTLE_7" }, Labels());
+		host.Run("touch 500 300", "wait 1", "touch 500 300", "wait 4");
+
+		// Steven's panel is pointed out, then the end of the turn; the sting goes for Pearl, who blocks on the hint.
+		Talk(host);
+		Assert.Equal(new[] { "TUTORIAL_BATTLE_9" }, Labels());
+		Assert.Equal(new[] { "Point@StevenGUI" }, Hands());
+		host.Run("touch 500 300", "wait 0.5");
+		Assert.Equal(new[] { "Tap@EndTurn" }, Hands());
+		host.Run("tap EndTurn", "wait 4");
+		Assert.Equal(new[] { "TUTORIAL_BATTLE_11" }, Labels());
+		host.Run("touch 500 300", "wait 2");
+		Assert.Equal(13, game.party[3].battleChar.stats.hitPoints);
+
+		// Steven encourages Pearl, the only target taken; then the party fights freely.
+		Talk(host);
+		host.Run("tap StevenTap");
+		Assert.Equal(new[] { "TUTORIAL_BATTLE_13" }, Labels());
+		host.TapAction("Encourage");
+		Assert.Equal(new[] { "Point@Pearl(Clone)" }, Hands());
+		host.Run("tap GarnetTap");
+		Assert.Equal(BattleState.SelectingTargets, battle.stateType);
+		host.Run("tap PearlTap", "wait 3");
+		Talk(host);
+		Assert.Equal(new[] { "TUTORIAL_BATTLE_14" }, Labels());
+		host.Run("wait 3", "tap GarnetTap");
+		Assert.Empty(Hands());
+		host.TapAction("Short Punch");
+		host.Run("tap TutorialScorpionTap");
+		host.TapStar();
+		host.TapStar();
+		host.Run("wait 4");
+
+		// The last line, then the victory finishes the tutorial, its arrows showing the way on.
+		Assert.Equal(BattleState.Victory, battle.stateType);
+		Assert.False(game.curRoom.onEnterRoomEvents[0].isComplete);
+		Talk(host);
+		Assert.Equal(BattleResult.Victory, battle.battleResult);
+		Assert.True(game.curRoom.onEnterRoomEvents[0].isComplete);
+		Assert.Equal(1, SaveUtility.GetInt("TutorialEncounterCompleted", 0));
+		Assert.True(BattleHelper.useCriticalDamage);
+		Assert.True(TutorialEncounterEvent.instance.whiteArrow1.gameObject.activeSelf);
+		Assert.True(game.isEnabled);
+	}
+}
