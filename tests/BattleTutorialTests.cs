@@ -114,4 +114,106 @@ public class BattleTutorialTests
 		Assert.True(TutorialEncounterEvent.instance.whiteArrow1.gameObject.activeSelf);
 		Assert.True(game.isEnabled);
 	}
+
+	[Fact]
+	public void TheShieldBreakerTutorialMakesGarnetBreakTheShieldThenExplainsTheDefenseDown()
+	{
+		GameHost host = LevelStart.Start("Level1");
+		GameController.instance.party[1].battleChar.AddAbility(Battle.abilities["Shield Breaker"]);
+		host.Go("east", 6);
+		host.Go("east", 2);
+		host.Run("tap Chest", "wait 10");
+		GameController game = GoSouthOf(host, 0);
+		BattleController battle = BattleController.instance;
+		Assert.Equal("ShieldTutorialRoom", game.curRoom.name);
+		host.Run("wait 1");
+		Talk(host);
+
+		// Only Garnet, only the shield breaker, on the scorpion the hand taps.
+		Assert.Equal(new[] { "TUTORIAL_BATTLE_2" }, Labels());
+		host.Run("tap GarnetTap");
+		Assert.Equal(new[] { "TUTORIAL_SHIELDBREAKER" }, Labels());
+		Assert.False(PlayerActionSelector.GetActionButtonByName("Short Punch").uiItem.enabled);
+		host.TapAction("Shield Breaker");
+		Assert.Equal(new[] { "Tap@ShieldedScorpion" }, Hands());
+		host.Run("tap ShieldedScorpionTap");
+		ShieldBreakerMeter meter = null;
+		for (int i = 0; i < 150 && (meter == null || meter.animator.currentClip.name != "idle" || meter.animator.currentAnim.currentFrame < 14); i++)
+		{
+			Engine.Step();
+			meter = Object.FindObjectsOfType<ShieldBreakerMeter>().FirstOrDefault(m => m.gameObject.activeInHierarchy);
+		}
+		host.Run("touch 512 384", "wait 4");
+		ShieldedBC enemy = (ShieldedBC)battle.enemies[0];
+		Assert.False(enemy.isShielded);
+
+		// The defense-down message holds the turn until a tap; then a hero's abilities are explained.
+		Assert.Equal(new[] { "USE_SHIELDBREAKER" }, Labels());
+		host.Run("tap AmethystTap");
+		Assert.Null(PlayerActionSelector.selectedCharacter);
+		host.Run("touch 500 300", "wait 0.5", "tap AmethystTap");
+		Assert.Equal(new[] { "TUTORIAL_ABILITYDESCS" }, Labels());
+		enemy.stats.hitPoints = 1;
+		host.TapAction("Whip It Good");
+		host.TapStar();
+		host.Run("wait 8");
+		Assert.Equal(BattleResult.Victory, battle.battleResult);
+		Assert.True(game.curRoom.onEnterRoomEvents[0].isComplete);
+		Assert.Equal(1, SaveUtility.GetInt("TutorialShieldBreakerCompleted", 0));
+	}
+
+	[Fact]
+	public void TheBackpackTutorialHasStevenEatAStarFruitInBattleAndGiveTheCookieCatItDropsAfter()
+	{
+		GameHost host = LevelStart.Start("Level1");
+		host.Go("east", 6);
+		host.Go("east", 2);
+		host.Run("tap Chest", "wait 10");
+		host.Go("east", 3);
+		GameController game = GoSouthOf(host, 0);
+		BattleController battle = BattleController.instance;
+		Item fruit = LevelItems.Get<Item>("Star Fruit");
+		Assert.Equal("ItemTutorialRoom", game.curRoom.name);
+		Assert.Equal(1, PlayerInventory.instance.GetNumItems(fruit));
+		host.Run("wait 1");
+		Talk(host);
+
+		// In battle: Steven, his backpack, the star fruit (its description first), which adds two stars.
+		Assert.Equal(new[] { "TUTORIAL_BATTLE_12" }, Labels());
+		host.Run("tap StevenTap");
+		Assert.Equal(new[] { "TUTORIAL_BACKPACK_1" }, Labels());
+		PlayerActionSelector.GetItemsButton().uiItem.SimulateClick();
+		host.Run("wait 1.5");
+		Assert.Equal(new[] { "TUTORIAL_BACKPACK_2" }, Labels());
+		host.TapAction("Star Fruit");
+		Assert.Equal(new[] { "TAP_TO_USE" }, Labels());
+		host.TapAction("Star Fruit");
+		host.Run("wait 3");
+		Assert.Equal(5, battle.starCount);
+		Assert.Equal(0, PlayerInventory.instance.GetNumItems(fruit));
+
+		// The scorpion beaten drops a cookie cat; while exploring, Steven gives it to Garnet from the backpack.
+		host.Run("tap GarnetTap");
+		host.TapAction("Short Punch");
+		host.Run("tap IndigoScorpionTap");
+		host.TapStar();
+		host.TapStar();
+		host.Run("wait 6");
+		Assert.Equal(BattleResult.Victory, battle.battleResult);
+		Assert.Equal(new[] { "TUTORIAL_BACKPACK_4" }, Labels());
+		Assert.Equal(new[] { "Tap@Steven(Clone)" }, Hands());
+		Assert.False(game.curRoom.onEnterRoomEvents[0].isComplete);
+		host.Run("tap StevenTap", "wait 0.5");
+		Assert.Equal(new[] { "TUTORIAL_BACKPACK_3" }, Labels());
+		host.TapAction("Cookie Cat");
+		host.TapAction("Cookie Cat");
+		Assert.Equal(new[] { "TUTORIAL_BACKPACK_5" }, Labels());
+		game.party[1].battleChar.stats.hitPoints = 5;
+		host.Run("tap GarnetTap", "wait 5");
+		Assert.Equal(15, game.party[1].battleChar.stats.hitPoints);
+		Assert.Equal(0, PlayerInventory.instance.GetNumItems(ItemDatabase.instance.GetItemByName("Cookie Cat")));
+		Assert.True(game.curRoom.onEnterRoomEvents[0].isComplete);
+		Assert.Equal(1, SaveUtility.GetInt("TutorialUseItemCompleted", 0));
+		Assert.True(game.isEnabled);
+	}
 }

@@ -34,13 +34,12 @@ public class ExploringTests
 		// Back west and east again: the room's events are complete and do not play twice.
 		host.Run("drag 200 400 800 400", "wait 2");
 		Assert.Equal("StartRoom", game.curRoom.name);
+		// No room lies north of the start room: a swipe that way leaves the party where it is.
+		host.Run("drag 500 600 500 200", "wait 2");
+		Assert.Equal("StartRoom", game.curRoom.name);
 		host.Run("drag 800 400 200 400", "wait 2");
 		Assert.Equal("SoundRoom", game.curRoom.name);
 		Assert.Single(Regex.Matches(TestHost.Log(), "sfx_room_sound"));
 		Assert.True(game.isEnabled);
-
-		// No room lies south: a swipe that way leaves the party where it is.
-		host.Run("drag 500 200 500 600", "wait 2");
-		Assert.Equal("SoundRoom", game.curRoom.name);
 	}
 }
