@@ -43,7 +43,8 @@ public class Rooms
 
 	/// <summary>
 	/// Level 2: a start room, and east of it the end room whose warp pad leads back to the map; the battles
-	/// (BattleRooms): an encounter north of the start, an ambush south of the start, a shielded enemy west of the start.
+	/// (BattleRooms): an encounter north of the start, an ambush south of the start, a shielded enemy west of the start;
+	/// west of that, in a row, the bosses' and prism creatures' rooms (BossRooms).
 	/// </summary>
 	public static void Level2(Rooms r)
 	{
@@ -51,7 +52,17 @@ public class Rooms
 		r.Link(start, r.EndRoom(1, 0, null, LevelChapter.None), Direction.East);
 		r.Link(start, r.EncounterRoom(0, 1), Direction.North);
 		r.Link(start, r.AmbushRoom(0, -1), Direction.South);
-		r.Link(start, r.ShieldRoom(-1, 0), Direction.West);
+		Room west = r.ShieldRoom(-1, 0);
+		r.Link(start, west, Direction.West);
+		r.Link(west, west = r.BlueBossRoom(-2, 0), Direction.West);
+		r.Link(west, west = r.OrangeBossRoom(-3, 0), Direction.West);
+		r.Link(west, west = r.GreenTeaseRoom(-4, 0), Direction.West);
+		r.Link(west, west = r.GreenBossRoom(-5, 0), Direction.West);
+		r.Link(west, west = r.IndigoBossRoom(-6, 0), Direction.West);
+		r.Link(west, west = r.RedBossRoom(-7, 0), Direction.West);
+		r.Link(west, west = r.VioletCreatureRoom(-8, 0), Direction.West);
+		r.Link(west, west = r.YellowCreatureRoom(-9, 0), Direction.West);
+		r.Link(west, r.YellowCreatureRoom2(-10, 0), Direction.West);
 	}
 
 	#endregion

@@ -1,0 +1,85 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Job: each boss and prism creature fight, from its event's start (conversation, camera) to its end.</summary>
+public class BossFightTests
+{
+	[Fact]
+	public void TheBlueWhaleSwallowsTheFishBlockedBackIntoItsOpenMouthAndParalysesTheGemItsBoltHits()
+	{
+		GameHost host = Reach("BlueBossRoom");
+		BattleController battle = BattleController.instance;
+		BlueBossBC whale = null;
+		Assert.True(Until(() => GUICamera.instance.cinemaBars.isShown, 3));
+		Assert.True(Until(() => (whale = Object.FindObjectOfType<BlueBossBC>()) != null && GameCamera.instance.screenShaker.isShaking, 3));
+		Assert.True(Until(() => battle.stateType == BattleState.SelectingAction, 10));
+		Assert.False(GUICamera.instance.cinemaBars.isShown);
+		Assert.Contains("Sound: music_boss", TestHost.Log());
+
+		// Its fish spit: three fish or water balls, one a hero, each blocked with a tap; the fish blocked back wait
+		// at its mouth, which opens: its defense drops and its one move is to suck them up.
+		whale.abilities.Remove(Battle.abilities["Paralyze Bolt"]);
+		host.Run("tap EndTurn");
+		for (int i = 0; i < 3; i++) Assert.True(host.TapStar(6));
+		host.Run("wait 3");
+		Assert.Equal(3, TestHost.Log().Split('\n').Count(l => l.Contains("(blocked) damage")));
+		Assert.Single(whale.fishList);
+		Assert.Equal(BlueBossState.MouthOpen, whale.state);
+		Assert.Equal(new[] { "Suck Up" }, whale.abilities.Select(a => a.name));
+		Punch(host, "BlueBossTap");
+		Assert.Equal(28, whale.stats.hitPoints);
+		host.Run("tap EndTurn", "wait 6");
+		Assert.Empty(whale.fishList);
+		Assert.Equal(BlueBossState.MouthClosed, whale.state);
+		Assert.Equal(new[] { "Fish Spit" }, whale.abilities.Select(a => a.name));
+
+		// Its bolt, not blocked, paralyses; with its mouth shut the same punch does less.
+		whale.abilities[0] = Battle.abilities["Paralyze Bolt"];
+		host.Run("tap EndTurn", "wait 6");
+		Assert.Single(GameController.instance.party, p => p.battleChar.properties.isParalyzed);
+		whale.stats.hitPoints = 7;
+		Punch(host, "BlueBossTap");
+		Assert.Contains("BlueBoss takes 3 damage", TestHost.Log());
+		host.Run("wait 8");
+		Assert.Equal(BattleResult.Victory, battle.battleResult);
+		Assert.True(PlayerGameState.instance.HasLight(CharacterColor.Blue));
+		Assert.True(GameController.instance.curRoom.onEnterRoomEvents[0].isComplete);
+	}
+
+	/// <summary>
+	/// Starts Level 2 with the shielded enemy's encounter and the boss rooms' events before the named room done, and
+	/// walks west into that room.
+	/// </summary>
+	static GameHost Reach(string room)
+	{
+		GameHost host = BattleStart.Start();
+		PlayerGameState.instance.CompleteRoomEvent("ShieldRoom/ShieldEncounter", false);
+		int index = System.Array.IndexOf(BossRooms.names, room);
+		for (int i = 0; i < index; i++) PlayerGameState.instance.CompleteRoomEvent(BossRooms.names[i] + "/Boss", false);
+		for (int i = 0; i <= index + 1; i++) host.Go("west", i == index + 1 ? 0.1f : 3);
+		return host;
+	}
+
+	/// <summary>Runs frames until the condition holds, at most the given seconds; whether it held.</summary>
+	static bool Until(System.Func<bool> condition, float seconds)
+	{
+		for (int i = 0; i < seconds * 30; i++)
+		{
+			if (condition()) return true;
+			Engine.Step();
+		}
+		return condition();
+	}
+
+	/// <summary>Garnet's short punch on the enemy of that tap item, both taps in time.</summary>
+	static void Punch(GameHost host, string enemy)
+	{
+		host.Run("tap GarnetTap");
+		host.TapAction("Short Punch");
+		host.Run("tap " + enemy);
+		Assert.True(host.TapStar());
+		Assert.True(host.TapStar());
+		host.Run("wait 3");
+	}
+}
