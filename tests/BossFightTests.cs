@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -47,6 +48,45 @@ public class BossFightTests
 		Assert.True(GameController.instance.curRoom.onEnterRoomEvents[0].isComplete);
 	}
 
+	[Fact]
+	public void TheGreenBossTeasesWithOneGemAndThenFightsWithAllItsGemsForTheGreenLight()
+	{
+		// The tease: the boss walks in, roars, calls a gem, talks and runs off; only the gem is fought.
+		GameHost host = Reach("GreenTeaseRoom");
+		BattleController battle = BattleController.instance;
+		Assert.True(Until(() => GUICamera.instance.cinemaBars.isShown, 3));
+		Assert.Equal(new[] { "Deal with my gem!" }, Talk(host));
+		BattleCharacter boss = Object.FindObjectsOfType<BattleCharacter>().Single(b => b.name == "GreenBoss");
+		Assert.True(Until(() => battle.stateType == BattleState.SelectingAction, 10));
+		Assert.False(boss.gameObject.activeSelf);
+		Assert.Equal(new[] { "GreenGem" }, battle.enemies.Select(e => e.name));
+		Assert.Contains("Sound: sfx_greenboss_roar", TestHost.Log());
+		Punch(host, "GreenGemTap");
+		Assert.Equal(new[] { "It got away." }, Talk(host));
+		host.Run("wait 2");
+		Assert.Equal(BattleResult.Victory, battle.battleResult);
+		Assert.True(GameController.instance.curRoom.onEnterRoomEvents[0].isComplete);
+		Assert.False(PlayerGameState.instance.HasLight(CharacterColor.Green));
+
+		// The fight: the first gem comes before the boss talks, the second after; all three are fought.
+		host = Reach("GreenBossRoom");
+		battle = BattleController.instance;
+		Assert.True(Until(() => Object.FindObjectsOfType<DialogueTree>().Any(), 12));
+		Assert.Single(Object.FindObjectsOfType<BattleCharacter>(), b => b.name == "GreenGem");
+		Assert.Equal(new[] { "My gems will stop you." }, Talk(host));
+		Assert.True(Until(() => battle.stateType == BattleState.SelectingAction, 10));
+		Assert.Equal(new[] { "GreenBoss", "GreenGem", "GreenGem" }, battle.enemies.Select(e => e.name));
+		foreach (BattleCharacter enemy in battle.enemies) enemy.stats.hitPoints = 1;
+		host.Run("tap AmethystTap");
+		host.TapAction("Whip It Good");
+		host.Run("tap GreenBossTap");
+		for (int i = 0; i < 3; i++) Assert.True(host.TapStar());
+		Assert.Equal(new[] { "We did it!" }, Talk(host));
+		host.Run("wait 2");
+		Assert.Equal(BattleResult.Victory, battle.battleResult);
+		Assert.True(PlayerGameState.instance.HasLight(CharacterColor.Green));
+	}
+
 	/// <summary>
 	/// Starts Level 2 with the shielded enemy's encounter and the boss rooms' events before the named room done, and
 	/// walks west into that room.
@@ -70,6 +110,27 @@ public class BossFightTests
 			Engine.Step();
 		}
 		return condition();
+	}
+
+	/// <summary>
+	/// Waits (at most the given seconds) for a conversation, taps through its lines as they are shown, and returns
+	/// them (as printed in full; not the bubbles left from an earlier one) once it ends.
+	/// </summary>
+	static List<string> Talk(GameHost host, float seconds = 20)
+	{
+		var lines = new List<string>();
+		List<string> old = null;
+		for (int i = 0; i < seconds * 30; i++)
+		{
+			DialogueTree tree = Object.FindObjectsOfType<DialogueTree>().FirstOrDefault();
+			if (tree == null && old != null) break;
+			if (tree != null && old == null) old = Object.FindObjectsOfType<DialogueBubble>().Select(b => b.textMesh.text).ToList();
+			foreach (DialogueBubble bubble in Object.FindObjectsOfType<DialogueBubble>())
+				if (!lines.Contains(bubble.textMesh.text) && !old.Contains(bubble.textMesh.text)) lines.Add(bubble.textMesh.text);
+			if (tree != null && i % 10 == 0) host.Run("touch 1000 700");
+			else Engine.Step();
+		}
+		return lines.Where(l => l != "" && !lines.Any(o => o != l && o.StartsWith(l))).ToList();
 	}
 
 	/// <summary>Garnet's short punch on the enemy of that tap item, both taps in time.</summary>

@@ -7,7 +7,8 @@ using UnityEngine;
 /// <summary>
 /// Plays one of its clips at a time: the current clip's animation object is active and the others are not. When a
 /// clip ends by playing, the next queued clip plays (looping if it was queued so), else the default clip when
-/// returnToDefault is set, else the last frame stays. Starts with the default clip (the first one if none is set).
+/// returnToDefault is set, else the last frame stays. Starts with the default clip (the first one if none is set) as it
+/// is first enabled.
 /// </summary>
 public class AEAnimationController : MonoBehaviour
 {
@@ -40,6 +41,11 @@ public class AEAnimationController : MonoBehaviour
 		// A clone holds its own copies of the clips, so the default clip is found again by name.
 		_defaultClip = (_defaultClip != null ? GetClipByName(_defaultClip.name) : null) ?? (clips.Count > 0 ? clips[0] : null);
 		foreach (AEClipTemplate clip in clips) ShowClip(clip, false);
+	}
+
+	protected virtual void OnEnable()
+	{
+		if (_currentClip == null) PlayDefault();
 	}
 
 	protected virtual void Start()
