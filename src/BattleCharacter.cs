@@ -651,7 +651,8 @@ public class BattleCharacter : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Raises DeathComplete; an enemy then leaves the battle (it is hidden).
+	/// Raises DeathComplete; an enemy then leaves the battle (it is hidden), unless the battle has an end event to
+	/// play (a boss's, which plays out its end).
 	/// </summary>
 	protected virtual void FinishDeath()
 	{
@@ -659,7 +660,8 @@ public class BattleCharacter : MonoBehaviour
 		{
 			DeathComplete(this);
 		}
-		if (GetComponent<PlayerCharacter>() == null)
+		BattleController battle = BattleController.instance;
+		if (GetComponent<PlayerCharacter>() == null && (battle == null || battle.encounter == null || battle.encounter.endEvent == null))
 		{
 			gameObject.SetActive(false);
 		}

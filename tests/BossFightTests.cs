@@ -87,6 +87,53 @@ public class BossFightTests
 		Assert.True(PlayerGameState.instance.HasLight(CharacterColor.Green));
 	}
 
+	[Fact]
+	public void TheIndigoScorpionComesAfterTheTalkAndItsDeathHandsStevenThePrism()
+	{
+		GameHost host = Reach("IndigoBossRoom");
+		BattleController battle = BattleController.instance;
+		GameCamera camera = GameCamera.instance;
+		BattleCharacter tiny = null;
+		Assert.True(Until(() => (tiny = Object.FindObjectsOfType<BattleCharacter>().FirstOrDefault(b => b.name == "IndigoScorpion")) != null, 3));
+		Assert.Equal(new[] { "A little scorpion!" }, Talk(host));
+		Assert.True(Until(() => camera.screenShaker.isShaking, 2));
+		Assert.Equal(new[] { "What's that rumbling?" }, Talk(host));
+		Assert.True(Until(() => GUICamera.instance.cinemaBars.isShown, 2));
+		IndigoBossBody body = null;
+		Assert.True(Until(() => (body = Object.FindObjectOfType<IndigoBossBody>()) != null, 2));
+		Assert.Equal("intro", body.tail1.animator.currentClip.name);
+		Assert.True(Until(() => camera.zoom > 1.05f, 4));
+		Assert.False(tiny.gameObject.activeSelf);
+		Assert.Equal(new[] { "Get ready." }, Talk(host));
+		Assert.True(Until(() => battle.stateType == BattleState.SelectingAction, 10));
+		Assert.Equal(1f, camera.zoom);
+		Assert.Equal(new[] { "IndigoBossBody" }, battle.enemies.Select(e => e.name));
+
+		Punch(host, "IndigoBossBodyTap");
+		Assert.True(body.tail3.tailAnimator.isPlaying);
+		body.stats.hitPoints = 5;
+		host.Run("tap AmethystTap");
+		host.TapAction("Whip It Good");
+		host.Run("tap IndigoBossBodyTap");
+		for (int i = 0; i < 3 && host.TapStar(); i++) { }
+		PlayerCharacter steven = GameController.instance.leader;
+		var clips = new HashSet<string>();
+		bool prism = false;
+		Assert.True(Until(() =>
+		{
+			clips.Add(steven.animator.currentClip.name);
+			prism |= Object.FindObjectsOfType<tk2dSprite>().Any(s => s.name == "GameSpriteSprite" && s.CurrentSprite.name == "item_prism");
+			return battle.battleResult == BattleResult.Victory;
+		}, 30));
+		Assert.True(prism);
+		Assert.Contains("itemCollect_hold", clips);
+		Assert.Contains("itemCollect_outro", clips);
+		host.Run("wait 3");
+		Assert.True(PlayerGameState.instance.HasLight(CharacterColor.Indigo));
+		Assert.Contains("Achievement unlocked: SUATL_onedownabunchtogo", TestHost.Log());
+		Assert.False(body.gameObject.activeInHierarchy);
+	}
+
 	/// <summary>
 	/// Starts Level 2 with the shielded enemy's encounter and the boss rooms' events before the named room done, and
 	/// walks west into that room.
@@ -123,7 +170,8 @@ public class BossFightTests
 		for (int i = 0; i < seconds * 30; i++)
 		{
 			DialogueTree tree = Object.FindObjectsOfType<DialogueTree>().FirstOrDefault();
-			if (tree == null && old != null) break;
+			bool speaking = tree != null && (tree.leftCharacter.gameObject.activeSelf || tree.rightCharacter.gameObject.activeSelf);
+			if (!speaking && lines.Count > 0) break;
 			if (tree != null && old == null) old = Object.FindObjectsOfType<DialogueBubble>().Select(b => b.textMesh.text).ToList();
 			foreach (DialogueBubble bubble in Object.FindObjectsOfType<DialogueBubble>())
 				if (!lines.Contains(bubble.textMesh.text) && !old.Contains(bubble.textMesh.text)) lines.Add(bubble.textMesh.text);
