@@ -134,6 +134,46 @@ public class BossFightTests
 		Assert.False(body.gameObject.activeInHierarchy);
 	}
 
+	[Fact]
+	public void ThePrismCreaturesAppearTalkAndTakeThePrismForTheirLightOrRunOff()
+	{
+		// Violet: it appears and fades, talks, takes the prism Steven holds up, and leaves its light.
+		GameHost host = Reach("VioletCreatureRoom");
+		MovementControls creature = null;
+		Assert.True(Until(() => (creature = Object.FindObjectsOfType<MovementControls>().FirstOrDefault(m => m.name == "VioletPrismCreature")) != null, 3));
+		Assert.Equal("intro", creature.animator.currentClip.name);
+		Assert.Equal(new[] { "Give me the prism." }, Talk(host));
+		PlayerCharacter steven = GameController.instance.leader;
+		Assert.True(Until(() => steven.animator.currentClip.name == "itemCollect_hold", 3));
+		Assert.True(Until(() => creature.animator.currentClip.name == "outro", 3));
+		Assert.True(Until(() => !creature.gameObject.activeSelf, 8));
+		Assert.Equal(new[] { "Violet light!" }, Talk(host));
+		host.Run("wait 1");
+		Assert.True(PlayerGameState.instance.HasLight(CharacterColor.Violet));
+		Assert.True(GameController.instance.curRoom.onEnterRoomEvents[0].isComplete);
+
+		// Yellow, first time: it talks and runs off west, leaving no light.
+		host = Reach("YellowCreatureRoom");
+		Assert.Equal(new[] { "Catch me!" }, Talk(host));
+		creature = Object.FindObjectsOfType<MovementControls>().FirstOrDefault(m => m.name == "YellowPrismCreature");
+		float x = creature.transform.position.x;
+		Assert.Equal(Direction.East, creature.direction.direction);
+		Assert.Equal(new[] { "It ran away." }, Talk(host));
+		Assert.False(creature.gameObject.activeSelf);
+		Assert.True(creature.transform.position.x >= x + 299);
+		host.Run("wait 1");
+		Assert.True(GameController.instance.curRoom.onEnterRoomEvents[0].isComplete);
+		Assert.False(PlayerGameState.instance.HasLight(CharacterColor.Yellow));
+
+		// Yellow, second time: the party lines up facing west first; it takes the prism and leaves its light.
+		host = Reach("YellowCreatureRoom2");
+		Assert.Equal(new[] { "You found me." }, Talk(host));
+		Assert.Equal(Direction.West, GameController.instance.leader.battleChar.direction.direction);
+		Assert.Equal(new[] { "Yellow light!" }, Talk(host, 30));
+		host.Run("wait 1");
+		Assert.True(PlayerGameState.instance.HasLight(CharacterColor.Yellow));
+	}
+
 	/// <summary>
 	/// Starts Level 2 with the shielded enemy's encounter and the boss rooms' events before the named room done, and
 	/// walks west into that room.
