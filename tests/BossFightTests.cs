@@ -174,6 +174,58 @@ public class BossFightTests
 		Assert.True(PlayerGameState.instance.HasLight(CharacterColor.Yellow));
 	}
 
+	[Fact]
+	public void TheRedBossTransformsThenEachPhaseEndsInTalkAtItsThresholdAndTheLastEndsTheLevel()
+	{
+		GameHost host = Reach("RedBossRoom");
+		BattleController battle = BattleController.instance;
+		RedBossBC boss = null;
+		Assert.True(Until(() => (boss = Object.FindObjectOfType<RedBossBC>()) != null, 6));
+		Assert.Equal("centi_intro", boss.animator.currentClip.name);
+		Assert.True(Until(() => GameCamera.instance.zoom < 0.85f, 4));
+		Assert.Equal(new[] { "Give me the prism!" }, Talk(host));
+		Assert.True(Until(() => boss.animator.currentClip.name == "centi_transform", 2));
+		Assert.True(Until(() => Object.FindObjectsOfType<tk2dSprite>().Any(s => s.name == "GameSpriteSprite" && s.CurrentSprite.name == "item_prism"), 3));
+		Assert.Equal(new[] { "Never!" }, Talk(host));
+		Assert.Equal(1f, GameCamera.instance.zoom);
+		Assert.True(Until(() => battle.stateType == BattleState.SelectingAction, 10));
+		Assert.Equal("idle_battle", boss.animator.defaultClip.name);
+
+		// Each phase: a hit that would take it below its threshold (30, 20, then 10 of 40) holds it there, unhurt,
+		// while the phase's talk plays, after which the turn goes on (the party ends it; the boss stings).
+		int[] thresholds = { 30, 20, 10 };
+		for (int phase = 0; phase < 3; phase++)
+		{
+			boss.stats.hitPoints = thresholds[phase] + 1;
+			host.Run("tap GarnetTap");
+			host.TapAction("Short Punch");
+			host.Run("tap RedBossTap");
+			Assert.True(host.TapStar());
+			Assert.True(host.TapStar());
+			var talk = phase < 2 ? new List<string> { "Phase talk " + phase + "." } : new List<string> { "Phase talk 2.", "Phase talk 3.", "Phase talk 4." };
+			talk.Add("End of phase " + phase + ".");
+			Assert.True(boss.properties.isInvincible);
+			Assert.Equal(talk, Talk(host));
+			Assert.Equal(thresholds[phase], boss.stats.hitPoints);
+			if (phase < 2)
+			{
+				Assert.False(boss.properties.isInvincible);
+				host.Run("wait 1", "tap EndTurn", "wait 6");
+				Assert.Equal(BattleState.SelectingAction, battle.stateType);
+			}
+		}
+
+		// The end: the boss's death under a white fade, the outro movie, the level finished, Level 1 unlocked, and
+		// the title screen with the red light.
+		Assert.True(RedBossEvent.instance.done);
+		Assert.True(Until(() => Application.loadedLevelName == "TitleScreen", 15));
+		Assert.Contains("Movie: Videos/SU_ATL_Outro_Animatic.mp4", TestHost.Log());
+		host.Run("wait 1");
+		Assert.True(PlayerGameState.instance.HasLight(CharacterColor.Red));
+		Assert.True(PlayerGameState.instance.IsLevelUnlocked(GameData.levels["Level1"]));
+		Assert.True(PlayerGameState.instance.GetPlayerLevelData(GameData.levels["Level2"]).isComplete);
+	}
+
 	/// <summary>
 	/// Starts Level 2 with the shielded enemy's encounter and the boss rooms' events before the named room done, and
 	/// walks west into that room.
