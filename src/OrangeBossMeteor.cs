@@ -3,7 +3,7 @@ using System.Collections;
 using Holoville.HOTween;
 
 /// <summary>
-/// A meteor falling on a battle character. When enabled it appears startOffset away from the character
+/// A meteor falling on a battle character. Once enabled with its character set it appears startOffset away from the character
 /// (mirrored to the character's far side), at a random scale between minScale and maxScale, and flies to the
 /// character's centre at speed units a second. On impact it leaves an explosion, raises Hit with the character
 /// and goes back to the pool. Hit's listeners are dropped after each impact.
@@ -35,9 +35,9 @@ public class OrangeBossMeteor : MonoBehaviour
 
 	#region Custom Methods
 
-	void OnEnable()
+	void Update()
 	{
-		if(character != null)
+		if(character != null && _fallTween == null)
 		{
 			StartCoroutine(Fall());
 		}

@@ -226,6 +226,34 @@ public class BossFightTests
 		Assert.True(PlayerGameState.instance.GetPlayerLevelData(GameData.levels["Level2"]).isComplete);
 	}
 
+	[Fact]
+	public void TheOrangeBossStompsInAndItsEndEventDropsAMeteorThenStevenHealsTheGemsForTheFusion()
+	{
+		GameHost host = Reach("OrangeBossRoom");
+		BattleController battle = BattleController.instance;
+		Assert.True(Until(() => GUICamera.instance.cinemaBars.isShown, 3));
+		Assert.True(Until(() => GameCamera.instance.screenShaker.isShaking, 3));
+		BattleCharacter boss = null;
+		Assert.True(Until(() => (boss = Object.FindObjectsOfType<BattleCharacter>().FirstOrDefault(b => b.name == "OrangeBoss")) != null, 4));
+		Assert.True(Until(() => boss.animator.currentClip.name == "intro", 4));
+		Assert.True(Until(() => boss.animator.currentAnim.currentFrame >= 200 && GameCamera.instance.screenShaker.isShaking, 8));
+		Assert.Contains("Sound: sfx_orangeboss_roar", TestHost.Log());
+		Assert.True(Until(() => battle.stateType == BattleState.SelectingAction, 10));
+		Assert.False(GUICamera.instance.cinemaBars.isShown);
+
+		// Beaten, it rages; its meteor leaves each gem at 1; Steven heals them by half, then fully, and shows the
+		// fusion: a cursor over each gem asks for one to be tapped.
+		boss.stats.hitPoints = 1;
+		Punch(host, "OrangeBossTap");
+		Assert.True(Until(() => GameController.instance.party.Skip(1).All(p => p.battleChar.stats.hitPoints == 1), 15));
+		Assert.Equal(new[] { "Everyone's hurt!" }, Talk(host));
+		Assert.True(Until(() => GameController.instance.party.Skip(1).Select(p => p.battleChar.stats.hitPoints).SequenceEqual(new[] { 11, 9, 8 }), 3));
+		Assert.Equal(new[] { "Thank you, Steven." }, Talk(host));
+		Assert.True(Until(() => GameController.instance.party.All(p => p.battleChar.stats.hitPoints == p.battleChar.stats.calculatedHitPoints), 3));
+		Assert.Equal(new[] { "Let's fuse!" }, Talk(host));
+		Assert.True(Until(() => Object.FindObjectsOfType<TargetCursor>().Length == 3, 2));
+	}
+
 	/// <summary>
 	/// Starts Level 2 with the shielded enemy's encounter and the boss rooms' events before the named room done, and
 	/// walks west into that room.
