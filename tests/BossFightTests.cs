@@ -252,6 +252,7 @@ public class BossFightTests
 		Assert.True(Until(() => GameController.instance.party.All(p => p.battleChar.stats.hitPoints == p.battleChar.stats.calculatedHitPoints), 3));
 		Assert.Equal(new[] { "Let's fuse!" }, Talk(host));
 		Assert.True(Until(() => Object.FindObjectsOfType<TargetCursor>().Length == 3, 2));
+		// The fusion itself needs the heroes' "Alexandrite Fusion" ability, which the level does not have yet.
 	}
 
 	/// <summary>
