@@ -50,21 +50,31 @@ public class Rooms
 	/// <summary>
 	/// Level 2: a start room, and east of it the end room whose warp pad leads back to the map; the battles
 	/// (BattleRooms): an encounter north of the start, an ambush west of the start (when the party comes back) and a
-	/// shielded enemy north of the ambush; the enemies' rooms (EnemyRooms) south of the start, one below the other.
+	/// shielded enemy north of the ambush; the enemies' rooms (EnemyRooms) south of the start, one below the other; west
+	/// of the ambush, in a row, the bosses' and prism creatures' rooms (BossRooms).
 	/// </summary>
 	public static void Level2(Rooms r)
 	{
 		Room start = r.StartRoom(0, 0);
 		r.Link(start, r.EndRoom(1, 0, null, LevelChapter.None), Direction.East);
 		r.Link(start, r.EncounterRoom(0, 1), Direction.North);
-		Room ambush = r.AmbushRoom(-1, 0);
-		r.Link(start, ambush, Direction.West);
-		r.Link(ambush, r.ShieldRoom(-1, 1), Direction.North);
+		Room west = r.AmbushRoom(-1, 0);
+		r.Link(start, west, Direction.West);
+		r.Link(west, r.ShieldRoom(-1, 1), Direction.North);
 		Room sea = r.SeaRoom(0, -1);
 		r.Link(start, sea, Direction.South);
 		Room garden = r.GardenRoom(0, -2);
 		r.Link(sea, garden, Direction.South);
 		r.Link(garden, r.CaveRoom(0, -3), Direction.South);
+		r.Link(west, west = r.BlueBossRoom(-2, 0), Direction.West);
+		r.Link(west, west = r.OrangeBossRoom(-3, 0), Direction.West);
+		r.Link(west, west = r.GreenTeaseRoom(-4, 0), Direction.West);
+		r.Link(west, west = r.GreenBossRoom(-5, 0), Direction.West);
+		r.Link(west, west = r.IndigoBossRoom(-6, 0), Direction.West);
+		r.Link(west, west = r.RedBossRoom(-7, 0), Direction.West);
+		r.Link(west, west = r.VioletCreatureRoom(-8, 0), Direction.West);
+		r.Link(west, west = r.YellowCreatureRoom(-9, 0), Direction.West);
+		r.Link(west, r.YellowCreatureRoom2(-10, 0), Direction.West);
 	}
 
 	#endregion
