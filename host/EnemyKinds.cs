@@ -1,7 +1,7 @@
 // The enemies of the seas, the gardens and the caves as pooled prefabs, built in code with blank art, with their
 // abilities and the pooled parts those take: the blue sea fish (angler fish and its bubbles, jelly fish, puffer fish,
-// star fish and their projectiles), the green beetle, butterfly and flower healer, and the thief, the buried scorpion
-// and the tutorial's scorpion.
+// star fish and their projectiles), the green beetle, butterfly, flower healer and amethyst, and the thief, the buried
+// scorpion and the tutorial's scorpion.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -91,7 +91,7 @@ public static class EnemyKinds
 
 	#endregion
 
-	#region Green beetle, butterfly and flower
+	#region Green beetle, butterfly, flower and amethyst
 
 	static void Green(List<GameObject> list)
 	{
@@ -123,8 +123,16 @@ public static class EnemyKinds
 		Build.Component<ParticleSorter>("Particles", healFX.transform);
 		Build.Component<AEAnimationTk2dNew>("Flowers", healFX.transform).animationData.composition.totalFrames = 20;
 
-		list.AddRange(new[] { beetle.gameObject, butterfly, flower, tapTap, healFX });
-		list.AddRange(new[] { charge.gameObject, dash.gameObject, stomp.gameObject, flutter.gameObject, heal.gameObject });
+		GreenAmethystBasicAttack jump = Battle.Effect<GreenAmethystBasicAttack>("GreenAmethystBasicAttack");
+		jump.attack1Sound = new AudioClip { name = "sfx_amethyst_attack1" };
+		jump.attack2Sound = new AudioClip { name = "sfx_amethyst_attack2" };
+		GameObject amethyst = Enemy("GreenAmethyst", typeof(BattleCharacter), 12, 2, 0, 40, Ability("Jump Attack", TargetType.Enemy, jump));
+		Clips(amethyst, 12, false, "jump");
+		Clips(amethyst, 30, false, "attack1_p1");
+		Clips(amethyst, 24, false, "attack1_p2");
+
+		list.AddRange(new[] { beetle.gameObject, butterfly, flower, amethyst, tapTap, healFX });
+		list.AddRange(new[] { charge.gameObject, dash.gameObject, stomp.gameObject, flutter.gameObject, heal.gameObject, jump.gameObject });
 	}
 
 	#endregion

@@ -73,7 +73,7 @@ public class EnemyAttackTests
 	}
 
 	[Fact]
-	public void TheGreenBeetleChargesAndKnocksOutOrStompsTheButterflyIsShakenOffAndTheFlowerHeals()
+	public void TheGreenBeetleChargesAndKnocksOutOrStompsTheButterflyIsShakenOffAndTheFlowerHealsAndTheAmethystJumpsIn()
 	{
 		GameHost host = EnemyBattle.Enter("GardenRoom");
 		BattleController battle = BattleController.instance;
@@ -82,8 +82,9 @@ public class EnemyAttackTests
 		beetle.abilities.RemoveAll(a => a.name != "Charge");
 		EnemyBattle.Watch(battle);
 
-		// Amethyst whips all three. Then the beetle charges up (its dash is its next move), the player shakes the
-		// butterfly off by tapping fast before all its hits land, and the flower heals one of the others.
+		// Amethyst whips all four. Then the beetle charges up (its dash is its next move), the player shakes the
+		// butterfly off by tapping fast before all its hits land, the flower heals one of the others, and the green
+		// amethyst jumps in: its first hit is blocked with a tap, and its second is skipped.
 		host.Run("tap AmethystTap");
 		host.TapAction("Whip It Good");
 		host.Run("tap GreenFlowerTap");
@@ -95,30 +96,33 @@ public class EnemyAttackTests
 		host.Run("tap EndTurn");
 		Assert.True(host.Until(() => ActionEffect.activeActions.Any(a => a is GreenButterflyBasicAttack), 8));
 		while (ActionEffect.activeActions.Any(a => a is GreenButterflyBasicAttack)) host.Run("touch 512 384");
-		host.Run("wait 5");
+		Assert.True(host.Window<GreenAmethystBasicAttack>());
+		host.Run("touch 512 384", "wait 4");
 		Assert.Equal(BattleState.SelectingAction, battle.stateType);
+		Assert.True(EnemyBattle.By("Jump Attack").Single().blocked);
 		Assert.Equal(GreenBeetleState.Charging, beetle.state);
 		Assert.Equal("Charge Attack", beetle.abilities.Single().name);
 		Assert.InRange(EnemyBattle.By("Flutter").Count, 0, 1);
 		Assert.Equal(hurt + 5, beetle.stats.hitPoints + butterfly.stats.hitPoints);
 
 		// The beetle dashes into a hero, who is knocked out (cannot act) for two rounds; left alone, the butterfly
-		// lands all four hits.
+		// lands all four hits and the amethyst both of its.
 		EnemyBattle.hits.Clear();
-		host.Run("tap EndTurn", "wait 16");
+		host.Run("tap EndTurn", "wait 20");
 		Assert.Equal(BattleState.SelectingAction, battle.stateType);
 		BattleCharacter knockedOut = battle.players.Single(p => p.GetComponent<BeetleKnockout>() != null);
 		Assert.False(battle.CanAct(knockedOut));
 		Assert.Equal(GreenBeetleState.Idle, beetle.state);
 		Assert.Equal("Charge", beetle.abilities.Single().name);
 		Assert.Equal(4, EnemyBattle.By("Flutter").Count);
+		Assert.Equal(2, EnemyBattle.By("Jump Attack").Count(h => !h.blocked && h.amount > 0));
 
 		// The beetle runs up and stomps, blocked with a tap; the knockout wears off at the round's end.
 		beetle.abilities.Clear();
 		beetle.abilities.Add(Battle.abilities["Stomp"]);
 		host.Run("tap EndTurn");
 		Assert.True(host.Window<GreenBeetleStompAttack>());
-		host.Run("touch 512 384", "wait 14");
+		host.Run("touch 512 384", "wait 18");
 		Assert.Equal(BattleState.SelectingAction, battle.stateType);
 		Assert.True(EnemyBattle.By("Stomp").Single().blocked);
 		Assert.True(battle.CanAct(knockedOut));
