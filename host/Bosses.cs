@@ -81,6 +81,8 @@ public static class Bosses
 	static List<GameObject> Orange()
 	{
 		GameObject go = Boss("OrangeBoss", typeof(BattleCharacter), 30, 3, 1, 50, new[] { "intro:210" }, Enemies.prefabs["IndigoScorpion"].GetComponent<BattleCharacter>().abilities[0]);
+		// Its loot drops as it falls, not again when its end event plays its death.
+		go.GetComponent<LootDropper>().dropOnDeathComplete = false;
 		GameObject death = Particles("Orange_Boss_Death_Particle");
 		go.GetComponent<BattleCharacter>().effects.deathParticlePrefab = death;
 		GameObject meteor = Engine.Prefab("OrangeBossMeteor", typeof(OrangeBossMeteor));

@@ -82,11 +82,6 @@ public class SelectingActionState : IBattleState
 		GUICamera.instance.battleGUI.endTurnButton.gameObject.SetActive(false);
 
 		RemoveCursors();
-
-		for (int i = 0; i < _controller.party.Count; i++)
-		{
-			_controller.party[i].battleChar.uiItemEnabled = false;
-		}
 	}
 
 	/// <summary>

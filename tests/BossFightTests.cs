@@ -227,7 +227,7 @@ public class BossFightTests
 	}
 
 	[Fact]
-	public void TheOrangeBossStompsInAndItsEndEventDropsAMeteorThenStevenHealsTheGemsForTheFusion()
+	public void TheOrangeBossStompsInAndItsEndEventDropsAMeteorThenStevenHealsTheGemsWhoseFusionBeatsItForTheOrangeLight()
 	{
 		GameHost host = Reach("OrangeBossRoom");
 		BattleController battle = BattleController.instance;
@@ -252,7 +252,33 @@ public class BossFightTests
 		Assert.True(Until(() => GameController.instance.party.All(p => p.battleChar.stats.hitPoints == p.battleChar.stats.calculatedHitPoints), 3));
 		Assert.Equal(new[] { "Let's fuse!" }, Talk(host));
 		Assert.True(Until(() => Object.FindObjectsOfType<TargetCursor>().Length == 3, 2));
-		// The fusion itself needs the heroes' "Alexandrite Fusion" ability, which the level does not have yet.
+		Assert.True(Shown("TAP_ONE_GEM"));
+
+		// Garnet tapped, the cursors go and the fusion is offered, its star cost hidden; chosen, the three gems fuse on
+		// the boss, which dies into the prism Steven holds up. It drops its loot once; the gems keep the fusion, and the
+		// orange light is won.
+		host.Run("tap GarnetTap");
+		Assert.Empty(Object.FindObjectsOfType<TargetCursor>());
+		Assert.True(Shown("TAP_TO_FUSE"));
+		Assert.False(PlayerActionSelector.GetActionButtonByName("Alexandrite Fusion").starCost.gameObject.activeSelf);
+		host.TapAction("Alexandrite Fusion");
+		Assert.False(Shown("TAP_TO_FUSE"));
+		PlayerCharacter steven = GameController.instance.leader;
+		Assert.True(Until(() => steven.animator.currentClip.name == "itemCollect_hold", 30));
+		Assert.True(SocialSystem.IsAchievementUnlocked("SUATL_reallyreallygiantwoman"));
+		Assert.True(Until(() => battle.battleResult == BattleResult.Victory, 15));
+		host.Run("wait 3");
+		Assert.Single(TestHost.Log().Split('\n'), l => l.StartsWith("Dropped"));
+		Assert.True(PlayerGameState.instance.HasLight(CharacterColor.Orange));
+		Assert.All(GameController.instance.party.Skip(1), p => Assert.Contains(HeroAbilities.unlocks["Alexandrite Fusion"].id, p.level.data.rewards));
+		Assert.False(ActionSelector.ignoreStarCost);
+		Assert.True(PlayerActionSelector.canDeselect);
+	}
+
+	/// <summary>Whether an active text shows that text.</summary>
+	static bool Shown(string text)
+	{
+		return Object.FindObjectsOfType<tk2dTextMesh>().Any(t => t.gameObject.activeInHierarchy && t.text == text);
 	}
 
 	/// <summary>
