@@ -113,6 +113,8 @@ public static class Bosses
 		prefabs.Remove("IndigoBossBody");
 		bodyPrefab.transform.parent = go.transform;
 		IndigoBossBody body = bodyPrefab.GetComponent<IndigoBossBody>();
+		// Its loot drops as it falls, not again when its end event plays its death.
+		bodyPrefab.GetComponent<LootDropper>().dropOnDeathComplete = false;
 		IndigoBossTail[] tails = new IndigoBossTail[3];
 		for (int i = 0; i < 3; i++)
 		{
