@@ -333,6 +333,7 @@ public class Rooms
 		display.uiItem = item;
 		display.inputDisabler = item.gameObject.AddComponent<InputDisabler>();
 		display.itemSprite = Build.Sprite("ItemSprite", item.transform);
+		display.itemSprite.gameObject.AddComponent<tk2dTintAdapter>();
 		display.countTextMesh = Build.Text(name + "Count", item.transform);
 		display.costHolder = Build.Object("CostHolder", item.transform).transform;
 		display.costTextMesh = Build.Text(name + "Cost", display.costHolder);
