@@ -23,8 +23,8 @@ public class Rooms
 	/// item, the chest room (the chest holds a light key), the room of the light door, and the end room with the exit
 	/// warp pad. North of the sound room the puzzle door's room, and beyond the door the healing pool; north of the
 	/// chest room the shop; south of the start room the talk room, and south of it the badge room (ConversationRooms);
-	/// south of the sound, chest and door rooms the battle tutorials: the first battle, the shield breaker's and the
-	/// backpack's (TutorialRooms).
+	/// west of the start room a room whose test event shows a level-up popup; south of the sound, chest and door rooms
+	/// the battle tutorials: the first battle, the shield breaker's and the backpack's (TutorialRooms).
 	/// </summary>
 	public static void Level1(Rooms r)
 	{
@@ -42,6 +42,7 @@ public class Rooms
 		r.Link(puzzle, r.PoolRoom(1, 2), Direction.North);
 		r.Link(chest, r.ShopRoom(2, 1), Direction.North);
 		r.Link(start, r.Conversations(0, -1), Direction.South);
+		r.Link(start, r.TestRoom(-1, 0), Direction.West);
 		r.Link(sound, r.TutorialRoom(1, -1), Direction.South);
 		r.Link(chest, r.ShieldTutorialRoom(2, -1), Direction.South);
 		r.Link(door, r.ItemTutorialRoom(3, -1), Direction.South);
@@ -114,6 +115,14 @@ public class Rooms
 		Event<WaitForTreasureChestEvent>(room, "WaitForChest").treasureChest = chest;
 		BushDarkener bush = Build.Component<BushDarkener>("Bush", room.transform, new Vector3(-200, -140, 0));
 		bush.sprite = bush.gameObject.AddComponent<tk2dSprite>();
+		return room;
+	}
+
+	/// <summary>The room whose test event shows the level-up popup of the next party member on entering.</summary>
+	public Room TestRoom(int x, int y)
+	{
+		Room room = Add("TestRoom", x, y);
+		Event<TestEvent>(room, "TestEvent");
 		return room;
 	}
 

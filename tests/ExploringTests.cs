@@ -43,3 +43,26 @@ public class ExploringTests
 		Assert.True(game.isEnabled);
 	}
 }
+
+/// <summary>Job: a test event shows, on entering its room, the level-up popup of the next party member.</summary>
+public class TestEventTests
+{
+	[Fact]
+	public void TheTestRoomShowsGarnetsLevelUpRewardsAndTheOnePickedRaisesHerStat()
+	{
+		GameHost host = LevelStart.Start();
+		CharacterLevel garnet = GameController.instance.party[1].level;
+		garnet.AddXP(100);
+		int attack = garnet.GetComponent<CharacterStats>().calculatedAttack;
+		host.Run("drag 200 400 800 400", "wait 4");
+		Assert.Equal("TestRoom", GameController.instance.curRoom.name);
+		LevelUpPopup popup = Object.FindObjectsOfType<LevelUpPopup>().Single(p => p.gameObject.activeInHierarchy);
+		Assert.Equal(Character.Garnet, popup.playerCharacter.character);
+		Assert.False(GameController.instance.isEnabled);
+
+		host.Run("tap Reward1", "wait 4");
+		Assert.Equal(attack + 1, garnet.GetComponent<CharacterStats>().calculatedAttack);
+		Assert.False(popup.gameObject.activeInHierarchy);
+		Assert.True(GameController.instance.isEnabled);
+	}
+}
