@@ -19,7 +19,6 @@ namespace UnityEngine
 		public float volume { get; set; } = 1;
 		public float pitch { get; set; } = 1;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
 		public int priority { get; set; } = 128;
 
 		static float Now { get { return Time.realtimeSinceStartup; } }
@@ -66,11 +65,5 @@ namespace UnityEngine
 			}
 			set { _start = Now - value / Math.Max(Math.Abs(pitch), 1e-3f); }
 		}
-	}
-
-	public partial class AudioListener : Behaviour
-	{
-		public static float volume { get; set; } = 1;
-		public static bool pause { get; set; }
 	}
 }

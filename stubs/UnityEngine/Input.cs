@@ -85,10 +85,8 @@ namespace UnityEngine
 				return new[] { new Touch { fingerId = 0, position = HostInput.mouse, phase = phase } };
 			}
 		}
-		public static int touchCount { get { return touches.Length; } }
 
 		public static bool GetKey(KeyCode key) { int f; return HostInput.keyDown.TryGetValue(key, out f) && Time.frameCount >= f; }
-		public static bool GetKeyDown(KeyCode key) { int f; return HostInput.keyDown.TryGetValue(key, out f) && Time.frameCount == f; }
 	}
 
 	public static class SleepTimeout

@@ -71,11 +71,7 @@ namespace UnityEngine
 		}
 	}
 
-	public partial class Shader : Object
-	{
-		/// <summary>A shader by name (a blank one of that name).</summary>
-		public static Shader Find(string name) { return new Shader { name = name }; }
-	}
+	public partial class Shader : Object { }
 
 	public partial class Texture : Object { }
 }
