@@ -54,14 +54,6 @@ public class AmethystSpinAttackGUI : MonoBehaviour
 	#region Properties
 
 	/// <summary>
-	/// Taps counted in the last run of DoIt.
-	/// </summary>
-	public int numTaps
-	{
-		get { return _numTaps; }
-	}
-
-	/// <summary>
 	/// The rating of the last run of DoIt; Normal until one has ended.
 	/// </summary>
 	public AmethystSpinAttackRating rating

@@ -298,17 +298,6 @@ public class BattleCharacter : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// True while a sequence plays.
-	/// </summary>
-	public bool isPlayingSequence
-	{
-		get
-		{
-			return curSequence != null;
-		}
-	}
-
 #endregion
 
 #region Custom Methods

@@ -116,7 +116,6 @@ public class BattleController : MonoBehaviour
 	public List<BattleCharacter> startingEnemies { get { return _startingEnemies; } }
 
 	public Encounter encounter { get { return _encounter; } }
-	public GameController gameController { get { return _gameController; } }
 	public SortManager sortManager { get { return _gameController.roomMap.sortManager; } }
 	public BattleState stateType { get { return _stateType; } }
 	public BattleResult battleResult { get { return _battleResult; } }

@@ -15,15 +15,6 @@ public class BlueAnglerFishBubble : MonoBehaviour
 
 	#endregion
 
-	#region Properties
-
-	public BlueAnglerFishBubbleDisplay display
-	{
-		get { return _display; }
-	}
-
-	#endregion
-
 	#region Custom Methods
 
 	/// <summary>

@@ -33,16 +33,9 @@ public class Consumable : Item, IAction
 	protected bool _canUseInExplore;
 
 	[SerializeField]
-	protected int _numUsesPerBattle = -1;
-
-	[SerializeField]
 	protected TargetCount _targetCount;
 	[SerializeField]
 	protected TargetType _targetType;
-	[SerializeField]
-	private TargetPositionNew _targetPositionNew = TargetPositionNew.Surface;
-	[SerializeField]
-	protected TargetDistance _targetDistance;
 
 #endregion
 
@@ -120,17 +113,6 @@ public class Consumable : Item, IAction
 		}
 	}
 
-	/// <summary>
-	/// -1 for no limit.
-	/// </summary>
-	public int numUsesPerBattle
-	{
-		get
-		{
-			return _numUsesPerBattle;
-		}
-	}
-
 	public TargetCount targetCount
 	{
 		get
@@ -144,26 +126,6 @@ public class Consumable : Item, IAction
 		get
 		{
 			return _targetType;
-		}
-	}
-
-	public TargetPositionNew targetPositionNew
-	{
-		get
-		{
-			return _targetPositionNew;
-		}
-		set
-		{
-			_targetPositionNew = value;
-		}
-	}
-
-	public TargetDistance targetDistance
-	{
-		get
-		{
-			return _targetDistance;
 		}
 	}
 

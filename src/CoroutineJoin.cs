@@ -16,21 +16,6 @@ public class CoroutineJoin
 
 #endregion
 
-#region Properties
-
-	/// <summary>
-	/// True when every routine added has finished (or none was added).
-	/// </summary>
-	public bool isDone
-	{
-		get
-		{
-			return _running == 0 && _waiting.Count == 0;
-		}
-	}
-
-#endregion
-
 #region Custom Methods
 
 	/// <summary>

@@ -35,11 +35,6 @@ public class CurrencyCounter : MonoBehaviour
 
 #region Properties
 
-	/// <summary>
-	/// True while the counter shows.
-	/// </summary>
-	public bool isShown { get { return Root.activeSelf; } }
-
 	private GameObject Root { get { return root != null ? root : sprite.gameObject; } }
 
 #endregion

@@ -18,20 +18,7 @@ public class EnemyHealthBar : MonoBehaviour
 	public string yellowSpriteName = "gui_enemyhealth_yellow";
 	public string bossSpriteName = "gui_enemyhealth_boss";
 
-	private EnemyHealthBarType _type;
 	private CharacterStats _stats;
-
-#endregion
-
-#region Properties
-
-	public EnemyHealthBarType type
-	{
-		get
-		{
-			return _type;
-		}
-	}
 
 #endregion
 
@@ -73,7 +60,6 @@ public class EnemyHealthBar : MonoBehaviour
 	/// </summary>
 	public void SetType(EnemyHealthBarType newType)
 	{
-		_type = newType;
 		if (backing != null)
 		{
 			backing.SetSprite(newType == EnemyHealthBarType.Boss ? bossSpriteName : newType == EnemyHealthBarType.Yellow ? yellowSpriteName : normalSpriteName);

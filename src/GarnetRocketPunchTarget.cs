@@ -40,14 +40,6 @@ public class GarnetRocketPunchTarget : MonoBehaviour
 		get { return _curTarget; }
 	}
 
-	/// <summary>
-	/// True between Start and Stop.
-	/// </summary>
-	public bool isMoving
-	{
-		get { return _isMoving; }
-	}
-
 	#endregion
 
 	#region Custom Methods

@@ -10,23 +10,12 @@ public interface IAction
 	int starCost { get; }
 	string iconSpriteName { get; }
 	string actionName { get; }
-	string actionNameKey { get; }
-	string useDescription { get; }
-	string useDescriptionKey { get; }
 	/// <summary>
 	/// The action menu group it sits in; empty for the top level.
 	/// </summary>
 	string selectorPath { get; }
-	bool canUseInBattle { get; }
-	bool canUseInExplore { get; }
-	/// <summary>
-	/// -1 for no limit.
-	/// </summary>
-	int numUsesPerBattle { get; }
 	TargetCount targetCount { get; }
 	TargetType targetType { get; }
-	TargetPositionNew targetPositionNew { get; set; }
-	TargetDistance targetDistance { get; }
 	/// <summary>
 	/// The effect prefab that plays the action; it is taken from the pool by its name.
 	/// </summary>

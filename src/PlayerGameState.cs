@@ -3,8 +3,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// The player's progress through the game: levels unlocked, started and finished, chapters
-/// unlocked, lights gained, and per level the chests, events, doors, glints, hidden rooms,
-/// triggers and keys. Guid checks and changes apply to the active level. Each change is written
+/// unlocked, lights gained, and per level the chests, events, doors, glints, triggers and
+/// keys. Guid checks and changes apply to the active level. Each change is written
 /// to the save data, and to disk when the call's save argument is true.
 /// </summary>
 public class PlayerGameState
@@ -57,14 +57,6 @@ public class PlayerGameState
 				_instance = new PlayerGameState();
 			}
 			return _instance;
-		}
-	}
-
-	public PlayerGameStateData data
-	{
-		get
-		{
-			return _data;
 		}
 	}
 
@@ -365,16 +357,6 @@ public class PlayerGameState
 	public bool IsEnvironmentGlintComplete(string guid)
 	{
 		return ActiveLevelData().environmentGlintsComplete.Contains(guid);
-	}
-
-	public void EnterHiddenRoom(string guid, bool save)
-	{
-		AddGuid(ActiveLevelData().hiddenRoomsEntered, guid, save);
-	}
-
-	public bool IsHiddenRoomEntered(string guid)
-	{
-		return ActiveLevelData().hiddenRoomsEntered.Contains(guid);
 	}
 
 	public void SetTrigger(string guid, bool save)

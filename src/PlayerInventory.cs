@@ -139,14 +139,6 @@ public class PlayerInventory
 		}
 	}
 
-	public Dictionary<KeyType, int> keys
-	{
-		get
-		{
-			return new Dictionary<KeyType, int>(_keys);
-		}
-	}
-
 	public int currency
 	{
 		get
@@ -239,11 +231,6 @@ public class PlayerInventory
 			}
 		}
 		return false;
-	}
-
-	public bool HasItem(Item item)
-	{
-		return GetNumItems(item) > 0;
 	}
 
 	/// <summary>

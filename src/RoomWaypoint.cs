@@ -62,7 +62,6 @@ public class RoomWaypoint : MonoBehaviour
 			}
 			return local.y >= 0f ? Direction.North : Direction.South;
 		}
-		set { _side = value; }
 	}
 
 #endregion

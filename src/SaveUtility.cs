@@ -77,17 +77,6 @@ public class SaveUtility : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// True once the save data has been read.
-	/// </summary>
-	public static bool isLoaded
-	{
-		get
-		{
-			return _isLoaded;
-		}
-	}
-
 #endregion
 
 #region Custom Methods
@@ -147,17 +136,6 @@ public class SaveUtility : MonoBehaviour
 	{
 		EnsureLoaded();
 		_strings[key] = value;
-		if (save)
-		{
-			Save();
-		}
-	}
-
-	public static void DeleteKey(string key, bool save = false)
-	{
-		EnsureLoaded();
-		_ints.Remove(key);
-		_strings.Remove(key);
 		if (save)
 		{
 			Save();

@@ -71,25 +71,6 @@ public class StatusEffect : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The rounds left; -1 for the rest of the battle.
-	/// </summary>
-	public int numRounds
-	{
-		get
-		{
-			return _numRounds;
-		}
-	}
-
-	public BattleCharacter target
-	{
-		get
-		{
-			return _target;
-		}
-	}
-
-	/// <summary>
 	/// True on a party member (a character with a PlayerCharacter).
 	/// </summary>
 	protected bool isPlayer

@@ -49,14 +49,6 @@ public class ThreatMeter : MonoBehaviour
 		return best;
 	}
 
-	/// <summary>
-	/// Forgets all threat, for the next battle.
-	/// </summary>
-	public void Clear()
-	{
-		_threat.Clear();
-	}
-
 #endregion
 
 }
