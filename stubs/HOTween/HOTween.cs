@@ -30,9 +30,6 @@ namespace Holoville.HOTween
 
 		/// <summary>The parameters given along with the callback.</summary>
 		public object[] parms { get; private set; }
-
-		/// <summary>The tweened object (null for a sequence).</summary>
-		public object target { get { return tween is Tweener ? ((Tweener)tween).target : null; } }
 	}
 
 	/// <summary>Creates and controls tweens; they are advanced each frame by a hidden, persistent object.</summary>

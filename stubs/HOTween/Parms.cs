@@ -1,5 +1,5 @@
 // Stand-in for HOTween's parameter builders, TweenParms and SequenceParms: the fluent settings of a tween or sequence
-// (properties, ease, delay, loops, update type, callbacks), read when the tween is created.
+// (properties, ease, delay, loops, update type, completion callback), read when the tween is created.
 using System.Collections.Generic;
 using Holoville.HOTween.Core;
 using Holoville.HOTween.Plugins;
@@ -11,7 +11,7 @@ namespace Holoville.HOTween
 	{
 		internal int loops = 1;
 		internal LoopType loopType;
-		internal readonly Callback onStart = new Callback(), onUpdate = new Callback(), onComplete = new Callback();
+		internal readonly Callback onComplete = new Callback();
 
 		/// <summary>Plays the tween this many times (-1: forever), restarting or going back and forth.</summary>
 		public T Loops(int loops, LoopType loopType)
@@ -20,14 +20,6 @@ namespace Holoville.HOTween
 			this.loopType = loopType;
 			return (T)this;
 		}
-
-		/// <summary>Called when the tween first starts playing.</summary>
-		public T OnStart(TweenDelegate.TweenCallback f) { onStart.Set(f, null, null); return (T)this; }
-		public T OnStart(TweenDelegate.TweenCallbackWParms f, params object[] parms) { onStart.Set(null, f, parms); return (T)this; }
-
-		/// <summary>Called after each frame's update of the tween.</summary>
-		public T OnUpdate(TweenDelegate.TweenCallback f) { onUpdate.Set(f, null, null); return (T)this; }
-		public T OnUpdate(TweenDelegate.TweenCallbackWParms f, params object[] parms) { onUpdate.Set(null, f, parms); return (T)this; }
 
 		/// <summary>Called when the tween ends, by playing out or by Complete.</summary>
 		public T OnComplete(TweenDelegate.TweenCallback f) { onComplete.Set(f, null, null); return (T)this; }

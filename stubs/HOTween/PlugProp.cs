@@ -1,5 +1,5 @@
 // Stand-in for HOTween's value plug-ins: one named field or property of a target, found by reflection, whose value
-// (float, double, int, Vector2, Vector3, Vector4, Quaternion, Color or Rect) is interpolated component by component.
+// (float, double, int, Vector2, Vector3, Quaternion, Color or Rect) is interpolated component by component.
 using System;
 using System.Reflection;
 using UnityEngine;
@@ -94,14 +94,13 @@ namespace Holoville.HOTween.Plugins
 		static bool IsTweenable(Type t)
 		{
 			return t == typeof(float) || t == typeof(double) || t == typeof(int) || t == typeof(Vector2) || t == typeof(Vector3)
-				|| t == typeof(Vector4) || t == typeof(Quaternion) || t == typeof(Color) || t == typeof(Rect);
+				|| t == typeof(Quaternion) || t == typeof(Color) || t == typeof(Rect);
 		}
 
 		static float[] ToFloats(object v)
 		{
 			if (v is Vector2) { var a = (Vector2)v; return new[] { a.x, a.y }; }
 			if (v is Vector3) { var a = (Vector3)v; return new[] { a.x, a.y, a.z }; }
-			if (v is Vector4) { var a = (Vector4)v; return new[] { a.x, a.y, a.z, a.w }; }
 			if (v is Quaternion) { var a = (Quaternion)v; return new[] { a.x, a.y, a.z, a.w }; }
 			if (v is Color) { var a = (Color)v; return new[] { a.r, a.g, a.b, a.a }; }
 			if (v is Rect) { var a = (Rect)v; return new[] { a.x, a.y, a.width, a.height }; }
@@ -113,7 +112,6 @@ namespace Holoville.HOTween.Plugins
 		{
 			if (t == typeof(Vector2)) return new Vector2(At(f, 0), At(f, 1));
 			if (t == typeof(Vector3)) return new Vector3(At(f, 0), At(f, 1), At(f, 2));
-			if (t == typeof(Vector4)) return new Vector4(At(f, 0), At(f, 1), At(f, 2), At(f, 3));
 			if (t == typeof(Color)) return new Color(At(f, 0), At(f, 1), At(f, 2), At(f, 3));
 			if (t == typeof(Rect)) return new Rect(At(f, 0), At(f, 1), At(f, 2), At(f, 3));
 			if (t == typeof(Quaternion))

@@ -1,5 +1,6 @@
 // Stand-in for HOTween's tweens: Tweener (interpolates fields or properties of one target) and Sequence (plays tweens
-// at set times on one timeline), with their shared timing of delay, loops, yoyo, callbacks, Complete, Kill and waiting.
+// at set times on one timeline), with their shared timing of delay, loops, yoyo, completion callback, Complete, Kill
+// and waiting.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -18,7 +19,7 @@ namespace Holoville.HOTween
 		internal float delay;
 		internal Sequence sequence;
 		internal bool killed;
-		internal Callback onStart, onUpdate, onComplete;
+		internal Callback onComplete;
 		protected float _duration;
 		protected bool _isPaused;
 		float _delayLeft, _elapsed, _lastTime = -1, _position;
@@ -28,8 +29,6 @@ namespace Holoville.HOTween
 		{
 			loops = parms.loops;
 			loopType = parms.loopType;
-			onStart = parms.onStart;
-			onUpdate = parms.onUpdate;
 			onComplete = parms.onComplete;
 			this.delay = _delayLeft = delay;
 		}
@@ -40,9 +39,6 @@ namespace Holoville.HOTween
 		/// <summary>True once the tween has played all its loops, or been completed.</summary>
 		public bool isComplete { get { return _isComplete; } }
 
-		/// <summary>True while paused.</summary>
-		public bool isPaused { get { return _isPaused; } }
-
 		/// <summary>The time reached within the current loop, in seconds.</summary>
 		public float position { get { return _position; } }
 
@@ -50,9 +46,6 @@ namespace Holoville.HOTween
 
 		/// <summary>Plays (resumes) the tween.</summary>
 		public void Play() { _isPaused = false; }
-
-		/// <summary>Pauses the tween where it is.</summary>
-		public void Pause() { _isPaused = true; }
 
 		/// <summary>Stops the tween for good, leaving the values where they are.</summary>
 		public void Kill()
@@ -92,7 +85,7 @@ namespace Holoville.HOTween
 			Seek(_elapsed);
 		}
 
-		/// <summary>Puts the tween at a time since its start, across loops, calling the callbacks that this passes.</summary>
+		/// <summary>Puts the tween at a time since its start, across loops, calling OnComplete at the end.</summary>
 		internal void Seek(float time)
 		{
 			if (killed) return;
@@ -102,8 +95,6 @@ namespace Holoville.HOTween
 				if (time <= 0) return;
 				_started = true;
 				if (!Startup()) { Kill(); return; }
-				onStart.Call(this);
-				if (killed) return;
 			}
 			float full = fullDuration;
 			bool done = time >= full;
@@ -121,7 +112,6 @@ namespace Holoville.HOTween
 			_position = pos;
 			if (loopType == LoopType.Yoyo && loop % 2 == 1) pos = _duration - pos;
 			if (!Apply(pos)) { Kill(); return; }
-			onUpdate.Call(this);
 			if (!done) { _isComplete = false; return; }
 			if (_isComplete) return;
 			_isComplete = true;
@@ -158,8 +148,6 @@ namespace Holoville.HOTween
 			_speedBased = parms.speedBased;
 			_props = parms.props.Select(p => p.Bind(target, isFrom)).Where(p => p != null).ToList();
 		}
-
-		internal object target { get { return _target; } }
 
 		protected override bool IsDead() { return _target == null || _target is UnityEngine.Object && (UnityEngine.Object)_target == null; }
 

@@ -1,5 +1,6 @@
-// Stand-in for the engine's (UnityEngine's) Animation and Animator: nothing moves, but clips and states play over
-// (scaled) time, so that what the code reads back (isPlaying, the state played, its time) behaves as in the engine.
+// Stand-in for the engine's (UnityEngine's) Animation and Animator: nothing moves, but an Animation's clips play over
+// (scaled) time, so that what the code reads back (isPlaying, a clip's state and time) behaves as in the engine; an
+// Animator keeps only its speed, as nothing reads its state back.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -25,11 +26,9 @@ namespace UnityEngine
 		internal bool _enabled;
 		internal float _time, _stamp, _speed = 1;
 
-		public string name { get { return _name; } }
 		public AnimationClip clip { get { return _clip; } }
 		public float length { get { return _clip.length; } }
 		public WrapMode wrapMode { get { return _clip.wrapMode; } }
-		public bool enabled { get { return _enabled; } set { Fold(); _enabled = value; } }
 		public float speed { get { return _speed; } set { Fold(); _speed = value; } }
 
 		/// <summary>Seconds into the clip.</summary>
@@ -108,7 +107,6 @@ namespace UnityEngine
 		}
 
 		public bool isPlaying { get { Refresh(); return _states.Any(s => s._enabled); } }
-		public bool IsPlaying(string name) { Refresh(); return _states.Any(s => s._enabled && s._name == name); }
 
 		public IEnumerator GetEnumerator() { return _states.ToList().GetEnumerator(); }
 
@@ -137,41 +135,16 @@ namespace UnityEngine
 		}
 	}
 
+	/// <summary>Nothing reads an Animator's state back, so it keeps only its speed.</summary>
 	public partial class Animator : Behaviour
 	{
-		[SerializeField] string _state = "";
-		[SerializeField] float _time, _stamp, _speed = 1;
+		/// <summary>Playback speed, kept as set.</summary>
+		public float speed { get; set; } = 1;
 
-		/// <summary>Playback speed; time runs with Time.time times this.</summary>
-		public float speed { get { return _speed; } set { Fold(); _speed = value; } }
-
-		float Now { get { return _time + (Time.time - _stamp) * _speed; } }
-		void Fold() { _time = Now; _stamp = Time.time; }
-
-		/// <summary>Goes to a state by name, from its start (or at a normalized time; states are 1 s long).</summary>
-		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
-		{
-			if (stateName == _state && float.IsNegativeInfinity(normalizedTime)) return;
-			_state = stateName;
-			_time = float.IsNegativeInfinity(normalizedTime) ? 0 : normalizedTime;
-			_stamp = Time.time;
-		}
+		/// <summary>Goes to a state by name (or at a normalized time).</summary>
+		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { }
 
 		/// <summary>Moves the state's time by hand (as when the time scale is 0).</summary>
-		public void Update(float deltaTime) { _time += deltaTime * _speed; }
-
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(_state, Now); }
-	}
-
-	/// <summary>The state an Animator plays and how far it is.</summary>
-	public struct AnimatorStateInfo
-	{
-		readonly string _name;
-
-		internal AnimatorStateInfo(string name, float time) { _name = name; normalizedTime = time; }
-
-		public float normalizedTime { get; }
-		public float length { get { return 1; } }
-		public bool IsName(string name) { return name == _name; }
+		public void Update(float deltaTime) { }
 	}
 }

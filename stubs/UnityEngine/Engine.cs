@@ -89,9 +89,6 @@ namespace UnityEngine
 			LoadPendingScene();
 		}
 
-		/// <summary>Sends OnApplicationPause to every live behaviour.</summary>
-		public static void Pause(bool paused) { foreach (MonoBehaviour mb in Live()) Call(mb, "OnApplicationPause", paused); }
-
 		/// <summary>Sends OnApplicationQuit to every live behaviour.</summary>
 		public static void Quit() { foreach (MonoBehaviour mb in Live()) Call(mb, "OnApplicationQuit"); }
 
@@ -277,11 +274,6 @@ namespace UnityEngine
 				if (co.owner == (object)owner && !co.done && which(co)) Finish(co);
 		}
 
-		internal static bool HasCoroutine(MonoBehaviour owner, string methodName)
-		{
-			return _coroutines.Any(c => c.owner == (object)owner && !c.done && c.methodName == methodName);
-		}
-
 		static void Finish(Coroutine co)
 		{
 			co.done = true;
@@ -334,17 +326,6 @@ namespace UnityEngine
 				else ready = co.frame < Time.frameCount;
 				if (ready) Advance(co);
 			}
-		}
-
-		internal static IEnumerator Invoker(MonoBehaviour mb, string methodName, float time, float repeatRate)
-		{
-			yield return new WaitForSeconds(time);
-			do
-			{
-				Invoke(mb, methodName, null);
-				if (repeatRate >= 0) yield return new WaitForSeconds(repeatRate);
-			}
-			while (repeatRate >= 0);
 		}
 
 		#endregion
@@ -483,7 +464,6 @@ namespace UnityEngine
 					if (go.transform.parent == null && !go.dontDestroyOnLoad) DestroyNow(go);
 			Application.loadedLevel = s.index;
 			Application.loadedLevelName = s.name;
-			Time.LevelLoaded();
 			Build(s.build);
 			op.progress = 1;
 			op.isDone = true;
@@ -520,7 +500,6 @@ namespace UnityEngine
 		public bool isDone { get; internal set; }
 		public float progress { get; internal set; }
 		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 	}
 
 	public static class Time
@@ -530,9 +509,7 @@ namespace UnityEngine
 		public static float unscaledDeltaTime { get; private set; }
 		public static float timeScale { get; set; } = 1;
 		public static float realtimeSinceStartup { get; private set; }
-		public static float timeSinceLevelLoad { get { return time - _levelLoadTime; } }
 		public static int frameCount { get; private set; }
-		static float _levelLoadTime;
 
 		internal static void Advance(float dt)
 		{
@@ -542,8 +519,7 @@ namespace UnityEngine
 			deltaTime = dt * timeScale;
 			time += deltaTime;
 		}
-		internal static void LevelLoaded() { _levelLoadTime = time; }
-		internal static void Reset() { time = deltaTime = unscaledDeltaTime = realtimeSinceStartup = _levelLoadTime = 0; frameCount = 0; timeScale = 1; }
+		internal static void Reset() { time = deltaTime = unscaledDeltaTime = realtimeSinceStartup = 0; frameCount = 0; timeScale = 1; }
 	}
 
 	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer }
@@ -554,7 +530,6 @@ namespace UnityEngine
 		public static string loadedLevelName { get; internal set; } = "";
 		public static bool isPlaying { get { return true; } }
 		public static bool isEditor { get { return false; } }
-		public static bool isLoadingLevel { get; internal set; }
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 		public static int targetFrameRate { get; set; } = 30;
 
@@ -563,21 +538,15 @@ namespace UnityEngine
 
 		public static void LoadLevel(int index) { Engine.LoadLevel(index, null, false); }
 		public static void LoadLevel(string name) { Engine.LoadLevel(0, name, false); }
-		public static AsyncOperation LoadLevelAsync(int index) { return Engine.LoadLevel(index, null, false); }
 		public static AsyncOperation LoadLevelAsync(string name) { return Engine.LoadLevel(0, name, false); }
 		public static AsyncOperation LoadLevelAdditiveAsync(int index) { return Engine.LoadLevel(index, null, true); }
-		public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Engine.LoadLevel(0, name, true); }
-		public static void Quit() { Engine.Quit(); }
 	}
 
 	public static class Debug
 	{
 		public static void Log(object message) { Engine.Write(Convert.ToString(message)); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Engine.Write("Warning: " + message); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Engine.Write("Error: " + message); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception exception) { Engine.Write("Exception: " + exception); }
 	}
 }

@@ -18,8 +18,6 @@ namespace UnityEngine
 		/// <summary>How long a particle lives, in seconds (after emission stops, particles are left for this long).</summary>
 		public float startLifetime { get; set; } = 1;
 
-		public bool isPlaying { get { return _playing; } }
-
 		/// <summary>Whether new particles come out while playing.</summary>
 		public bool enableEmission
 		{
@@ -47,11 +45,6 @@ namespace UnityEngine
 				if (ps._playing && ps._enableEmission) ps._emissionEnd = Time.time;
 				ps._playing = false;
 			}
-		}
-
-		public void Clear(bool withChildren = true)
-		{
-			foreach (ParticleSystem ps in withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this }) ps._emissionEnd = float.NegativeInfinity;
 		}
 	}
 

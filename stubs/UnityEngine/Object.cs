@@ -8,8 +8,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-
 	public class Object
 	{
 		static int _nextId = 1;
@@ -17,7 +15,6 @@ namespace UnityEngine
 		internal bool destroyed;
 
 		public virtual string name { get; set; }
-		public int GetInstanceID() { return _id; }
 
 		public static bool operator ==(Object a, Object b)
 		{
@@ -33,14 +30,6 @@ namespace UnityEngine
 
 		/// <summary>Clones a GameObject tree (or the tree of a component) with its serialized field values.</summary>
 		public static Object Instantiate(Object original) { return Engine.Clone(original, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			Object clone = Engine.Clone(original, null);
-			GameObject go = clone is GameObject ? (GameObject)clone : ((Component)clone).gameObject;
-			go.transform.position = position;
-			go.transform.rotation = rotation;
-			return clone;
-		}
 
 		/// <summary>Destroys the object at the end of the frame.</summary>
 		public static void Destroy(Object obj) { Destroy(obj, 0); }
@@ -77,7 +66,6 @@ namespace UnityEngine
 		bool _activeSelf = true;
 		Transform _transform;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;
@@ -94,7 +82,6 @@ namespace UnityEngine
 		public int layer { get; set; }
 		public bool activeSelf { get { return _activeSelf; } }
 		public bool activeInHierarchy { get { return _activeSelf && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
-		public bool CompareTag(string t) { return tag == t; }
 
 		/// <summary>Activates or deactivates the object, running OnEnable/OnDisable through the hierarchy below it.</summary>
 		public void SetActive(bool value)
@@ -124,7 +111,6 @@ namespace UnityEngine
 
 		public Component GetComponent(Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed); }
 		public T GetComponent<T>() where T : class { return GetComponent(typeof(T)) as T; }
-		public Component GetComponent(string type) { return components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed); }
 		public Component[] GetComponents(Type type) { return components.Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray(); }
 		public T[] GetComponents<T>() where T : class { return GetComponents(typeof(T)).Cast<T>().ToArray(); }
 
@@ -140,7 +126,6 @@ namespace UnityEngine
 			return found.ToArray();
 		}
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : class { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
-		public T[] GetComponentsInChildren<T>() where T : class { return GetComponentsInChildren<T>(false); }
 
 		public Component GetComponentInParent(Type type)
 		{
@@ -149,32 +134,6 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponentInParent<T>() where T : class { return GetComponentInParent(typeof(T)) as T; }
-		public T[] GetComponentsInParent<T>(bool includeInactive) where T : class
-		{
-			var found = new List<T>();
-			for (Transform t = transform; t != null; t = t.parent)
-				if (includeInactive || t.gameObject.activeInHierarchy) found.AddRange(t.gameObject.GetComponents<T>());
-			return found.ToArray();
-		}
-
-		/// <summary>Calls the named method on every MonoBehaviour of this object.</summary>
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
-		{
-			bool received = false;
-			foreach (Component c in components.ToList())
-				if (c is MonoBehaviour && !c.destroyed) received |= Engine.Invoke(c, methodName, value);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-		{
-			SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-			foreach (Transform child in transform.children.ToList()) child.gameObject.BroadcastMessage(methodName, value, options);
-		}
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.DontRequireReceiver); }
 
 		/// <summary>Finds an active object by name, or by a path "a/b/c" from a root.</summary>
 		public static GameObject Find(string name)
@@ -194,15 +153,11 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-		public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.SceneObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray(); }
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Collider2D collider2D { get { return GetComponent<Collider2D>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
@@ -218,27 +173,15 @@ namespace UnityEngine
 
 		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 		public T GetComponent<T>() where T : class { return gameObject.GetComponent<T>(); }
-		public Component GetComponent(string type) { return gameObject.GetComponent(type); }
 		public T[] GetComponents<T>() where T : class { return gameObject.GetComponents<T>(); }
-		public Component[] GetComponents(Type type) { return gameObject.GetComponents(type); }
 		public T GetComponentInChildren<T>() where T : class { return gameObject.GetComponentInChildren<T>(); }
-		public Component GetComponentInChildren(Type type) { return gameObject.GetComponentInChildren(type); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : class { return gameObject.GetComponentsInChildren<T>(includeInactive); }
-		public T[] GetComponentsInChildren<T>() where T : class { return gameObject.GetComponentsInChildren<T>(false); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return gameObject.GetComponentsInChildren(type, includeInactive); }
 		public T GetComponentInParent<T>() where T : class { return gameObject.GetComponentInParent<T>(); }
-		public T[] GetComponentsInParent<T>(bool includeInactive) where T : class { return gameObject.GetComponentsInParent<T>(includeInactive); }
-		public void SendMessage(string methodName) { gameObject.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObject.SendMessage(methodName, value, options); }
-		public void SendMessage(string methodName, SendMessageOptions options) { gameObject.SendMessage(methodName, options); }
-		public void BroadcastMessage(string methodName) { gameObject.BroadcastMessage(methodName); }
 
 		public Renderer renderer { get { return gameObject.renderer; } }
 		public Collider collider { get { return gameObject.collider; } }
 		public Collider2D collider2D { get { return gameObject.collider2D; } }
 		public Animation animation { get { return gameObject.animation; } }
-		public AudioSource audio { get { return gameObject.audio; } }
 		public Camera camera { get { return gameObject.camera; } }
 		public ParticleSystem particleSystem { get { return gameObject.particleSystem; } }
 		public Rigidbody rigidbody { get { return gameObject.rigidbody; } }
@@ -260,14 +203,11 @@ namespace UnityEngine
 			}
 		}
 		internal void SetEnabledSilently(bool value) { _enabled = value; }
-		public bool isActiveAndEnabled { get { return _enabled && gameObject.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool awoken, started, enabledCalled;
-
-		public bool useGUILayout { get; set; }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -280,20 +220,7 @@ namespace UnityEngine
 		}
 		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.methodName == methodName); }
 		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.routine == routine); }
-		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
 		public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
-
-		/// <summary>Calls the named method after time seconds (scaled time).</summary>
-		public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, -1); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			Engine.StartCoroutine(this, Engine.Invoker(this, methodName, time, repeatRate), "Invoke:" + methodName);
-		}
-		public void CancelInvoke() { Engine.StopCoroutines(this, c => c.methodName != null && c.methodName.StartsWith("Invoke:")); }
-		public void CancelInvoke(string methodName) { Engine.StopCoroutines(this, c => c.methodName == "Invoke:" + methodName); }
-		public bool IsInvoking(string methodName) { return Engine.HasCoroutine(this, "Invoke:" + methodName); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }

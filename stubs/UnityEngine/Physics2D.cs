@@ -6,30 +6,17 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public partial class Collider : Component
-	{
-		/// <summary>Whether the collider takes part in hit tests.</summary>
-		public bool enabled { get; set; } = true;
-
-		/// <summary>World-space box around the collider.</summary>
-		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
-	}
+	public partial class Collider : Component { }
 
 	public partial class BoxCollider : Collider
 	{
 		public Vector3 center { get; set; }
-		public Vector3 size { get; set; } = Vector3.one;
-
-		public override Bounds bounds { get { return Physics2D.BoundsOf(transform, center, size); } }
 	}
 
 	public partial class Collider2D : Behaviour
 	{
 		/// <summary>World-space box around the collider.</summary>
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
-
-		/// <summary>Whether the world point lies in the collider.</summary>
-		public bool OverlapPoint(Vector2 point) { return Distance(point) <= 0; }
 
 		/// <summary>Distance from a world point to the collider's shape, 0 inside it; +infinity for a collider without a shape.</summary>
 		internal virtual float Distance(Vector2 p) { return float.PositiveInfinity; }
@@ -123,7 +110,6 @@ namespace UnityEngine
 		public Collider2D collider { get; internal set; }
 		public Vector2 point { get; internal set; }
 		public float distance { get; internal set; }
-		public Transform transform { get { return collider == null ? null : collider.transform; } }
 	}
 
 	public static class Physics2D
@@ -154,12 +140,6 @@ namespace UnityEngine
 		public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = DefaultRaycastLayers)
 		{
 			return Colliders(layerMask).Where(c => c.Distance(point) <= radius).ToArray();
-		}
-
-		/// <summary>A collider that contains the point, or null.</summary>
-		public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers)
-		{
-			return Colliders(layerMask).FirstOrDefault(c => c.OverlapPoint(point));
 		}
 
 		/// <summary>World box around a local box (center, size) under a transform.</summary>

@@ -1,4 +1,4 @@
-// Stand-in for the engine's (UnityEngine's) PlayerPrefs: keyed ints, floats and strings kept in a JSON file in
+// Stand-in for the engine's (UnityEngine's) PlayerPrefs: keyed ints and strings kept in a JSON file in
 // Application.persistentDataPath, read when first used (and again when that folder changes) and written on each change.
 using System.Collections.Generic;
 using System.IO;
@@ -13,7 +13,6 @@ namespace UnityEngine
 		class Store
 		{
 			public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-			public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
 			public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
 		}
 
@@ -46,16 +45,12 @@ namespace UnityEngine
 			File.WriteAllText(FilePath, JsonSerializer.Serialize(data));
 		}
 
-		static void Remove(string key) { Data.ints.Remove(key); Data.floats.Remove(key); Data.strings.Remove(key); }
+		static void Remove(string key) { Data.ints.Remove(key); Data.strings.Remove(key); }
 
 		public static int GetInt(string key, int defaultValue = 0) { int v; return Data.ints.TryGetValue(key, out v) ? v : defaultValue; }
 		public static void SetInt(string key, int value) { Remove(key); Data.ints[key] = value; Save(); }
-		public static float GetFloat(string key, float defaultValue = 0) { float v; return Data.floats.TryGetValue(key, out v) ? v : defaultValue; }
-		public static void SetFloat(string key, float value) { Remove(key); Data.floats[key] = value; Save(); }
 		public static string GetString(string key, string defaultValue = "") { string v; return Data.strings.TryGetValue(key, out v) ? v : defaultValue; }
 		public static void SetString(string key, string value) { Remove(key); Data.strings[key] = value; Save(); }
-		public static bool HasKey(string key) { return Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key); }
-		public static void DeleteKey(string key) { Remove(key); Save(); }
 		public static void DeleteAll() { _store = new Store(); _loadedFrom = Application.persistentDataPath; Save(); }
 	}
 }

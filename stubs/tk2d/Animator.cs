@@ -13,7 +13,6 @@ public class tk2dSpriteAnimationFrame
 	public tk2dSpriteCollectionData spriteCollection;
 	public int spriteId;
 	public bool triggerEvent;
-	public string eventInfo = "";
 }
 
 /// <summary>A named clip: frames played at fps, looping or once.</summary>
@@ -66,9 +65,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
 
 	public bool IsPlaying(string name) { return _playing && _clip != null && _clip.name == name; }
 
-	/// <summary>Plays the named clip from its start.</summary>
-	public void Play(string name) { PlayFrom(name, 0); }
-
 	/// <summary>Plays the named clip from a time in seconds.</summary>
 	public void PlayFrom(string name, float clipStartTime) { Begin(Find(name), clipStartTime); }
 
@@ -85,8 +81,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
 		tk2dSpriteAnimationClip clip = _clip ?? DefaultClip;
 		if (clip != null) Begin(clip, frame / clip.fps);
 	}
-
-	public void Stop() { _playing = false; }
 
 	/// <summary>The clip of that name in the library; a missing one plays as a blank one-frame clip (blank art).</summary>
 	tk2dSpriteAnimationClip Find(string name)

@@ -27,13 +27,6 @@ public class tk2dSpriteCollectionData : Object
 {
 	public tk2dSpriteDefinition[] spriteDefinitions;
 
-	/// <summary>Builds a collection in code from a list of sprite names; ids follow the order of the list.</summary>
-	public tk2dSpriteCollectionData(string name, params string[] spriteNames)
-	{
-		this.name = name;
-		spriteDefinitions = spriteNames.Select(n => new tk2dSpriteDefinition { name = n }).ToArray();
-	}
-
 	/// <summary>The id of the named sprite, or -1 when the collection has none of that name.</summary>
 	public int GetSpriteIdByName(string name) { return Array.FindIndex(spriteDefinitions, d => d.name == name); }
 }
@@ -48,8 +41,6 @@ public class tk2dBaseSprite : MonoBehaviour
 	[SerializeField] string _spriteName;
 	[SerializeField] Vector3 _scale = Vector3.one;
 
-	public tk2dSpriteCollectionData Collection { get { return _collection; } set { _collection = value; } }
-	public int spriteId { get { return _spriteId; } }
 	public Color color { get; set; } = Color.white;
 	public Vector3 scale { get { return _scale; } set { _scale = value; } }
 	public int SortingOrder { get; set; }

@@ -11,21 +11,20 @@ public class tk2dUIItem : MonoBehaviour
 	public event Action OnClick;
 	public event Action OnRelease;
 	public event Action<tk2dUIItem> OnDownUIItem;
-	public event Action<tk2dUIItem> OnUpUIItem;
 	public event Action<tk2dUIItem> OnClickUIItem;
-	public event Action<tk2dUIItem> OnReleaseUIItem;
 
-	/// <summary>A whole tap: raises down, up, click and release (each plain, then with the item), only while the item
-	/// is enabled and its object active in the hierarchy. An exception in a handler is logged and ends the tap.</summary>
+	/// <summary>A whole tap: raises down, up, click and release (each plain; down and click then with the item), only
+	/// while the item is enabled and its object active in the hierarchy. An exception in a handler is logged and ends the
+	/// tap.</summary>
 	public void SimulateClick()
 	{
 		if (!enabled || !gameObject.activeInHierarchy) return;
 		try
 		{
 			Raise(OnDown, OnDownUIItem);
-			Raise(OnUp, OnUpUIItem);
+			Raise(OnUp, null);
 			Raise(OnClick, OnClickUIItem);
-			Raise(OnRelease, OnReleaseUIItem);
+			Raise(OnRelease, null);
 		}
 		catch (Exception e) { Debug.LogException(e); }
 	}
