@@ -89,6 +89,9 @@ namespace UnityEngine
 			LoadPendingScene();
 		}
 
+		/// <summary>Sends OnApplicationPause to every live behaviour.</summary>
+		public static void Pause(bool paused) { foreach (MonoBehaviour mb in Live()) Call(mb, "OnApplicationPause", paused); }
+
 		/// <summary>Sends OnApplicationQuit to every live behaviour.</summary>
 		public static void Quit() { foreach (MonoBehaviour mb in Live()) Call(mb, "OnApplicationQuit"); }
 

@@ -1,5 +1,6 @@
-// Stand-in for the engine's (UnityEngine's) Input and Screen: the mouse and touches, which the host sets through
-// HostInput, keys (never held), and the screen's size.
+// Stand-in for the engine's (UnityEngine's) Input and Screen: the mouse, touches and keys, which the host sets through
+// HostInput, and the screen's size.
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -16,13 +17,14 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// The host's side of Input: a single pointer (mouse button 0, or touch 0). What the host does between
+	/// The host's side of Input: a single pointer (mouse button 0, or touch 0) and the keys. What the host does between
 	/// frames shows as "Down" or "Up" during exactly the next frame that Engine.Step runs.
 	/// </summary>
 	public static class HostInput
 	{
 		internal static Vector3 mouse;
 		internal static int downFrame = int.MaxValue, upFrame = int.MaxValue, moveFrame = -1;
+		internal static readonly Dictionary<KeyCode, int> keyDown = new Dictionary<KeyCode, int>();
 
 		/// <summary>Puts the pointer down at a screen position (pixels, origin at the lower left).</summary>
 		public static void Press(Vector2 screen)
@@ -45,11 +47,19 @@ namespace UnityEngine
 			if (upFrame == int.MaxValue && downFrame != int.MaxValue) upFrame = System.Math.Max(Time.frameCount + 1, downFrame + 1);
 		}
 
+		/// <summary>Holds or lets go of a key.</summary>
+		public static void SetKey(KeyCode key, bool down)
+		{
+			if (down && !keyDown.ContainsKey(key)) keyDown[key] = Time.frameCount + 1;
+			else if (!down) keyDown.Remove(key);
+		}
+
 		/// <summary>Lets go of everything (after Engine.Reset, whose frame count starts again).</summary>
 		public static void Clear()
 		{
 			downFrame = upFrame = int.MaxValue;
 			moveFrame = -1;
+			keyDown.Clear();
 		}
 	}
 
@@ -76,8 +86,7 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>No key is ever held: the host has no keys to give.</summary>
-		public static bool GetKey(KeyCode key) { return false; }
+		public static bool GetKey(KeyCode key) { int f; return HostInput.keyDown.TryGetValue(key, out f) && Time.frameCount >= f; }
 	}
 
 	public static class SleepTimeout
