@@ -206,6 +206,11 @@ public class BattleCharacter : MonoBehaviour
 
 	public event System.Action<Ability> AbilityAdded;
 
+	private List<Ability> _ownAbilities;
+	private string _ownIdle;
+	private string _ownIdleHurt;
+	private string _ownHit;
+
 #endregion
 
 #region Properties
@@ -706,6 +711,40 @@ public class BattleCharacter : MonoBehaviour
 		yield return new WaitForSeconds(duration);
 		animator.tintColor = new Color(previous.r, previous.g, previous.b, 0f);
 		flashHitEnumerator = null;
+	}
+
+	/// <summary>
+	/// Enters a special stance (puffed up, charging, mouth open): its idle clip, and its hit clip when one is given,
+	/// replace the own ones, and its abilities (the own ones when it has none) replace the own, which are kept aside.
+	/// </summary>
+	protected void EnterStance(string idle, string hit, List<Ability> stanceAbilities)
+	{
+		_ownIdle = animations.idleBattle;
+		_ownIdleHurt = animations.idleHurt;
+		_ownHit = hit != null ? animations.hit : null;
+		_ownAbilities = new List<Ability>(abilities);
+		abilities.Clear();
+		animations.idleBattle = animations.idleBattleParalyzed = animations.idleHurt = idle;
+		if (hit != null)
+		{
+			animations.hit = animations.hitParalyzed = hit;
+		}
+		abilities.AddRange(stanceAbilities.Count > 0 ? stanceAbilities : _ownAbilities);
+	}
+
+	/// <summary>
+	/// Leaves the stance that EnterStance began: the own clips and abilities come back.
+	/// </summary>
+	protected void LeaveStance()
+	{
+		animations.idleBattle = animations.idleBattleParalyzed = _ownIdle;
+		animations.idleHurt = _ownIdleHurt;
+		if (_ownHit != null)
+		{
+			animations.hit = animations.hitParalyzed = _ownHit;
+		}
+		abilities.Clear();
+		abilities.AddRange(_ownAbilities);
 	}
 
 	/// <summary>

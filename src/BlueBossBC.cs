@@ -34,11 +34,6 @@ public class BlueBossBC : BattleCharacter
 	private List<BlueBossProjectile> _fishList = new List<BlueBossProjectile>();
 	private BlueBossState _state = BlueBossState.MouthClosed;
 
-	private List<Ability> _defaultAbilities;
-	private string _defaultIdle;
-	private string _defaultIdleHurt;
-	private string _defaultHit;
-
 	#endregion
 
 	#region Properties
@@ -59,15 +54,6 @@ public class BlueBossBC : BattleCharacter
 	#endregion
 
 	#region Custom Methods
-
-	protected override void Awake()
-	{
-		base.Awake();
-
-		_defaultIdle = animations.idleBattle;
-		_defaultIdleHurt = animations.idleHurt;
-		_defaultHit = animations.hit;
-	}
 
 	/// <summary>
 	/// Keeps a deflected fish. Its slot is its index in fishList.
@@ -95,25 +81,13 @@ public class BlueBossBC : BattleCharacter
 
 		if(_state == BlueBossState.MouthOpen)
 		{
-			// The own abilities are kept aside until the state ends.
-			_defaultAbilities = new List<Ability>(abilities);
-			abilities.Clear();
-			animations.idleBattle = animations.idleBattleParalyzed = animations.idleHurt = mouthOpenIdle;
-			animations.hit = animations.hitParalyzed = mouthOpenHit;
+			EnterStance(mouthOpenIdle, mouthOpenHit, mouthOpenAbilities);
 			stats.defenseModifier -= mouthOpenDefensePenalty;
-			abilities.AddRange(mouthOpenAbilities.Count > 0 ? mouthOpenAbilities : _defaultAbilities);
 		}
 		else
 		{
-			animations.idleBattle = animations.idleBattleParalyzed = _defaultIdle;
-			animations.idleHurt = _defaultIdleHurt;
-			animations.hit = animations.hitParalyzed = _defaultHit;
+			LeaveStance();
 			stats.defenseModifier += mouthOpenDefensePenalty;
-			abilities.Clear();
-			if(_defaultAbilities != null)
-			{
-				abilities.AddRange(_defaultAbilities);
-			}
 		}
 
 		UpdateIdleState();

@@ -26,11 +26,6 @@ public class BluePufferFishBC : BattleCharacter
 
 	private BluePufferFishState _state = BluePufferFishState.Default;
 
-	private List<Ability> _defaultAbilities;
-	private string _defaultIdle;
-	private string _defaultIdleHurt;
-	private string _defaultHit;
-
 	#endregion
 
 	#region Properties
@@ -43,15 +38,6 @@ public class BluePufferFishBC : BattleCharacter
 	#endregion
 
 	#region Custom Methods
-
-	protected override void Awake()
-	{
-		base.Awake();
-
-		_defaultIdle = animations.idleBattle;
-		_defaultIdleHurt = animations.idleHurt;
-		_defaultHit = animations.hit;
-	}
 
 	/// <summary>
 	/// Switches form: clips, defense and abilities. The caller plays the transition clip.
@@ -67,25 +53,13 @@ public class BluePufferFishBC : BattleCharacter
 
 		if(_state == BluePufferFishState.PuffedUp)
 		{
-			// The own abilities are kept aside until the state ends.
-			_defaultAbilities = new List<Ability>(abilities);
-			abilities.Clear();
-			animations.idleBattle = animations.idleBattleParalyzed = animations.idleHurt = puffedUpIdle;
-			animations.hit = animations.hitParalyzed = puffedUpHit;
+			EnterStance(puffedUpIdle, puffedUpHit, puffedUpAbilities);
 			stats.defenseModifier += puffedUpDefenseBonus;
-			abilities.AddRange(puffedUpAbilities.Count > 0 ? puffedUpAbilities : _defaultAbilities);
 		}
 		else
 		{
-			animations.idleBattle = animations.idleBattleParalyzed = _defaultIdle;
-			animations.idleHurt = _defaultIdleHurt;
-			animations.hit = animations.hitParalyzed = _defaultHit;
+			LeaveStance();
 			stats.defenseModifier -= puffedUpDefenseBonus;
-			abilities.Clear();
-			if(_defaultAbilities != null)
-			{
-				abilities.AddRange(_defaultAbilities);
-			}
 		}
 
 		UpdateIdleState();

@@ -23,10 +23,6 @@ public class GreenBeetle : BattleCharacter
 
 	private GreenBeetleState _state = GreenBeetleState.Idle;
 
-	private List<Ability> _defaultAbilities;
-	private string _defaultIdle;
-	private string _defaultIdleHurt;
-
 	#endregion
 
 	#region Properties
@@ -39,14 +35,6 @@ public class GreenBeetle : BattleCharacter
 	#endregion
 
 	#region Custom Methods
-
-	protected override void Awake()
-	{
-		base.Awake();
-
-		_defaultIdle = animations.idleBattle;
-		_defaultIdleHurt = animations.idleHurt;
-	}
 
 	/// <summary>
 	/// Switches stance: idle clips and abilities. The caller plays the transition clip.
@@ -62,21 +50,11 @@ public class GreenBeetle : BattleCharacter
 
 		if(_state == GreenBeetleState.Charging)
 		{
-			// The own abilities are kept aside until the state ends.
-			_defaultAbilities = new List<Ability>(abilities);
-			abilities.Clear();
-			animations.idleBattle = animations.idleBattleParalyzed = animations.idleHurt = chargingIdle;
-			abilities.AddRange(chargingAbilities.Count > 0 ? chargingAbilities : _defaultAbilities);
+			EnterStance(chargingIdle, null, chargingAbilities);
 		}
 		else
 		{
-			animations.idleBattle = animations.idleBattleParalyzed = _defaultIdle;
-			animations.idleHurt = _defaultIdleHurt;
-			abilities.Clear();
-			if(_defaultAbilities != null)
-			{
-				abilities.AddRange(_defaultAbilities);
-			}
+			LeaveStance();
 		}
 
 		UpdateIdleState();
