@@ -1,5 +1,5 @@
 // The rooms of the boss fights and prism creatures, built in code with blank art, each an extension of the room builder
-// (Rooms) placed in a row west of the shielded enemy's room by Rooms.Level2: the Blue whale, the Orange boss, the Green
+// (Rooms) placed in a row west of the ambush's room by Rooms.Level2: the Blue whale, the Orange boss, the Green
 // boss's tease and its fight, the Indigo scorpion, the Red boss, the Violet prism creature and the Yellow prism
 // creature's two meetings. Each event's completion is saved under ROOM/Boss.
 using System.Collections.Generic;
