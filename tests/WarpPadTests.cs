@@ -16,8 +16,7 @@ public class WarpPadTests
 		Assert.Contains("Sound: sfx_warp", TestHost.Log());
 		Assert.Contains("StartPad", host.Execute("look"));
 
-		host.Run("drag 800 400 200 400", "wait 7", "drag 800 400 200 400", "wait 2", "tap Chest", "wait 10",
-			"drag 800 400 200 400", "wait 2", "tap LightDoor", "wait 2", "drag 800 400 200 400", "wait 4");
+		host.Run(LevelStart.throughLevel1);
 		Assert.Equal("EndRoom", game.curRoom.name);
 		string look = host.Execute("look");
 		Assert.Contains("Continue", look);
