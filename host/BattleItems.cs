@@ -1,6 +1,6 @@
 // The battle's items and the pooled prefabs that items and level-ups take from the pool, built in code with blank
 // art: a consumable for each item effect (cure, revive gem, star point, XP reward, attack up, bagel sandwich, star
-// fruit, star point discount), the held item sprite, the bagel sandwich fighter, the level-up popup with its reward
+// fruit, star point discount), the held item sprite (with its tint, which the Red boss's prism fades), the bagel sandwich fighter, the level-up popup with its reward
 // buttons, the heroes' level-up figures and effect, and the hero panel shown outside battles.
 using System.Collections.Generic;
 using UnityEngine;
@@ -60,7 +60,7 @@ public static class BattleItems
 	{
 		var list = new List<GameObject>();
 		foreach (Consumable item in items.Values) list.Add(item.effect.gameObject);
-		list.Add(Engine.Prefab("GameSpriteSprite", typeof(tk2dSprite)));
+		list.Add(Engine.Prefab("GameSpriteSprite", typeof(tk2dSprite), typeof(tk2dTintAdapter)));
 		list.Add(BagelSandwich());
 		list.Add(LevelUpPopup());
 		list.Add(LevelUpFX());

@@ -1,8 +1,8 @@
 // The bosses and prism creatures of the levels as pooled prefabs, built in code with blank art: the Red boss (the
 // centipede that turns into its battle form), the Blue whale with its fish, water balls and paralysing bolt, the Green
 // boss and its gems, the Orange boss and its meteor, the Indigo scorpion (a body with three tails), the Violet and
-// Yellow prism creatures; their conversations; and the pooled parts their events and end events take (the prism
-// sprite, death particles, a dialogue tree).
+// Yellow prism creatures; their conversations; and the pooled parts their events and end events take (death
+// particles, a dialogue tree; the prism is shown on the held item sprite that BattleItems pools).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -29,7 +29,6 @@ public static class Bosses
 		list.Add(Creature("YellowPrismCreature"));
 		list.Add(Particles("Prism_Death_Particle_Violet"));
 		list.Add(Particles("Prism_Death_Particle_Yellow"));
-		list.Add(Sprite("GameSpriteSprite", typeof(tk2dTintAdapter)));
 		list.Add(Sprite("RedBoss_StevenGlow"));
 		list.Add(Engine.Prefab("Projectile_Target", typeof(ProjectileTarget), typeof(Animator)));
 		list[list.Count - 1].GetComponent<ProjectileTarget>().animator = list[list.Count - 1].GetComponent<Animator>();

@@ -177,7 +177,8 @@ public class BossFightTests
 	[Fact]
 	public void TheRedBossTransformsThenEachPhaseEndsInTalkAtItsThresholdAndTheLastEndsTheLevel()
 	{
-		GameHost host = Reach("RedBossRoom");
+		// Level 1 played first in the same run: the pool keeps what Level 1 put in it.
+		GameHost host = Reach("RedBossRoom", true);
 		BattleController battle = BattleController.instance;
 		RedBossBC boss = null;
 		Assert.True(Until(() => (boss = Object.FindObjectOfType<RedBossBC>()) != null, 6));
@@ -282,12 +283,13 @@ public class BossFightTests
 	}
 
 	/// <summary>
-	/// Starts Level 2 with the boss rooms' events before the named room done, and walks west (through the ambush's room,
-	/// whose ambush waits for the party's return) into that room.
+	/// Starts Level 2 (unlocked, or reached by playing Level 1 first in the same run) with the boss rooms' events before
+	/// the named room done, and walks west (through the ambush's room, whose ambush waits for the party's return) into
+	/// that room.
 	/// </summary>
-	static GameHost Reach(string room)
+	static GameHost Reach(string room, bool throughLevel1 = false)
 	{
-		GameHost host = BattleStart.Start();
+		GameHost host = throughLevel1 ? LevelStart.ThroughLevel1() : BattleStart.Start();
 		int index = System.Array.IndexOf(BossRooms.names, room);
 		for (int i = 0; i < index; i++) PlayerGameState.instance.CompleteRoomEvent(BossRooms.names[i] + "/Boss", false);
 		for (int i = 0; i <= index + 1; i++) host.Go("west", i == index + 1 ? 0.1f : 3);
