@@ -1,6 +1,6 @@
 // The cameras of a level's scene, built in code: the game camera (swipes between rooms, flasher, shaker, screen touch)
-// and the GUI camera (anchors, pause button and screen, battle GUI, currency counter, cinema bars, game over screen, labels),
-// and the pooled prefabs the level's code takes from the ObjectPool.
+// and the GUI camera (anchors, pause button and screen, battle GUI, currency counter, cinema bars, game over screen with
+// its retry and exit, labels), and the pooled prefabs the level's code takes from the ObjectPool.
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
@@ -57,8 +57,10 @@ public static class LevelGUI
 		gui.cinemaBars.bottomBar = Build.Sprite("BottomBar", gui.cinemaBars.transform, "blank", new Vector3(0, -140, 0)).transform;
 
 		gui.battleGUI = BattleGUI(gui.anchorUpperCenter);
-		gui.gameOverScreen = Build.Object("GameOverScreen", gui.anchorMiddleCenter, new Vector3(0, 0, -100));
-		gui.gameOverScreen.SetActive(false);
+		gui.gameOverScreen = Build.Component<GameOverScreen>("GameOverScreen", gui.anchorMiddleCenter, new Vector3(0, 0, -100));
+		gui.gameOverScreen.retryButton = Build.Button("Retry", gui.gameOverScreen.transform, new Vector3(-80, -60, 0));
+		gui.gameOverScreen.exitButton = Build.Button("Exit", gui.gameOverScreen.transform, new Vector3(80, -60, 0));
+		gui.gameOverScreen.gameObject.SetActive(false);
 		gui.pauseScreen = PauseScreen(gui.anchorMiddleCenter);
 
 		GUILabelManager labels = Build.Component<GUILabelManager>("GUILabelManager", go.transform);

@@ -23,7 +23,7 @@ public class GUICamera : MonoBehaviour
 	/// <summary>
 	/// Shown when the party is defeated; the pause screen does not open over it.
 	/// </summary>
-	public GameObject gameOverScreen;
+	public GameOverScreen gameOverScreen;
 
 	private static GUICamera _instance;
 

@@ -56,18 +56,13 @@ public class EncounterBattleTests
 	}
 
 	[Fact]
-	public void KnockedOutHeroesLeaveTheTurnAndTheFallOfTheLastEndsTheBattleInALoss()
+	public void KnockedOutHeroesLeaveTheTurnAndTheFallOfTheLastEndsTheBattleInALossWhoseScreenRetriesOrExits()
 	{
 		GameHost host = BattleStart.Start();
 		host.Go("north");
 		BattleController battle = BattleController.instance;
 		GameController game = GameController.instance;
-		for (int i = 1; i < 4; i++)
-		{
-			game.party[i].battleChar.stats.hitPoints = 0;
-			game.party[i].battleChar.MarkAsDead();
-		}
-		game.party[0].battleChar.stats.hitPoints = 1;
+		KnockOutAllButSteven(game);
 
 		// The fallen gems can neither act nor be targeted: both stings go for Steven, and the first beats him.
 		host.Run("tap GarnetTap");
@@ -76,7 +71,29 @@ public class EncounterBattleTests
 		Assert.True(game.party[0].battleChar.stats.isDead);
 		Assert.All(game.party.Skip(1), p => Assert.Equal(0, p.battleChar.stats.hitPoints));
 		Assert.Equal(BattleResult.Loss, battle.battleResult);
-		Assert.True(GUICamera.instance.gameOverScreen.activeSelf);
+		Assert.True(GUICamera.instance.gameOverScreen.gameObject.activeSelf);
 		Assert.False(game.curRoom.onEnterRoomEvents[0].isComplete);
+
+		// The game over screen's retry starts the level again, the party whole; lost again, its exit goes to the title.
+		host.Run("tap Retry", "wait 6");
+		game = GameController.instance;
+		Assert.StartsWith("scene: 4 Level2", host.Execute("look"));
+		Assert.Equal("StartRoom", game.curRoom.name);
+		Assert.All(game.party, p => Assert.Equal(p.battleChar.stats.calculatedHitPoints, p.battleChar.stats.hitPoints));
+		host.Go("north");
+		KnockOutAllButSteven(game);
+		host.Run("tap EndTurn", "wait 8", "tap Exit", "wait 4");
+		Assert.StartsWith("scene: 1 TitleScreen", host.Execute("look"));
+	}
+
+	/// <summary>Knocks the gems out and leaves Steven at 1 hit point.</summary>
+	static void KnockOutAllButSteven(GameController game)
+	{
+		for (int i = 1; i < 4; i++)
+		{
+			game.party[i].battleChar.stats.hitPoints = 0;
+			game.party[i].battleChar.MarkAsDead();
+		}
+		game.party[0].battleChar.stats.hitPoints = 1;
 	}
 }
