@@ -63,7 +63,6 @@ public static class Battle
 				Clips(animator, 36, "heal", "cbbp_intro", "cbbp_idle");
 				bc.abilities.Add(abilities["Heal"]);
 				if (abilities.ContainsKey("Encourage")) bc.abilities.Add(abilities["Encourage"]);
-				list.Add(Reward(1, LevelUpRewardType.Stat, CharacterStatsType.HitPoints, 5, null));
 				break;
 			case Character.Garnet:
 				Clips(animator, 24, "punch_1", "punch_2", "punch_3", "shield_break");
@@ -101,12 +100,17 @@ public static class Battle
 		return new LevelUpReward { id = id, type = type, statType = stat, statValueInt = value, ability = ability };
 	}
 
-	/// <summary>An ability asset: its name, star cost, targets and effect prefab.</summary>
+	/// <summary>
+	/// An ability asset: its name, its keys in the language sheets (see GameData.Key), star cost, targets and effect
+	/// prefab.
+	/// </summary>
 	public static Ability Ability(string name, int starCost, TargetType targetType, TargetCount targetCount, GameObject effect)
 	{
 		Ability ability = Build.Asset<Ability>(name.Replace(" ", ""));
 		ability.name = name;
 		ability.description = name;
+		ability.nameKey = GameData.Key(name);
+		ability.descriptionKey = ability.nameKey + "_DESC";
 		ability.spriteName = "gui_abilitybutton_" + ability.name.ToLower().Replace(" ", "");
 		Set(ability, "_starCost", starCost);
 		Set(ability, "_targetType", targetType);

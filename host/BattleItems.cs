@@ -1,7 +1,8 @@
 // The battle's items and the pooled prefabs that items and level-ups take from the pool, built in code with blank
 // art: a consumable for each item effect (cure, revive gem, star point, XP reward, attack up, bagel sandwich, star
-// fruit, star point discount), the held item sprite (with its tint, which the Red boss's prism fades), the bagel sandwich fighter, the level-up popup with its reward
-// buttons, the heroes' level-up figures and effect, and the hero panel shown outside battles.
+// fruit, star point discount, together breakfast, and the cookie cat that heals as the heal potion does), the held item
+// sprite (with its tint, which the Red boss's prism fades), the bagel sandwich fighter, the level-up popup with its
+// reward buttons, the heroes' level-up figures and effect, and the hero panel shown outside battles.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -11,31 +12,33 @@ public static class BattleItems
 	public static readonly Dictionary<string, Consumable> items = new Dictionary<string, Consumable>();
 
 	/// <summary>
-	/// Makes the battle's items afresh (uids 20 on; the star point is uid 5, which the loot code knows) for the item
-	/// database.
+	/// Adds the battle's items afresh to the game's data (GameData.AddItem). The Red boss drops items 5, 4, 7 and 19 by
+	/// their sprites, and a badge's star point bonus drops item 5.
 	/// </summary>
-	public static List<Item> All()
+	public static void All()
 	{
 		items.Clear();
-		Item("Cure", 20, TargetType.Ally, Effect<CureItemEffect>("CureItemEffect"));
+		Item("Cure", 20, 15, TargetType.Ally, Effect<CureItemEffect>("CureItemEffect"));
 		ReviveGemItemEffect revive = Effect<ReviveGemItemEffect>("ReviveGemItemEffect");
 		revive.healAmount = 50;
 		revive.isPercent = true;
-		Item("Revive Gem", 21, TargetType.Ally, revive);
-		Item("Star Point", 5, TargetType.Self, Effect<StarPointItemEffect>("StarPointItemEffect")).useOnPickUp = true;
-		XPRewardItemEffect xp = Effect<XPRewardItemEffect>("XPRewardItemEffect");
-		Battle.Set(Item("XP Gem", 22, TargetType.Ally, xp), "_canUseInExplore", true);
+		Item("Revive Gem", 4, 30, TargetType.Ally, revive);
+		Item("Star Point", 5, 0, TargetType.Self, Effect<StarPointItemEffect>("StarPointItemEffect")).useOnPickUp = true;
+		Battle.Set(Item("XP Gem", 22, 40, TargetType.Ally, Effect<XPRewardItemEffect>("XPRewardItemEffect")), "_canUseInExplore", true);
 		AddStatusEffectItemEffect attackUp = Effect<AddStatusEffectItemEffect>("AttackUpItemEffect");
 		attackUp.statusEffectType = "AttackUp";
 		attackUp.numTurns = 2;
 		attackUp.iconSpriteName = "gui_status_attackup";
-		Item("Attack Up", 23, TargetType.Ally, attackUp);
-		Item("Bagel Sandwich", 24, TargetType.Self, Effect<BagelSandwichItemEffect>("BagelSandwichItemEffect"));
-		Item("Star Fruit", 25, TargetType.Self, Effect<StarFruitActionEffect>("StarFruitActionEffect"));
+		Item("Attack Up", 19, 20, TargetType.Ally, attackUp);
+		Item("Bagel Sandwich", 7, 20, TargetType.Self, Effect<BagelSandwichItemEffect>("BagelSandwichItemEffect"));
+		Item("Star Fruit", 71, 25, TargetType.Self, Effect<StarFruitActionEffect>("StarFruitActionEffect"));
 		StarPointDiscountEffect discount = Effect<StarPointDiscountEffect>("StarPointDiscountEffect");
 		discount.discountAmount = -5;
-		Item("Star Discount", 26, TargetType.Self, discount);
-		return new List<Item>(items.Values);
+		Item("Star Discount", 26, 20, TargetType.Self, discount);
+		Consumable breakfast = Item("Together Breakfast", 27, 30, TargetType.Ally, Effect<TogetherBreakfast>("TogetherBreakfast"));
+		Battle.Set(breakfast, "_targetCount", TargetCount.All);
+		Battle.Set(breakfast, "_canUseInExplore", true);
+		Battle.Set(Item("Cookie Cat", 72, 10, TargetType.Ally, GameData.healPotionEffect.GetComponent<ActionEffect>()), "_canUseInExplore", true);
 	}
 
 	static T Effect<T>(string name) where T : ActionEffect
@@ -43,23 +46,24 @@ public static class BattleItems
 		return Engine.Prefab(name, typeof(T)).GetComponent<T>();
 	}
 
-	static Consumable Item(string name, int uid, TargetType targetType, ActionEffect effect)
+	static Consumable Item(string name, int uid, int price, TargetType targetType, ActionEffect effect)
 	{
-		Consumable item = Build.Asset<Consumable>(name);
-		item.uid = uid;
-		item.itemName = name;
-		item.spriteName = "item_" + name.ToLower().Replace(" ", "");
+		Consumable item = GameData.AddItem<Consumable>(uid, name, price);
 		Battle.Set(item, "_effect", effect);
 		Battle.Set(item, "_targetType", targetType);
 		items[name] = item;
 		return item;
 	}
 
-	/// <summary>The pooled prefabs of items and level-ups: the items' effects and the popups, figures and sprites.</summary>
+	/// <summary>
+	/// The pooled prefabs of items and level-ups: the effects of the item database's items (any level may use any of
+	/// them) and the popups, figures and sprites.
+	/// </summary>
 	public static List<GameObject> Prefabs()
 	{
 		var list = new List<GameObject>();
-		foreach (Consumable item in items.Values) list.Add(item.effect.gameObject);
+		foreach (Item item in ItemDatabase.instance.items)
+			if (item.effect != null) list.Add(item.effect.gameObject);
 		list.Add(Engine.Prefab("GameSpriteSprite", typeof(tk2dSprite), typeof(tk2dTintAdapter)));
 		list.Add(BagelSandwich());
 		list.Add(LevelUpPopup());

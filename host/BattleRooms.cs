@@ -1,15 +1,20 @@
-// The rooms of the levels that hold battles, built in code with blank art: an encounter, an ambush, a shielded enemy's
-// encounter and the battle tutorials, each an extension of the room builder (Rooms) placed by Rooms.Level2.
+// The rooms of the levels that hold battles, built in code with blank art: an encounter, an ambush and a shielded
+// enemy's encounter (the first and last with a chest), each an extension of the room builder (Rooms) placed by
+// Rooms.Level2.
 using System.Collections.Generic;
 using UnityEngine;
 
 public static class BattleRooms
 {
-	/// <summary>A room whose encounter (two Indigo scorpions on the east side) starts a battle on entering.</summary>
+	/// <summary>
+	/// A room whose encounter (two Indigo scorpions on the east side) starts a battle on entering; its chest holds the
+	/// Lion Badge, a cure and an XP gem.
+	/// </summary>
 	public static Room EncounterRoom(this Rooms r, int x, int y)
 	{
 		Room room = r.Add("EncounterRoom", x, y);
 		Encounter(r, r.Event<EncounterEvent>(room, "Encounter"), "IndigoScorpion", "IndigoScorpion");
+		r.Chest(room, "Chest", new Vector3(-100, 40, 0), GameData.items["Lion Badge"], 1, GameData.items["Cure"], 1, GameData.items["XP Gem"], 1);
 		return room;
 	}
 
@@ -27,11 +32,12 @@ public static class BattleRooms
 		return room;
 	}
 
-	/// <summary>A room whose encounter is a shielded scorpion.</summary>
+	/// <summary>A room whose encounter is a shielded scorpion; its chest holds the Power Badge and a star discount.</summary>
 	public static Room ShieldRoom(this Rooms r, int x, int y)
 	{
 		Room room = r.Add("ShieldRoom", x, y);
 		Encounter(r, r.Event<EncounterEvent>(room, "ShieldEncounter"), "ShieldedScorpion");
+		r.Chest(room, "Chest", new Vector3(-100, 40, 0), GameData.items["Power Badge"], 1, GameData.items["Star Discount"], 1);
 		return room;
 	}
 

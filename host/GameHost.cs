@@ -1,4 +1,4 @@
-// The host's commands: tap, touch, drag, wait, look and quit, each run over the engine's frames.
+// The host's commands: tap, touch, drag, wait, look, signin and quit, each run over the engine's frames.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -26,10 +26,10 @@ public class GameHost
 	{
 		Engine.Reset();
 		HostInput.Clear();
-		SocialSystem.Reset();
 		ResetStatics();
 		System.IO.Directory.CreateDirectory(_dataPath);
 		Application.persistentDataPath = _dataPath;
+		SocialSystem.Reset();
 		UnityEngine.Random.seed = _seed;
 		Scenes.Register();
 		Application.LoadLevel(0);
@@ -105,6 +105,10 @@ public class GameHost
 					return "";
 				case "look":
 					return Look();
+				case "signin":
+					SocialSystem.Authenticate(true);
+					Engine.Step();
+					return "";
 				case "quit":
 					Engine.Quit();
 					Quit = true;
@@ -113,7 +117,7 @@ public class GameHost
 		}
 		catch (IndexOutOfRangeException) { }
 		catch (FormatException) { }
-		return "commands: tap NAME | touch X Y | drag X1 Y1 X2 Y2 | wait SECONDS | look | quit";
+		return "commands: tap NAME | touch X Y | drag X1 Y1 X2 Y2 | wait SECONDS | look | signin | quit";
 	}
 
 	static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }

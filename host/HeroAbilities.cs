@@ -63,7 +63,11 @@ public static class HeroAbilities
 		PreparationScene.Pool("HeroAbilities", null, _pooled.ToArray());
 	}
 
-	/// <summary>Adds the ability to the table as a reward of the level (ids from 100 on).</summary>
+	/// <summary>
+	/// Adds the ability to the table as a reward of the level (ids from 100 on). A level's rewards join the hero's queue
+	/// when it is reached, and each level-up offers the first three queued and takes one: over a hero's four level-ups
+	/// the first six queued can each be offered.
+	/// </summary>
 	static void Unlock(CharacterLevelTable table, int level, Ability ability)
 	{
 		var reward = new LevelUpReward { id = 100 + unlocks.Count, type = LevelUpRewardType.Ability, ability = ability };

@@ -1,31 +1,19 @@
-// The items that the levels' rooms use beyond those of the game's data (GameData): a badge that the gems can wear and
-// a fruit sold in the shop. Their name and description keys are the English text itself, which Language.Get gives
-// back for a key that no sheet has.
+// The items that the levels' rooms use beyond those of the game's data (GameData) and the battle's (BattleItems): a
+// badge that the gems can wear.
 using System.Collections.Generic;
 using UnityEngine;
 
 public static class LevelItems
 {
-	/// <summary>The items to list in the item database besides GameData's: "Shield Badge" (uid 70) and "Star Fruit" (71).</summary>
-	public static List<Item> All()
-	{
-		Badge badge = Item<Badge>(70, "Shield Badge", 40, "Doubles the wearer's defense");
-		badge.canBeEquippedBy.AddRange(new[] { Character.Garnet, Character.Amethyst, Character.Pearl });
-		badge.effects.Add(new BadgeEffect { type = BadgeEffectType.StatBonus, condition = BadgeEffectCondition.Permanent, characterStatType = CharacterStatsType.Defense, intValue = 100 });
-		return new List<Item> { badge, Item<Consumable>(71, "Star Fruit", 25, "A sweet fruit of light") };
-	}
+	/// <summary>The heroes who wear badges: the gems, whose stats panels the pause screen shows.</summary>
+	public static readonly Character[] gems = { Character.Garnet, Character.Amethyst, Character.Pearl };
 
-	static T Item<T>(int uid, string name, int price, string description) where T : Item
+	/// <summary>Adds the levels' items to the game's data: "Shield Badge" (uid 70).</summary>
+	public static void All()
 	{
-		T item = Build.Asset<T>(name);
-		item.uid = uid;
-		item.itemName = name;
-		item.itemNameKey = name;
-		item.description = description;
-		item.shopDescriptionKey = description;
-		item.spriteName = "item_" + uid;
-		item.price = price;
-		return item;
+		Badge badge = GameData.AddItem<Badge>(70, "Shield Badge", 40);
+		badge.canBeEquippedBy.AddRange(gems);
+		badge.effects.Add(new BadgeEffect { type = BadgeEffectType.StatBonus, condition = BadgeEffectCondition.Permanent, characterStatType = CharacterStatsType.Defense, intValue = 100 });
 	}
 
 	/// <summary>The item of that name in the item database.</summary>

@@ -1,6 +1,8 @@
 // The GamePreparation scene (scene 0), built in code: GamePreparation with its item and level databases, the game
-// settings, the English text of the menus, and the objects kept across scenes (save data, sound, the object pool with the popups' prefabs, the
-// achievements' watcher).
+// settings, the language sheets, and the objects kept across scenes (save data, sound, the object pool with the popups'
+// prefabs, the achievements' watcher).
+using System;
+using System.IO;
 using UnityEngine;
 
 public static class PreparationScene
@@ -9,7 +11,7 @@ public static class PreparationScene
 	public static void Build()
 	{
 		GameData.Create();
-		Resources.Register("Languages/EN", new TextAsset { text = "MENUS\tRESET_CONFIRMATION\tReset all progress?\nMENUS\tYES_LABEL\tYes\nMENUS\tNO_LABEL\tNo\nTUTORIALS\tNOT_ENOUGH_LIGHT_STONES\tNot enough light stones" });
+		RegisterResources();
 		global::Build.Component<SaveUtility>("SaveUtility");
 		global::Build.Component<GFAudioManager>("GFAudioManager");
 		global::Build.Component<ObjectPool>("ObjectPool");
@@ -19,6 +21,20 @@ public static class PreparationScene
 		GamePreparation preparation = global::Build.Component<GamePreparation>("GamePreparation");
 		preparation.itemDatabase = GameData.itemDatabase;
 		preparation.levelDatabase = GameData.levelDatabase;
+	}
+
+	/// <summary>
+	/// Registers the text files that ship with the game's code (src/Resources, copied beside the program) as the
+	/// resources of their paths without the extension, such as the language sheets Languages/EN, FR and ES.
+	/// </summary>
+	static void RegisterResources()
+	{
+		string root = Path.Combine(AppContext.BaseDirectory, "Resources");
+		foreach (string file in Directory.GetFiles(root, "*.txt", SearchOption.AllDirectories))
+		{
+			string path = Path.ChangeExtension(Path.GetRelativePath(root, file), null).Replace('\\', '/');
+			Resources.Register(path, new TextAsset { text = File.ReadAllText(file) });
+		}
 	}
 
 	/// <summary>A RequiredPrefabs object that puts one copy of each prefab in the pool when it wakes.</summary>

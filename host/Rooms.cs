@@ -204,8 +204,8 @@ public class Rooms
 	}
 
 	/// <summary>
-	/// The shop's room: on entering, the shop shows its wares, a star fruit (left, 25) and the shield badge (right, 40,
-	/// sold once).
+	/// The shop's room: on entering, the shop shows its wares, a star fruit (left, 25), a together breakfast (center,
+	/// 30) and the shield badge (right, 40, sold once).
 	/// </summary>
 	public Room ShopRoom(int x, int y)
 	{
@@ -222,9 +222,10 @@ public class Rooms
 		shop.itemBoughtSound = new AudioClip { name = "sfx_shop_bought" };
 		shop.purchaseSounds = new List<string>();
 		shop.leftItem = ShopItem(LevelItems.Get<Item>("Star Fruit"), false, "");
+		shop.centerItem = ShopItem(LevelItems.Get<Item>("Together Breakfast"), false, "");
 		shop.rightItem = ShopItem(LevelItems.Get<Item>("Shield Badge"), true, "ShopRoom/ShieldBadge");
 		shop.leftItemDisplay = ItemDisplay("ShopItemLeft", shop.transform, new Vector3(-120, 0, 0), shop.leftItem);
-		shop.centerItemDisplay = ItemDisplay("ShopItemCenter", shop.transform, new Vector3(0, 0, 0), null);
+		shop.centerItemDisplay = ItemDisplay("ShopItemCenter", shop.transform, new Vector3(0, 0, 0), shop.centerItem);
 		shop.rightItemDisplay = ItemDisplay("ShopItemRight", shop.transform, new Vector3(120, 0, 0), shop.rightItem);
 		shop.leftItemLight = Build.Sprite("LeftLight", shop.transform).gameObject;
 		shop.centerItemLight = Build.Sprite("CenterLight", shop.transform).gameObject;

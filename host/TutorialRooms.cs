@@ -56,8 +56,7 @@ public static class TutorialRooms
 
 	/// <summary>
 	/// The backpack's room: its tutorial encounter (a scorpion that drops a cookie cat) runs while the party holds a
-	/// star fruit, which Steven uses in battle (the level's star fruit is given its effect here); after the battle,
-	/// Steven gives the cookie cat (a heal) from the backpack.
+	/// star fruit, which Steven uses in battle; after the battle, Steven gives the cookie cat (a heal) from the backpack.
 	/// </summary>
 	public static Room ItemTutorialRoom(this Rooms r, int x, int y)
 	{
@@ -66,29 +65,9 @@ public static class TutorialRooms
 		Encounter encounter = BattleRooms.Encounter(r, tutorial, "IndigoScorpion");
 		tutorial.conversation = Talk("Your backpack holds a star fruit, Steven. Use it!");
 
-		GameObject fruit = Engine.Prefab("StarFruitEffect", typeof(StarFruitActionEffect));
-		Battle.Set(LevelItems.Get<Consumable>("Star Fruit"), "_effect", fruit.GetComponent<ActionEffect>());
-		Battle.Set(LevelItems.Get<Consumable>("Star Fruit"), "_targetType", TargetType.Self);
-		Consumable cookie = (Consumable)ItemDatabase.instance.GetItemByName("Cookie Cat") ?? CookieCat();
-		encounter.enemies[0].items.Add(cookie);
+		encounter.enemies[0].items.Add(LevelItems.Get<Consumable>("Cookie Cat"));
 		encounter.enemies[0].chances.Add(100);
-		PreparationScene.Pool("ItemTutorialPrefabs", room.transform, fruit);
 		return room;
-	}
-
-	/// <summary>The cookie cat: a snack Steven gives a gem while exploring or in battle, healing it as a potion does.</summary>
-	static Consumable CookieCat()
-	{
-		Consumable cookie = Build.Asset<Consumable>("Cookie Cat");
-		cookie.uid = 72;
-		cookie.itemName = cookie.itemNameKey = "Cookie Cat";
-		cookie.description = "A frozen treat";
-		cookie.spriteName = "item_72";
-		Battle.Set(cookie, "_effect", GameData.healPotionEffect.GetComponent<ActionEffect>());
-		Battle.Set(cookie, "_canUseInExplore", true);
-		Battle.Set(cookie, "_targetType", TargetType.Ally);
-		ItemDatabase.instance.items.Add(cookie);
-		return cookie;
 	}
 
 	/// <summary>A tutorial effect prefab of the type, set up as the given ability's effect (its public fields copied).</summary>

@@ -937,7 +937,7 @@ public class GameController : MonoBehaviour
 				int len = _partyBC.Count;
 				for (int i = 0; i < len; ++i)
 				{
-					if (_partyBC[i].properties.isTargetable)
+					if (_partyBC[i].properties.isTargetable && _partyBC[i] != selectedCharacter.battleChar)
 					{
 						targets.Add(_partyBC[i]);
 					}

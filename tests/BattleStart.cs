@@ -11,7 +11,6 @@ public static class BattleStart
 	{
 		GameHost host = TestHost.Start(dataPath, 0);
 		host.Run("wait 2");
-		foreach (Item item in BattleItems.All()) ItemDatabase.instance.items.Add(item);
 		PlayerGameState.instance.UnlockLevel("Level2", false);
 		host.Run("tap TapToStart", "wait 2", "tap ChapterA", "wait 1", "tap Level2", "wait 1");
 		host.Wait(seconds);
@@ -32,6 +31,17 @@ public static class BattleStart
 		ActionButton button = Object.FindObjectsOfType<ActionButton>().First(b => b.gameObject.activeInHierarchy && b.action != null && b.action.actionName == actionName);
 		button.uiItem.SimulateClick();
 		Engine.Step();
+	}
+
+	/// <summary>Garnet's short punch on the enemy of that tap item, both taps in time.</summary>
+	public static void Punch(this GameHost host, string enemy)
+	{
+		host.Run("tap GarnetTap");
+		host.TapAction("Short Punch");
+		host.Run("tap " + enemy);
+		host.TapStar();
+		host.TapStar();
+		host.Run("wait 3");
 	}
 
 	static readonly FieldInfo _checkForBonusTap = typeof(ActionEffect).GetField("checkForBonusTap", BindingFlags.Instance | BindingFlags.NonPublic);

@@ -193,7 +193,8 @@ public class BossFightTests
 		Assert.Equal("idle_battle", boss.animator.defaultClip.name);
 
 		// Each phase: a hit that would take it below its threshold (30, 20, then 10 of 40) holds it there, unhurt,
-		// while the phase's talk plays, after which the turn goes on (the party ends it; the boss stings).
+		// while the phase's talk plays, each line dropping an item, after which the turn goes on (the party ends it;
+		// the boss stings).
 		int[] thresholds = { 30, 20, 10 };
 		for (int phase = 0; phase < 3; phase++)
 		{
@@ -206,7 +207,9 @@ public class BossFightTests
 			var talk = phase < 2 ? new List<string> { "Phase talk " + phase + "." } : new List<string> { "Phase talk 2.", "Phase talk 3.", "Phase talk 4." };
 			talk.Add("End of phase " + phase + ".");
 			Assert.True(boss.properties.isInvincible);
-			Assert.Equal(talk, Talk(host));
+			var said = new List<string>();
+			while (said.Count < talk.Count) said.AddRange(Talk(host));
+			Assert.Equal(talk, said);
 			Assert.Equal(thresholds[phase], boss.stats.hitPoints);
 			if (phase < 2)
 			{
@@ -225,6 +228,11 @@ public class BossFightTests
 		Assert.True(PlayerGameState.instance.HasLight(CharacterColor.Red));
 		Assert.True(PlayerGameState.instance.IsLevelUnlocked(GameData.levels["Level1"]));
 		Assert.True(PlayerGameState.instance.GetPlayerLevelData(GameData.levels["Level2"]).isComplete);
+
+		// The drops (a star point, used at once, then revive gems, a bagel sandwich and an attack up) were collected.
+		Assert.Equal(2, PlayerInventory.instance.GetNumItems(GameData.items["Revive Gem"]));
+		Assert.Equal(1, PlayerInventory.instance.GetNumItems(GameData.items["Bagel Sandwich"]));
+		Assert.Equal(1, PlayerInventory.instance.GetNumItems(GameData.items["Attack Up"]));
 	}
 
 	[Fact]

@@ -16,11 +16,11 @@ public class HeroAbilityTests
 		GameHost host = BattleStart.Start();
 		GameController game = GameController.instance;
 		PlayerCharacter steven = game.party[0];
-		Unlock(steven, 2, "Strong Song", "Defense Song", "Lucky Song");
+		Unlock(steven, 4, "Strong Song", "Defense Song", "Lucky Song");
 		host.Go("north");
 		BattleController battle = BattleController.instance;
 
-		// Level 2 unlocks three songs, grouped on one button; the level 3 songs and the escape are not offered yet.
+		// Three level-ups' picks give him the three songs, grouped on one button; the escape is not his yet.
 		host.Run("tap StevenTap");
 		Assert.DoesNotContain(Object.FindObjectsOfType<ActionButton>(), b => b.gameObject.activeInHierarchy && b.action != null && b.action.actionName == "Escape");
 		host.TapGroup("songs");
@@ -41,8 +41,8 @@ public class HeroAbilityTests
 		host.Run("tap " + hurt.character + "Tap", "wait 3");
 		Assert.Equal(System.Math.Min(hitPoints + 6, hurt.battleChar.stats.calculatedHitPoints), hurt.battleChar.stats.hitPoints);
 
-		// Level 3 unlocks the escape: the party runs and, as the chance holds, the battle ends without a fight.
-		Unlock(steven, 3, "Strong Song", "Defense Song", "Lucky Song", "Escape");
+		// His last level's pick is the escape: the party runs and, as the chance holds, the battle ends without a fight.
+		Unlock(steven, 5, "Strong Song", "Defense Song", "Lucky Song", "Escape");
 		EndTurn(host);
 		host.Run("tap StevenTap");
 		host.TapAction("Escape");

@@ -111,4 +111,27 @@ public class ItemsInBattleTests
 		Assert.Equal(5, GameController.instance.party[1].battleChar.stats.calculatedAttack);
 		Assert.Equal(2, garnet.data.lastRewardLevel);
 	}
+
+	[Fact]
+	public void TheStarFruitFoundInLevelOneWorksInALevelTwoBattleAfterARestart()
+	{
+		// Level 1 played to its end (its sound room gives a star fruit); then a new start goes straight to Level 2.
+		string data = TestHost.NewDataPath();
+		LevelStart.ThroughLevel1(data, 0);
+		GameHost host = LevelStart.Start("Level2", data);
+		Item fruit = LevelItems.Get<Item>("Star Fruit");
+		Assert.Equal(1, PlayerInventory.instance.GetNumItems(fruit));
+		host.Go("north");
+		BattleController battle = BattleController.instance;
+		int stars = battle.starCount;
+
+		host.Run("tap StevenTap");
+		PlayerActionSelector.GetItemsButton().uiItem.SimulateClick();
+		host.Run("wait 1.5");
+		host.TapAction("Star Fruit");
+		host.TapAction("Star Fruit");
+		host.Run("wait 4");
+		Assert.Equal(stars + 2, battle.starCount);
+		Assert.Equal(0, PlayerInventory.instance.GetNumItems(fruit));
+	}
 }

@@ -60,4 +60,23 @@ public class LevelUpTests
 		Assert.NotNull(again.GetAbilityByName("Shield Breaker"));
 		Assert.Equal(4, again.stats.calculatedAttack);
 	}
+
+	[Fact]
+	public void StevensLevelUpsOfferEachOfHisAbilitiesByNameTheEscapeByHisLastLevel()
+	{
+		// XP as battles give it: Steven reaches level 5; the popups follow the sound room's events.
+		GameHost host = LevelStart.Start();
+		GameController.instance.party[0].level.AddXP(400);
+		host.Run("drag 800 400 200 400", "wait 7");
+		var offered = new System.Collections.Generic.List<string>();
+		for (int level = 2; level <= 5; level++)
+		{
+			LevelUpPopup popup = Object.FindObjectsOfType<LevelUpPopup>().Single(p => p.gameObject.activeInHierarchy);
+			Assert.Equal(level.ToString(), popup.levelValueTextMesh.text);
+			offered.AddRange(new[] { popup.button1, popup.button2, popup.button3 }.Select(b => b.abilityNameTextMesh.text.Replace("\n", " ")));
+			host.Run("tap Reward1", "wait 4");
+		}
+		Assert.Equal(new[] { "Strong Song", "Defense Song", "Lucky Song", "Beefy Song", "Cure Song", "Escape" }.Select(n => "Unlock " + n), offered.Distinct());
+		Assert.NotNull(GameController.instance.party[0].battleChar.GetAbilityByName("Lucky Song"));
+	}
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -7,13 +8,11 @@ public class ShopTests
 	[Fact]
 	public void ShopShowsItsItemsSellsForCurrencyAndRefusesWhenThereIsTooLittle()
 	{
-		GameHost host = LevelStart.Start();
-		host.Run("drag 800 400 200 400", "wait 7", "drag 800 400 200 400", "wait 2", "tap Chest", "wait 10", "drag 500 600 500 200", "wait 4");
-		Assert.Equal("ShopRoom", GameController.instance.curRoom.name);
+		GameHost host = ToShop();
 		string look = host.Execute("look");
 		Assert.Contains("ShopItemLeft", look);
+		Assert.Contains("ShopItemCenter", look);
 		Assert.Contains("ShopItemRight", look);
-		Assert.DoesNotContain("ShopItemCenter", look);
 		PlayerInventory.instance.SetCurrency(50, false);
 
 		host.Run("tap ShopItemLeft", "wait 2");
@@ -31,5 +30,37 @@ public class ShopTests
 		Assert.Equal(25, PlayerInventory.instance.currency);
 		Assert.Equal(0, PlayerInventory.instance.GetNumItems(LevelItems.Get<Item>("Shield Badge")));
 		Assert.Contains("Not enough light stones", host.Execute("look"));
+	}
+
+	[Fact]
+	public void TheTogetherBreakfastBoughtInTheShopHealsEveryGemButNotStevenWhileExploring()
+	{
+		GameHost host = ToShop();
+		PlayerInventory.instance.SetCurrency(50, false);
+		host.Run("tap ShopItemCenter", "wait 2", "tap Buy", "wait 3");
+		Item breakfast = LevelItems.Get<Item>("Together Breakfast");
+		Assert.Equal(1, PlayerInventory.instance.GetNumItems(breakfast));
+		Assert.Equal(20, PlayerInventory.instance.currency);
+
+		GameController game = GameController.instance;
+		foreach (PlayerCharacter pc in game.party) pc.battleChar.stats.hitPoints = 1;
+		host.Run("tap StevenTap");
+		PlayerActionSelector.GetItemsButton().uiItem.SimulateClick();
+		host.Run("wait 1.5");
+		host.TapAction("Together Breakfast");
+		host.TapAction("Together Breakfast");
+		host.Run("wait 3");
+		Assert.All(game.party.Skip(1), p => Assert.Equal(p.battleChar.stats.calculatedHitPoints, p.battleChar.stats.hitPoints));
+		Assert.Equal(1, game.party[0].battleChar.stats.hitPoints);
+		Assert.Equal(0, PlayerInventory.instance.GetNumItems(breakfast));
+	}
+
+	/// <summary>Starts Level 1 and goes to the shop's room, north of the chest room.</summary>
+	static GameHost ToShop()
+	{
+		GameHost host = LevelStart.Start();
+		host.Run("drag 800 400 200 400", "wait 7", "drag 800 400 200 400", "wait 2", "tap Chest", "wait 10", "drag 500 600 500 200", "wait 4");
+		Assert.Equal("ShopRoom", GameController.instance.curRoom.name);
+		return host;
 	}
 }

@@ -1,7 +1,9 @@
-// Stand-in for the platform's achievements and sign-in service: unlocked achievements are kept in memory, and the
-// player is signed in only when the host says so.
+// Stand-in for the platform's achievements and sign-in service: unlocked achievements are kept, as the platform keeps
+// them, in a file of the host's data folder (achievements.txt, one id a line), and the player is signed in only when
+// the host answers a sign-in.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 
 /// <summary>What the platform knows about an achievement.</summary>
@@ -24,10 +26,13 @@ public static class SocialSystem
 
 	public static bool isAuthenticated { get; private set; }
 
-	/// <summary>Unlocks the achievement once, logging it and raising OnUnlockAchievement.</summary>
+	static string file { get { return Path.Combine(Application.persistentDataPath, "achievements.txt"); } }
+
+	/// <summary>Unlocks the achievement once, keeping it, logging it and raising OnUnlockAchievement.</summary>
 	public static void UnlockAchievementId(string id)
 	{
 		if (!_unlocked.Add(id)) return;
+		File.AppendAllText(file, id + "\n");
 		Debug.Log("Achievement unlocked: " + id);
 		if (OnUnlockAchievement != null) OnUnlockAchievement(id);
 	}
@@ -40,7 +45,11 @@ public static class SocialSystem
 		if (isAuthenticated) Debug.Log("Achievements reported: " + string.Join(", ", _unlocked));
 	}
 
-	public static void ResetAchievements() { _unlocked.Clear(); }
+	public static void ResetAchievements()
+	{
+		_unlocked.Clear();
+		File.Delete(file);
+	}
 
 	public static AchievementData AchievementDataForId(string id) { return new AchievementData { id = id, title = id }; }
 
@@ -51,10 +60,15 @@ public static class SocialSystem
 		if (UserAuthenticated != null) UserAuthenticated(success);
 	}
 
-	/// <summary>Host: forgets achievements, sign-in and listeners, as on a fresh start.</summary>
+	/// <summary>
+	/// Host: forgets sign-in and listeners, as on a fresh start, and reads the achievements kept in the data folder
+	/// (Application.persistentDataPath).
+	/// </summary>
 	public static void Reset()
 	{
 		_unlocked.Clear();
+		if (File.Exists(file)) _unlocked.UnionWith(File.ReadAllLines(file));
+		_unlocked.Remove("");
 		isAuthenticated = false;
 		UserAuthenticated = null;
 		OnUnlockAchievement = null;
