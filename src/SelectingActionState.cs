@@ -40,9 +40,10 @@ public class SelectingActionState : IBattleState
 				continue;
 			}
 
+			// Every living hero can be tapped; one who cannot act has its selector closed again.
 			bool canAct = _controller.CanAct(bc);
 			anyCanAct |= canAct;
-			bc.uiItemEnabled = canAct;
+			bc.uiItemEnabled = true;
 
 			TargetCursor cursor = ObjectPool.instance.GetObjectForType("TargetCursor", false, default(Vector3), true).GetComponent<TargetCursor>();
 			cursor.transform.position = bc.top;

@@ -250,10 +250,14 @@ public class BossFightTests
 		Assert.True(Until(() => battle.stateType == BattleState.SelectingAction, 10));
 		Assert.False(GUICamera.instance.cinemaBars.isShown);
 
-		// Beaten, it rages; its meteor leaves each gem at 1; Steven heals them by half, then fully, and shows the
-		// fusion: a cursor over each gem asks for one to be tapped.
-		boss.stats.hitPoints = 1;
+		// Punched, then beaten by the whip, it rages; its meteor leaves each gem at 1; Steven heals them by half, then
+		// fully, and shows the fusion: a cursor over each gem asks for one to be tapped, the one who acted first too.
 		Punch(host, "OrangeBossTap");
+		boss.stats.hitPoints = 1;
+		host.Run("tap AmethystTap");
+		host.TapAction("Whip It Good");
+		host.Run("tap OrangeBossTap");
+		host.TapStar();
 		Assert.True(Until(() => GameController.instance.party.Skip(1).All(p => p.battleChar.stats.hitPoints == 1), 15));
 		Assert.Equal(new[] { "Everyone's hurt!" }, Talk(host));
 		Assert.True(Until(() => GameController.instance.party.Skip(1).Select(p => p.battleChar.stats.hitPoints).SequenceEqual(new[] { 11, 9, 8 }), 3));
