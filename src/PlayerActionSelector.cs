@@ -32,7 +32,8 @@ public static class PlayerActionSelector
 	public static event System.Action ItemsOpened;
 
 	/// <summary>
-	/// Raised when the player closes the selector by tapping elsewhere or the same hero again.
+	/// Raised when the player leaves the selector: by tapping elsewhere or the same hero again, or by
+	/// picking an action (Deselect).
 	/// </summary>
 	public static event System.Action Deselected;
 
@@ -283,7 +284,10 @@ public static class PlayerActionSelector
 		}
 	}
 
-	private static void Deselect()
+	/// <summary>
+	/// Closes the selector and raises Deselected.
+	/// </summary>
+	public static void Deselect()
 	{
 		ForceClose();
 		if (Deselected != null)

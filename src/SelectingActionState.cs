@@ -107,7 +107,7 @@ public class SelectingActionState : IBattleState
 			return;
 		}
 
-		PlayerActionSelector.ForceClose();
+		PlayerActionSelector.Deselect();
 		_controller.ChangeState(BattleState.SelectingTargets, playerCharacter, action);
 	}
 

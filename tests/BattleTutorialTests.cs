@@ -158,6 +158,7 @@ public class BattleTutorialTests
 		host.TapStar();
 		host.Run("wait 8");
 		Assert.Equal(BattleResult.Victory, battle.battleResult);
+		Assert.Empty(Labels());
 		Assert.True(game.curRoom.onEnterRoomEvents[0].isComplete);
 		Assert.Equal(1, SaveUtility.GetInt("TutorialShieldBreakerCompleted", 0));
 	}
