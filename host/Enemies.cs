@@ -24,6 +24,7 @@ public static class Enemies
 		ShieldedBC bc = Enemy("ShieldedScorpion", typeof(ShieldedBC), 10, 3, 2, 60, sting).GetComponent<ShieldedBC>();
 		bc.isShielded = true;
 		bc.defenseBonus = 2;
+		bc.rebuildSound = new AudioClip { name = "sfx_shield_rebuild" };
 		bc.animations.idleBattle = bc.animations.idleBattleParalyzed = "idle_battle_shield";
 		bc.animations.idleHurt = "idle_hurt_shield";
 		bc.animations.hit = bc.animations.hitParalyzed = "hit_shield";

@@ -4,7 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// The enemies' turn: each standing enemy in turn picks one of its abilities and targets, and
-/// plays it. The round then ends, unless one side has fallen.
+/// plays it, or rebuilds its broken shield once its count has run out. The round then ends,
+/// unless one side has fallen.
 /// </summary>
 public class WaitingForEnemyTurnState : IBattleState
 {
@@ -44,6 +45,16 @@ public class WaitingForEnemyTurnState : IBattleState
 			BattleCharacter enemy = enemies[i];
 			if (!CanAct(enemy))
 			{
+				continue;
+			}
+
+			// A shield whose count has run out comes back, and that is the enemy's action.
+			ShieldedBC shielded = enemy as ShieldedBC;
+			if (shielded != null && !shielded.isShielded && shielded.unshieldedCounter <= 0)
+			{
+				shielded.PlayShieldRebuild();
+				yield return _controller.StartCoroutine(shielded.WaitForCurrentSequence());
+				yield return new WaitForSeconds(0.5f);
 				continue;
 			}
 

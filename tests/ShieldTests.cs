@@ -2,7 +2,10 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job: a shielded enemy blocks until Garnet's shield breaker, tapped in the meter's sweet spot, breaks its shield.</summary>
+/// <summary>
+/// Job: a shielded enemy blocks until Garnet's shield breaker, tapped in the meter's sweet spot, breaks its shield; once
+/// its count of rounds has run out, its turn rebuilds the shield.
+/// </summary>
 public class ShieldTests
 {
 	/// <summary>Runs frames until the shield breaker's meter swings to the frame, then taps.</summary>
@@ -21,10 +24,18 @@ public class ShieldTests
 		Assert.Fail("no meter");
 	}
 
-	[Fact]
-	public void TheShieldBlocksUntilTheShieldBreakerBreaksIt()
+	/// <summary>Ends the heroes' turn and blocks the enemy's sting.</summary>
+	static void EndTurn(GameHost host)
 	{
-		GameHost host = BattleStart.Start();
+		host.Run("tap EndTurn");
+		host.TapStar();
+		host.Run("wait 4");
+	}
+
+	[Fact]
+	public void TheShieldBlocksUntilTheShieldBreakerBreaksItAndComesBackWhenItsCountRunsOut()
+	{
+		GameHost host = LevelStart.ThroughLevel1();
 		GameController game = GameController.instance;
 		game.party[1].battleChar.AddAbility(Battle.abilities["Shield Breaker"]);
 		host.Go("west", 2);
@@ -39,9 +50,7 @@ public class ShieldTests
 		host.TapAction("Short Punch");
 		host.Run("tap ShieldedScorpionTap", "wait 3");
 		Assert.Equal(9, enemy.stats.hitPoints);
-		host.Run("tap EndTurn");
-		host.TapStar();
-		host.Run("wait 4");
+		EndTurn(host);
 
 		// The shield breaker's meter, tapped in its sweet spot, smashes the shield, lowers its defense and hurts it.
 		host.Run("tap GarnetTap");
@@ -53,6 +62,17 @@ public class ShieldTests
 		Assert.Contains(enemy.statusEffects, e => e is DefenseDown);
 		Assert.Equal(1, enemy.stats.calculatedDefense);
 		Assert.True(enemy.stats.hitPoints < 9);
+		Assert.Equal(BattleState.SelectingAction, battle.stateType);
+
+		// It stings for two rounds; on its third turn it rebuilds its shield instead.
+		EndTurn(host);
+		EndTurn(host);
+		Assert.False(enemy.isShielded);
+		int stings = TestHost.Log().Split('\n').Count(l => l.Contains("sfx_scorpion_sting"));
+		host.Run("tap EndTurn", "wait 4");
+		Assert.True(enemy.isShielded);
+		Assert.Contains("Sound: sfx_shield_rebuild", TestHost.Log());
+		Assert.Equal(stings, TestHost.Log().Split('\n').Count(l => l.Contains("sfx_scorpion_sting")));
 		Assert.Equal(BattleState.SelectingAction, battle.stateType);
 	}
 }
