@@ -44,7 +44,8 @@ public static class Bosses
 
 	/// <summary>
 	/// The Blue whale: a fish attack on the whole party (fish and water balls, blocked with a tap; deflected fish go
-	/// back to its mouth), a paralysing bolt, and with its mouth open the suck-up that swallows the fish back.
+	/// back to its mouth), a paralysing bolt, its mouth opened without firing, and with its mouth open the suck-up
+	/// that swallows the fish back.
 	/// </summary>
 	static List<GameObject> Blue()
 	{
@@ -52,16 +53,19 @@ public static class Bosses
 		fish.launchDelay = 0.1f;
 		BlueBossParalyze paralyze = Battle.Effect<BlueBossParalyze>("BlueBossParalyze");
 		BlueBossSuckUp suck = Battle.Effect<BlueBossSuckUp>("BlueBossSuckUp");
+		BlueBossOpenMouth open = Battle.Effect<BlueBossOpenMouth>("BlueBossOpenMouth");
+		open.openSound = new AudioClip { name = "sfx_blueboss_mouthopen" };
 		Ability fishAbility = Battle.Ability("Fish Spit", 0, TargetType.Enemy, TargetCount.All, fish.gameObject);
 		Ability bolt = Battle.Ability("Paralyze Bolt", 0, TargetType.Enemy, TargetCount.One, paralyze.gameObject);
 		Ability suckUp = Battle.Ability("Suck Up", 0, TargetType.Self, TargetCount.One, suck.gameObject);
-		GameObject go = Boss("BlueBoss", typeof(BlueBossBC), 40, 3, 1, 50, new[] { "intro:60", "attackFish:20", "attackParalyze:50", "mouthOpen:12", "mouthClose:12", "mouthOpen_idle:1", "mouthOpen_hit:12", "suckUp:24" }, fishAbility, bolt);
+		Ability openMouth = Battle.Ability("Open Mouth", 0, TargetType.Self, TargetCount.One, open.gameObject);
+		GameObject go = Boss("BlueBoss", typeof(BlueBossBC), 40, 3, 1, 50, new[] { "intro:60", "attackFish:20", "attackParalyze:50", "mouthOpen:12", "mouthClose:12", "mouthOpen_idle:1", "mouthOpen_hit:12", "suckUp:24" }, fishAbility, bolt, openMouth);
 		BlueBossBC whale = go.GetComponent<BlueBossBC>();
 		whale.mouthOpenAbilities.Add(suckUp);
 		for (int i = 0; i < 3; i++) whale.fishPositions.Add(Build.Object("FishPosition" + (i + 1), go.transform, new Vector3(-30, 40 + i * 15, 0)).transform);
 		GameObject bolt3d = Engine.Prefab("BlueBossElectricProjectile", typeof(AEAnimationTk2dNew));
 		bolt3d.GetComponent<AEAnimationTk2dNew>().animationData.composition.totalFrames = 60;
-		return new List<GameObject> { go, fish.gameObject, paralyze.gameObject, suck.gameObject, Projectile("BlueBossFish", BlueBossProjectileType.Fish), Projectile("BlueBossWaterBall", BlueBossProjectileType.WaterBall), bolt3d };
+		return new List<GameObject> { go, fish.gameObject, paralyze.gameObject, suck.gameObject, open.gameObject, Projectile("BlueBossFish", BlueBossProjectileType.Fish), Projectile("BlueBossWaterBall", BlueBossProjectileType.WaterBall), bolt3d };
 	}
 
 	/// <summary>A fish or water ball: its launch, blocked and suck-up clips, facing and sorting.</summary>

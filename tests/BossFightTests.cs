@@ -21,6 +21,7 @@ public class BossFightTests
 		// Its fish spit: three fish or water balls, one a hero, each blocked with a tap; the fish blocked back wait
 		// at its mouth, which opens: its defense drops and its one move is to suck them up.
 		whale.abilities.Remove(Battle.abilities["Paralyze Bolt"]);
+		whale.abilities.Remove(Battle.abilities["Open Mouth"]);
 		host.Run("tap EndTurn");
 		for (int i = 0; i < 3; i++) Assert.True(host.TapStar(6));
 		host.Run("wait 3");
@@ -46,6 +47,30 @@ public class BossFightTests
 		Assert.Equal(BattleResult.Victory, battle.battleResult);
 		Assert.True(PlayerGameState.instance.HasLight(CharacterColor.Blue));
 		Assert.True(GameController.instance.curRoom.onEnterRoomEvents[0].isComplete);
+	}
+
+	[Fact]
+	public void TheBlueWhaleReachedThroughLevelOneOpensItsMouthWithoutFiring()
+	{
+		GameHost host = LevelStart.ThroughLevel1();
+		host.Go("west", 3);
+		host.Go("west", 0.1f);
+		BattleController battle = BattleController.instance;
+		Assert.True(Until(() => battle.stateType == BattleState.SelectingAction, 20));
+		BlueBossBC whale = Object.FindObjectOfType<BlueBossBC>();
+		Assert.Equal(new[] { "Fish Spit", "Paralyze Bolt", "Open Mouth" }, whale.abilities.Select(a => a.name));
+
+		// Its open mouth fires nothing and hurts no one; its defense drops and its one move is the suck-up.
+		whale.abilities.RemoveRange(0, 2);
+		int defense = whale.stats.calculatedDefense;
+		host.Run("tap EndTurn", "wait 4");
+		Assert.Equal(BlueBossState.MouthOpen, whale.state);
+		Assert.Contains("Sound: sfx_blueboss_mouthopen", TestHost.Log());
+		Assert.Empty(whale.fishList);
+		Assert.All(GameController.instance.party, p => Assert.Equal(p.battleChar.stats.calculatedHitPoints, p.battleChar.stats.hitPoints));
+		Assert.True(whale.stats.calculatedDefense < defense);
+		Assert.Equal(new[] { "Suck Up" }, whale.abilities.Select(a => a.name));
+		Assert.Equal(BattleState.SelectingAction, battle.stateType);
 	}
 
 	[Fact]
