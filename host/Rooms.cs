@@ -19,7 +19,8 @@ public class Rooms
 	#region Levels
 
 	/// <summary>
-	/// Level 1. Along the bottom row, east from the start room: a room whose events play a sound and hand the party an
+	/// Level 1. The start room's tutorial shows a new player how to swipe and waits for the first swipe. Along the bottom
+	/// row, east from the start room: a room whose events play a sound and hand the party an
 	/// item, the chest room (the chest holds a light key), the room of the light door, and the end room with the exit
 	/// warp pad. North of the sound room the puzzle door's room, and beyond the door the healing pool; north of the
 	/// chest room the shop; south of the start room the talk room, and south of it the badge room (ConversationRooms);
@@ -29,6 +30,7 @@ public class Rooms
 	public static void Level1(Rooms r)
 	{
 		Room start = r.StartRoom(0, 0);
+		r.Event<TutorialNavigationEvent>(start, "NavigationTutorial").saveCompletion = true;
 		Room sound = r.SoundRoom(1, 0);
 		Room chest = r.ChestRoom(2, 0);
 		Room door = r.DoorRoom(3, 0);

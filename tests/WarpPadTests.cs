@@ -14,6 +14,9 @@ public class WarpPadTests
 		host.Wait(6);
 		Assert.True(game.party.All(p => p.gameObject.activeSelf));
 		Assert.Contains("Sound: sfx_warp", TestHost.Log());
+		// Once a swipe (north, where no room lies) has ended the swipe tutorial, the start pad takes taps.
+		Assert.DoesNotContain("StartPad", host.Execute("look"));
+		host.Run("drag 500 600 500 200", "wait 1");
 		Assert.Contains("StartPad", host.Execute("look"));
 
 		host.Run(LevelStart.throughLevel1);
