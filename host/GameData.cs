@@ -44,7 +44,8 @@ public static class GameData
 
 		Level level1 = AddLevel("Level1", "1-1", true);
 		level1.chestCount = 1;
-		level1.otherSecretsCount = 1;
+		// The puzzle door, the gem door and its two gems.
+		level1.otherSecretsCount = 4;
 		AddLevel("Level2", "1-2", false);
 		levelDatabase = Build.Asset<LevelDatabase>("LevelDatabase");
 		levelDatabase.levels.AddRange(levels.Values);

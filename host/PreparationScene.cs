@@ -1,5 +1,5 @@
 // The GamePreparation scene (scene 0), built in code: GamePreparation with its item and level databases, the game
-// settings, the English text of the menus, and the objects kept across scenes (save data, sound, the object pool with the popups' prefabs, the
+// settings, the English text of the menus, and the objects kept across scenes (save data, sound, the object pool with the popups' prefabs and items' effects, the
 // achievements' watcher).
 using UnityEngine;
 
@@ -14,7 +14,7 @@ public static class PreparationScene
 		global::Build.Component<GFAudioManager>("GFAudioManager");
 		global::Build.Component<ObjectPool>("ObjectPool");
 		global::Build.Component<SocialWatcher>("SocialWatcher");
-		Pool("RequiredPrefabs", null, ConfirmationPopup(), AchievementBanner(), GameData.healPotionEffect);
+		Pool("RequiredPrefabs", null, ConfirmationPopup(), AchievementBanner(), GameData.healPotionEffect, LevelItems.gemEffect);
 
 		GamePreparation preparation = global::Build.Component<GamePreparation>("GamePreparation");
 		preparation.itemDatabase = GameData.itemDatabase;

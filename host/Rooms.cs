@@ -20,12 +20,14 @@ public class Rooms
 
 	/// <summary>
 	/// Level 1. The start room's tutorial shows a new player how to swipe and waits for the first swipe. Along the bottom
-	/// row, east from the start room: a room whose events play a sound and hand the party an
-	/// item, the chest room (the chest holds a light key), the room of the light door, and the end room with the exit
-	/// warp pad. North of the sound room the puzzle door's room, and beyond the door the healing pool; north of the
-	/// chest room the shop; south of the start room the talk room, and south of it the badge room (ConversationRooms);
-	/// west of the start room a room whose test event shows a level-up popup; south of the sound, chest and door rooms
-	/// the battle tutorials: the first battle, the shield breaker's and the backpack's (TutorialRooms).
+	/// row, east from the start room: a room whose events play a sound and hand the party an item, the chest room (the
+	/// chest holds a light key), the room of the light door, and the end room with the exit warp pad. North of the sound
+	/// room the puzzle door's room, and beyond the door the healing pool; west of the puzzle door's room the gem door's
+	/// room, and beyond that door an empty vault; a blue gem lies in the sound room, an orange one in the puzzle door's
+	/// room. North of the chest room the shop; south of the start room the talk room, and south of it the badge room
+	/// (ConversationRooms); west of the start room a room whose test event shows a level-up popup; south of the sound,
+	/// chest and door rooms the battle tutorials: the first battle, the shield breaker's and the backpack's
+	/// (TutorialRooms).
 	/// </summary>
 	public static void Level1(Rooms r)
 	{
@@ -42,6 +44,11 @@ public class Rooms
 		Room puzzle = r.PuzzleRoom(1, 1);
 		r.Link(sound, puzzle, Direction.North);
 		r.Link(puzzle, r.PoolRoom(1, 2), Direction.North);
+		Room gemDoor = r.GemDoorRoom(0, 1);
+		r.Link(gemDoor, puzzle, Direction.East);
+		r.Link(gemDoor, r.Add("VaultRoom", 0, 2), Direction.North);
+		r.Gem(sound, "BlueGem", new Vector3(-120, 60, 0), PuzzleDoor1ArmType.Blue);
+		r.Gem(puzzle, "OrangeGem", new Vector3(-200, -60, 0), PuzzleDoor1ArmType.Orange);
 		r.Link(chest, r.ShopRoom(2, 1), Direction.North);
 		r.Link(start, r.Conversations(0, -1), Direction.South);
 		r.Link(start, r.TestRoom(-1, 0), Direction.West);
@@ -161,30 +168,23 @@ public class Rooms
 	public Room PuzzleRoom(int x, int y)
 	{
 		Room room = Add("PuzzleRoom", x, y);
-		GameObject go = Build.Object("PuzzleDoor", room.transform, new Vector3(0, 100, 0));
-		go.AddComponent<RoomObject>();
-		PuzzleDoor1 door = go.AddComponent<PuzzleDoor1>();
-		door.guid = "PuzzleRoom/PuzzleDoor";
-		door.animator = go.AddComponent<Animator>();
-		door.roomObject = go.GetComponent<RoomObject>();
-		door.rightDoor = Build.Sprite("RightDoor", go.transform, "puzzlewall_door_right").transform;
-		door.leftDoor = Build.Sprite("LeftDoor", go.transform, "puzzlewall_door_left").transform;
-		door.arm1 = Arm("Arm1", go.transform, PuzzleDoor1ArmType.Red);
-		door.arm2 = Arm("Arm2", go.transform, PuzzleDoor1ArmType.Orange);
-		door.arm3 = Arm("Arm3", go.transform, PuzzleDoor1ArmType.Green);
-		door.arm4 = Arm("Arm4", go.transform, PuzzleDoor1ArmType.Blue);
-		door.arm5 = Arm("Arm5", go.transform, PuzzleDoor1ArmType.Indigo);
-		door.arm3B = Build.Sprite("Arm3B", go.transform).gameObject;
-		door.arm3BGemHole = Build.Sprite("GemHole", door.arm3B.transform);
-		door.leftDust = Build.Component<ParticleSystem>("LeftDust", go.transform);
-		door.rightDust = Build.Component<ParticleSystem>("RightDust", go.transform);
-		door.rumbleSound = new AudioClip { name = "sfx_stage_puzzledoor_rumble" };
-		door.tapPlatforms = new List<PuzzleDoorTapPlatform>();
+		PuzzleDoor1 door = PuzzleDoor(room, "PuzzleDoor");
 		PuzzleDoorTapPlatformType[] types = { PuzzleDoorTapPlatformType.Red, PuzzleDoorTapPlatformType.Green, PuzzleDoorTapPlatformType.Blue };
-		for (int i = 0; i < types.Length; i++) door.tapPlatforms.Add(Platform("Platform" + (i + 1), go.transform, types[i]));
-		door.sequenceKey = SequenceKey(go.transform, door);
+		for (int i = 0; i < types.Length; i++) door.tapPlatforms.Add(Platform("Platform" + (i + 1), door.transform, types[i]));
+		door.sequenceKey = SequenceKey(door.transform, door);
 		door.numTapPlatforms = types.Length;
 		door.type = PuzzleDoorType.TapSequence;
+		return room;
+	}
+
+	/// <summary>
+	/// The gem door's room: the door keeps the north exit shut until its two arms (Arm2 Orange, Arm4 Blue) hold the
+	/// gems of their colours.
+	/// </summary>
+	public Room GemDoorRoom(int x, int y)
+	{
+		Room room = Add("GemDoorRoom", x, y);
+		PuzzleDoor(room, "GemDoor").numGems = 2;
 		return room;
 	}
 
@@ -276,6 +276,56 @@ public class Rooms
 		chest.interactiveRoomObject = item.gameObject.AddComponent<InteractiveRoomObject>();
 		chest.interactiveRoomObject.uiItem = item;
 		return chest;
+	}
+
+	/// <summary>
+	/// A puzzle door (saved under room/name) that shuts the room's north exit, with its five arms (Red, Orange, Green,
+	/// Blue, Indigo) all shown and no tap platforms: a gem door of five gems until set otherwise.
+	/// </summary>
+	static PuzzleDoor1 PuzzleDoor(Room room, string name)
+	{
+		GameObject go = Build.Object(name, room.transform, new Vector3(0, 100, 0));
+		go.AddComponent<RoomObject>();
+		PuzzleDoor1 door = go.AddComponent<PuzzleDoor1>();
+		door.guid = room.name + "/" + name;
+		door.animator = go.AddComponent<Animator>();
+		door.roomObject = go.GetComponent<RoomObject>();
+		door.rightDoor = Build.Sprite("RightDoor", go.transform, "puzzlewall_door_right").transform;
+		door.leftDoor = Build.Sprite("LeftDoor", go.transform, "puzzlewall_door_left").transform;
+		door.arm1 = Arm("Arm1", go.transform, PuzzleDoor1ArmType.Red);
+		door.arm2 = Arm("Arm2", go.transform, PuzzleDoor1ArmType.Orange);
+		door.arm3 = Arm("Arm3", go.transform, PuzzleDoor1ArmType.Green);
+		door.arm4 = Arm("Arm4", go.transform, PuzzleDoor1ArmType.Blue);
+		door.arm5 = Arm("Arm5", go.transform, PuzzleDoor1ArmType.Indigo);
+		door.arm3B = Build.Sprite("Arm3B", go.transform).gameObject;
+		door.arm3BGemHole = Build.Sprite("GemHole", door.arm3B.transform);
+		door.leftDust = Build.Component<ParticleSystem>("LeftDust", go.transform);
+		door.rightDust = Build.Component<ParticleSystem>("RightDust", go.transform);
+		door.rumbleSound = new AudioClip { name = "sfx_stage_puzzledoor_rumble" };
+		door.tapPlatforms = new List<PuzzleDoorTapPlatform>();
+		return door;
+	}
+
+	/// <summary>
+	/// A gem of the colour lying in the room, the tap item of its own name; once collected it is remembered as found
+	/// under room/name.
+	/// </summary>
+	public PuzzleDoorGem Gem(Room room, string name, Vector3 position, PuzzleDoor1ArmType type)
+	{
+		tk2dUIItem item = Build.Button(name, room.transform, position, 30, 30);
+		PuzzleDoorGem gem = item.gameObject.AddComponent<PuzzleDoorGem>();
+		gem.guid = room.name + "/" + name;
+		gem.uiItem = item;
+		gem.holeSprite = Build.Sprite("Hole", item.transform);
+		gem.gemSprite = Build.Sprite("Gem", item.transform);
+		gem.glintAnimator = Build.Component<tk2dSpriteAnimator>("Glint", item.transform);
+		gem.circleCollider2D = item.gameObject.AddComponent<CircleCollider2D>();
+		gem.interactiveRoomObject = item.gameObject.AddComponent<InteractiveRoomObject>();
+		gem.interactiveRoomObject.uiItem = item;
+		gem.collectSound = new AudioClip { name = "sfx_item_collect" };
+		gem.putAwaySound = new AudioClip { name = "sfx_item_putaway" };
+		gem.type = type;
+		return gem;
 	}
 
 	static PuzzleDoor1Arm Arm(string name, Transform parent, PuzzleDoor1ArmType type)

@@ -38,10 +38,14 @@ public class AchievementsTests
 		state.AddLight(CharacterColor.Violet, false);
 		Assert.True(SocialSystem.IsAchievementUnlocked("SUATL_wellalwayssavetheday"));
 
-		// Every active level must be perfected (its chest, its puzzle door and its end); an inactive one does not count.
+		// Every active level must be perfected (its chest, its two doors, its two gems and its end); an inactive one does
+		// not count.
 		state.StartLevel(GameData.levels["Level1"], false);
 		state.OpenChest("Chest", false);
 		state.SolvePuzzleDoor("PuzzleDoor", false);
+		state.SolvePuzzleDoor("GemDoor", false);
+		state.CompleteEnvironmentGlint("BlueGem", false);
+		state.CompleteEnvironmentGlint("OrangeGem", false);
 		state.FinishLevel(GameData.levels["Level1"], false);
 		Assert.False(SocialSystem.IsAchievementUnlocked("SUATL_perfectporkchop"));
 		GameData.levels["Level2"].isActive = false;

@@ -41,6 +41,9 @@ public class TitleAndLevelMapTests
 		state.StartLevel(level1, false);
 		state.OpenChest("Chest", false);
 		state.SolvePuzzleDoor("PuzzleDoor", false);
+		state.SolvePuzzleDoor("GemDoor", false);
+		state.CompleteEnvironmentGlint("BlueGem", false);
+		state.CompleteEnvironmentGlint("OrangeGem", false);
 		state.FinishLevel(level1, false);
 		state.UnlockLevel("Level2", false);
 		state.UnlockChapter(LevelChapter.BlueSeaSpire, false);
