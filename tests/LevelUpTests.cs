@@ -64,10 +64,11 @@ public class LevelUpTests
 	[Fact]
 	public void StevensLevelUpsOfferEachOfHisAbilitiesByNameTheEscapeByHisLastLevel()
 	{
-		// XP as battles give it: Steven reaches level 5; the popups follow the sound room's events.
+		// XP as battles give it: Steven reaches level 5; the popups follow the chest room's event.
 		GameHost host = LevelStart.Start();
-		GameController.instance.party[0].level.AddXP(400);
 		host.Run("drag 800 400 200 400", "wait 7");
+		GameController.instance.party[0].level.AddXP(400);
+		host.Run("drag 800 400 200 400", "wait 2", "tap Chest", "wait 14");
 		var offered = new System.Collections.Generic.List<string>();
 		for (int level = 2; level <= 5; level++)
 		{
