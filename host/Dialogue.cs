@@ -7,8 +7,14 @@ using UnityEngine;
 
 public static class Dialogue
 {
-	/// <summary>How long each of the dialogue's animations plays.</summary>
+	/// <summary>How long each of the dialogue's animations plays: the speakers', the tint's and the reward's.</summary>
 	public const float clipLength = 0.3f;
+
+	/// <summary>
+	/// How long a bubble's or a choice star's animations play: shorter than the speakers', so that the bubbles' outros,
+	/// which the tree does not wait for, end while the speakers leave, before the tree goes back to the pool.
+	/// </summary>
+	public const float bubbleClipLength = 0.2f;
 
 	/// <summary>
 	/// Adds the parts to the level being built: the pooled prefabs (through a RequiredPrefabs object), and the tutorial
@@ -65,7 +71,7 @@ public static class Dialogue
 		character.arm = Build.Sprite("Arm", character.transform);
 		var clips = new List<string>();
 		foreach (DialogueCharacterAnim anim in System.Enum.GetValues(typeof(DialogueCharacterAnim))) clips.Add(anim.ToString());
-		character.animator = Clips(character.gameObject.AddComponent<Animation>(), clips.ToArray());
+		character.animator = Clips(character.gameObject.AddComponent<Animation>(), clipLength, clips.ToArray());
 		return character;
 	}
 
@@ -79,7 +85,7 @@ public static class Dialogue
 		bubble.nameText = Build.Text("Speaker", go.transform, "", new Vector3(0, 30, 0));
 		var clips = new List<string>();
 		foreach (DialogueBubbleAnim anim in System.Enum.GetValues(typeof(DialogueBubbleAnim))) clips.Add(anim.ToString());
-		bubble.animator = Clips(go.GetComponent<Animation>(), clips.ToArray());
+		bubble.animator = Clips(go.GetComponent<Animation>(), bubbleClipLength, clips.ToArray());
 		return go;
 	}
 
@@ -92,7 +98,7 @@ public static class Dialogue
 		button.textMesh = Build.Text("ChoiceText", go.transform);
 		var clips = new List<string>();
 		foreach (DialogueChoiceButtonAnim anim in System.Enum.GetValues(typeof(DialogueChoiceButtonAnim))) clips.Add(anim.ToString());
-		button.animator = Clips(go.GetComponent<Animation>(), clips.ToArray());
+		button.animator = Clips(go.GetComponent<Animation>(), bubbleClipLength, clips.ToArray());
 		button.animator.GetClip(DialogueChoiceButtonAnim.DialogueTree_StarSelection_Idle.ToString()).wrapMode = WrapMode.Loop;
 		return go;
 	}
@@ -115,13 +121,13 @@ public static class Dialogue
 	/// <summary>An Animation on a new object with the named clips.</summary>
 	static Animation Animation(string name, Transform parent, params string[] clips)
 	{
-		return Clips(Build.Component<Animation>(name, parent), clips);
+		return Clips(Build.Component<Animation>(name, parent), clipLength, clips);
 	}
 
-	/// <summary>Gives the Animation the named clips, each clipLength long.</summary>
-	static Animation Clips(Animation animation, params string[] clips)
+	/// <summary>Gives the Animation the named clips, each of the length given.</summary>
+	static Animation Clips(Animation animation, float length, params string[] clips)
 	{
-		foreach (string clip in clips) animation.AddClip(new AnimationClip { name = clip, length = clipLength }, clip);
+		foreach (string clip in clips) animation.AddClip(new AnimationClip { name = clip, length = length }, clip);
 		return animation;
 	}
 }

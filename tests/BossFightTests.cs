@@ -346,20 +346,24 @@ public class BossFightTests
 
 	/// <summary>
 	/// Waits (at most the given seconds) for a conversation, taps through its lines as they are shown, and returns
-	/// them (as printed in full; not the bubbles left from an earlier one) once it ends.
+	/// them (as printed in full) once it ends. No bubble of an earlier one is shown when it starts.
 	/// </summary>
 	static List<string> Talk(GameHost host, float seconds = 20)
 	{
 		var lines = new List<string>();
-		List<string> old = null;
+		bool started = false;
 		for (int i = 0; i < seconds * 30; i++)
 		{
 			DialogueTree tree = Object.FindObjectsOfType<DialogueTree>().FirstOrDefault();
 			bool speaking = tree != null && (tree.leftCharacter.gameObject.activeSelf || tree.rightCharacter.gameObject.activeSelf);
 			if (!speaking && lines.Count > 0) break;
-			if (tree != null && old == null) old = Object.FindObjectsOfType<DialogueBubble>().Select(b => b.textMesh.text).ToList();
+			if (tree != null && !started)
+			{
+				started = true;
+				Assert.Empty(Object.FindObjectsOfType<DialogueBubble>().Where(b => b.gameObject.activeInHierarchy));
+			}
 			foreach (DialogueBubble bubble in Object.FindObjectsOfType<DialogueBubble>())
-				if (!lines.Contains(bubble.textMesh.text) && !old.Contains(bubble.textMesh.text)) lines.Add(bubble.textMesh.text);
+				if (!lines.Contains(bubble.textMesh.text)) lines.Add(bubble.textMesh.text);
 			if (tree != null && i % 10 == 0) host.Run("touch 1000 700");
 			else Engine.Step();
 		}
