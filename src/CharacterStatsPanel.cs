@@ -43,7 +43,9 @@ public class CharacterStatsPanel : MonoBehaviour
 		get { return _playerCharacter; }
 		set
 		{
+			Listen(false);
 			_playerCharacter = value;
+			Listen(enabled);
 			Refresh();
 		}
 	}
@@ -54,6 +56,7 @@ public class CharacterStatsPanel : MonoBehaviour
 
 	private void OnEnable()
 	{
+		Listen(true);
 		badgeSlot1.uiItem.OnClickUIItem += HandleSlotClick;
 		if (badgeSlot2 != null)
 		{
@@ -63,6 +66,7 @@ public class CharacterStatsPanel : MonoBehaviour
 
 	private void OnDisable()
 	{
+		Listen(false);
 		badgeSlot1.uiItem.OnClickUIItem -= HandleSlotClick;
 		if (badgeSlot2 != null)
 		{
@@ -105,6 +109,24 @@ public class CharacterStatsPanel : MonoBehaviour
 		{
 			badgeSlot2.gameObject.SetActive(HasSlot(badgeSlot2));
 			badgeSlot2.Show(badges.GetBadgeBySlot(badgeSlot2.slot));
+		}
+	}
+
+	/// <summary>
+	/// Follows the shown character's stats, so the panel shows each change: a badge's effects are taken back
+	/// when its component is destroyed, after the slot was tapped, and a badge moved to another character
+	/// changes this one's stats too.
+	/// </summary>
+	private void Listen(bool listen)
+	{
+		if (_playerCharacter == null)
+		{
+			return;
+		}
+		_playerCharacter.battleChar.stats.Changed -= Refresh;
+		if (listen)
+		{
+			_playerCharacter.battleChar.stats.Changed += Refresh;
 		}
 	}
 

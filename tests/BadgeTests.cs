@@ -28,10 +28,20 @@ public class BadgeTests
 		Assert.Equal(70, garnet.badges.GetBadgeBySlot(0).uid);
 		Assert.Equal(4, garnet.stats.calculatedDefense);
 
-		// With no badge selected, tapping the slot takes the badge off.
-		host.Run("tap PauseButton", "tap GarnetSlot1", "wait 0.1");
+		// Moved to Amethyst, it leaves Garnet; both panels show the change.
+		BattleCharacter amethyst = GameController.instance.party[2].battleChar;
+		host.Run("tap PauseButton", "tap Badge0", "tap AmethystSlot1", "wait 0.1");
 		Assert.Null(garnet.badges.GetBadgeBySlot(0));
-		Assert.Equal(2, garnet.stats.calculatedDefense);
-		Assert.Equal(-1, SaveUtility.LoadCharacterBadgesData(Character.Garnet).badges[0]);
+		Assert.Equal(2, amethyst.stats.calculatedDefense);
+		string look = host.Execute("look");
+		Assert.Contains("GarnetDefense: \"2\"", look);
+		Assert.Contains("AmethystDefense: \"2\"", look);
+
+		// With no badge selected, tapping the slot takes the badge off; the panel shows it once its effect is undone.
+		host.Run("tap AmethystSlot1", "wait 0.1");
+		Assert.Null(amethyst.badges.GetBadgeBySlot(0));
+		Assert.Equal(1, amethyst.stats.calculatedDefense);
+		Assert.Contains("AmethystDefense: \"1\"", host.Execute("look"));
+		Assert.Equal(-1, SaveUtility.LoadCharacterBadgesData(Character.Amethyst).badges[0]);
 	}
 }
