@@ -7,7 +7,7 @@ public class TutorialSelectingActionStateFour : TutorialSelectingActionState
 	public TutorialSelectingActionStateFour(Character character, string actionName)
 		: base(character, actionName, null)
 	{
-		selectCharacterKey = "TUTORIAL_BATTLE_11";
+		selectCharacterKey = "TUTORIAL_BATTLE_12";
 		selectActionKey = "TUTORIAL_BATTLE_13";
 	}
 }

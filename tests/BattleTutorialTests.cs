@@ -46,18 +46,18 @@ public class BattleTutorialTests
 		Assert.False(BattleHelper.useCriticalDamage);
 
 		// Garnet's step: only she opens, only Short Punch goes; each hit but the last stops time until a tap.
-		Assert.Equal(new[] { "TUTORIAL_BATTLE_2" }, Labels());
+		Assert.Equal(TestHost.Texts("TUTORIAL_BATTLE_2"), Labels());
 		Assert.Equal(new[] { "Point@Garnet(Clone)" }, Hands());
 		Assert.False(GUICamera.instance.battleGUI.endTurnButton.gameObject.activeSelf);
 		host.Run("tap AmethystTap");
 		Assert.Null(PlayerActionSelector.selectedCharacter);
 		host.Run("tap GarnetTap");
-		Assert.Equal(new[] { "TUTORIAL_BATTLE_3" }, Labels());
+		Assert.Equal(TestHost.Texts("TUTORIAL_BATTLE_3"), Labels());
 		host.TapAction("Short Punch");
-		Assert.Equal(new[] { "TUTORIAL_BATTLE_4" }, Labels());
+		Assert.Equal(TestHost.Texts("TUTORIAL_BATTLE_4"), Labels());
 		host.Run("tap TutorialScorpionTap", "wait 1");
 		Assert.Equal(0, Time.timeScale);
-		Assert.Equal(new[] { "TUTORIAL_BATTLE_5" }, Labels());
+		Assert.Equal(TestHost.Texts("TUTORIAL_BATTLE_5"), Labels());
 		host.Run("touch 500 300", "wait 1");
 		Assert.Equal(0, Time.timeScale);
 		host.Run("touch 500 300", "wait 4");
@@ -66,35 +66,35 @@ public class BattleTutorialTests
 
 		// Amethyst's step, her whip as the tutorial's own.
 		Talk(host);
-		Assert.Equal(new[] { "TUTORIAL_BATTLE_6" }, Labels());
+		Assert.Equal(TestHost.Texts("TUTORIAL_BATTLE_6"), Labels());
 		host.Run("tap AmethystTap");
 		host.TapAction("Whip It Good");
 		host.Run("wait 1");
-		Assert.Equal(new[] { "TUTORIAL_BATTLE_7" }, Labels());
+		Assert.Equal(TestHost.Texts("TUTORIAL_BATTLE_7"), Labels());
 		host.Run("touch 500 300", "wait 1", "touch 500 300", "wait 4");
 
 		// Steven's panel is pointed out, then the end of the turn; the sting goes for Pearl, who blocks on the hint.
 		Talk(host);
-		Assert.Equal(new[] { "TUTORIAL_BATTLE_9" }, Labels());
+		Assert.Equal(TestHost.Texts("TUTORIAL_BATTLE_9"), Labels());
 		Assert.Equal(new[] { "Point@StevenGUI" }, Hands());
 		host.Run("touch 500 300", "wait 0.5");
 		Assert.Equal(new[] { "Tap@EndTurn" }, Hands());
 		host.Run("tap EndTurn", "wait 4");
-		Assert.Equal(new[] { "TUTORIAL_BATTLE_11" }, Labels());
+		Assert.Equal(TestHost.Texts("TUTORIAL_BATTLE_11"), Labels());
 		host.Run("touch 500 300", "wait 2");
 		Assert.Equal(13, game.party[3].battleChar.stats.hitPoints);
 
 		// Steven encourages Pearl, the only target taken; then the party fights freely.
 		Talk(host);
 		host.Run("tap StevenTap");
-		Assert.Equal(new[] { "TUTORIAL_BATTLE_13" }, Labels());
+		Assert.Equal(TestHost.Texts("TUTORIAL_BATTLE_13"), Labels());
 		host.TapAction("Encourage");
 		Assert.Equal(new[] { "Point@Pearl(Clone)" }, Hands());
 		host.Run("tap GarnetTap");
 		Assert.Equal(BattleState.SelectingTargets, battle.stateType);
 		host.Run("tap PearlTap", "wait 3");
 		Talk(host);
-		Assert.Equal(new[] { "TUTORIAL_BATTLE_14" }, Labels());
+		Assert.Equal(TestHost.Texts("TUTORIAL_BATTLE_14"), Labels());
 		host.Run("wait 3", "tap GarnetTap");
 		Assert.Empty(Hands());
 		host.TapAction("Short Punch");
@@ -130,9 +130,9 @@ public class BattleTutorialTests
 		Talk(host);
 
 		// Only Garnet, only the shield breaker, on the scorpion the hand taps.
-		Assert.Equal(new[] { "TUTORIAL_BATTLE_2" }, Labels());
+		Assert.Equal(TestHost.Texts("TUTORIAL_BATTLE_2"), Labels());
 		host.Run("tap GarnetTap");
-		Assert.Equal(new[] { "TUTORIAL_SHIELDBREAKER" }, Labels());
+		Assert.Equal(TestHost.Texts("TUTORIAL_SHIELDBREAKER"), Labels());
 		Assert.False(PlayerActionSelector.GetActionButtonByName("Short Punch").uiItem.enabled);
 		host.TapAction("Shield Breaker");
 		Assert.Equal(new[] { "Tap@ShieldedScorpion" }, Hands());
@@ -148,11 +148,11 @@ public class BattleTutorialTests
 		Assert.False(enemy.isShielded);
 
 		// The defense-down message holds the turn until a tap; then a hero's abilities are explained.
-		Assert.Equal(new[] { "USE_SHIELDBREAKER" }, Labels());
+		Assert.Equal(TestHost.Texts("USE_SHIELDBREAKER"), Labels());
 		host.Run("tap AmethystTap");
 		Assert.Null(PlayerActionSelector.selectedCharacter);
 		host.Run("touch 500 300", "wait 0.5", "tap AmethystTap");
-		Assert.Equal(new[] { "TUTORIAL_ABILITYDESCS" }, Labels());
+		Assert.Equal(TestHost.Texts("TUTORIAL_ABILITYDESCS"), Labels());
 		enemy.stats.hitPoints = 1;
 		host.TapAction("Whip It Good");
 		host.TapStar();
@@ -180,14 +180,14 @@ public class BattleTutorialTests
 		Talk(host);
 
 		// In battle: Steven, his backpack, the star fruit (its description first), which adds two stars.
-		Assert.Equal(new[] { "TUTORIAL_BATTLE_12" }, Labels());
+		Assert.Equal(TestHost.Texts("TUTORIAL_BATTLE_12"), Labels());
 		host.Run("tap StevenTap");
-		Assert.Equal(new[] { "TUTORIAL_BACKPACK_1" }, Labels());
+		Assert.Equal(TestHost.Texts("TUTORIAL_BACKPACK_1"), Labels());
 		PlayerActionSelector.GetItemsButton().uiItem.SimulateClick();
 		host.Run("wait 1.5");
-		Assert.Equal(new[] { "TUTORIAL_BACKPACK_2" }, Labels());
+		Assert.Equal(TestHost.Texts("TUTORIAL_BACKPACK_2"), Labels());
 		host.TapAction("Star Fruit");
-		Assert.Equal(new[] { "TAP_TO_USE" }, Labels());
+		Assert.Equal(TestHost.Texts("TAP_TO_USE"), Labels());
 		host.TapAction("Star Fruit");
 		host.Run("wait 3");
 		Assert.Equal(5, battle.starCount);
@@ -201,14 +201,14 @@ public class BattleTutorialTests
 		host.TapStar();
 		host.Run("wait 6");
 		Assert.Equal(BattleResult.Victory, battle.battleResult);
-		Assert.Equal(new[] { "TUTORIAL_BACKPACK_4" }, Labels());
+		Assert.Equal(TestHost.Texts("TUTORIAL_BACKPACK_4"), Labels());
 		Assert.Equal(new[] { "Tap@Steven(Clone)" }, Hands());
 		Assert.False(game.curRoom.onEnterRoomEvents[0].isComplete);
 		host.Run("tap StevenTap", "wait 0.5");
-		Assert.Equal(new[] { "TUTORIAL_BACKPACK_3" }, Labels());
+		Assert.Equal(TestHost.Texts("TUTORIAL_BACKPACK_3"), Labels());
 		host.TapAction("Cookie Cat");
 		host.TapAction("Cookie Cat");
-		Assert.Equal(new[] { "TUTORIAL_BACKPACK_5" }, Labels());
+		Assert.Equal(TestHost.Texts("TUTORIAL_BACKPACK_5"), Labels());
 		game.party[1].battleChar.stats.hitPoints = 5;
 		host.Run("tap GarnetTap", "wait 5");
 		Assert.Equal(15, game.party[1].battleChar.stats.hitPoints);

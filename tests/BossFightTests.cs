@@ -290,17 +290,17 @@ public class BossFightTests
 		Assert.True(Until(() => GameController.instance.party.All(p => p.battleChar.stats.hitPoints == p.battleChar.stats.calculatedHitPoints), 3));
 		Assert.Equal(new[] { "Let's fuse!" }, Talk(host));
 		Assert.True(Until(() => Object.FindObjectsOfType<TargetCursor>().Length == 3, 2));
-		Assert.True(Shown("TAP_ONE_GEM"));
+		Assert.True(Shown(TestHost.Text("TAP_ONE_GEM")));
 
 		// Garnet tapped, the cursors go and the fusion is offered, its star cost hidden; chosen, the three gems fuse on
 		// the boss, which dies into the prism Steven holds up. It drops its loot once; the gems keep the fusion, and the
 		// orange light is won.
 		host.Run("tap GarnetTap");
 		Assert.Empty(Object.FindObjectsOfType<TargetCursor>());
-		Assert.True(Shown("TAP_TO_FUSE"));
+		Assert.True(Shown(TestHost.Text("TAP_TO_FUSE")));
 		Assert.False(PlayerActionSelector.GetActionButtonByName("Alexandrite Fusion").starCost.gameObject.activeSelf);
 		host.TapAction("Alexandrite Fusion");
-		Assert.False(Shown("TAP_TO_FUSE"));
+		Assert.False(Shown(TestHost.Text("TAP_TO_FUSE")));
 		PlayerCharacter steven = GameController.instance.leader;
 		Assert.True(Until(() => steven.animator.currentClip.name == "itemCollect_hold", 30));
 		Assert.True(SocialSystem.IsAchievementUnlocked("SUATL_reallyreallygiantwoman"));

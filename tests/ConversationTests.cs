@@ -146,33 +146,33 @@ public class ConversationTests
 		Assert.Equal(new[] { "Garnet: A badge. Let me show you how to wear it." }, Bubbles());
 
 		host.Run("touch 500 300", "wait 2");
-		Assert.Equal(new[] { "TUTORIAL_BADGE_1" }, Labels());
+		Assert.Equal(TestHost.Texts("TUTORIAL_BADGE_1"), Labels());
 		Assert.Equal(1, SaveUtility.GetInt("seenBadges"));
 
 		host.Run("tap PauseButton", "wait 1");
 		Assert.True(PauseManager.instance.isPaused);
-		Assert.Equal(new[] { "TUTORIAL_BADGE_2" }, Labels());
+		Assert.Equal(TestHost.Texts("TUTORIAL_BADGE_2"), Labels());
 		Assert.Null(GameHost.FindItem("Resume"));
 		Assert.Null(GameHost.FindItem("Badge0"));
 
 		host.Run("touch 500 300", "wait 1");
-		Assert.Equal(new[] { "TUTORIAL_BADGE_3" }, Labels());
+		Assert.Equal(TestHost.Texts("TUTORIAL_BADGE_3"), Labels());
 		host.Run("tap Badge0", "wait 1");
-		Assert.Equal(new[] { "TUTORIAL_BADGE_3B" }, Labels());
+		Assert.Equal(TestHost.Texts("TUTORIAL_BADGE_3B"), Labels());
 		Assert.Equal("Shield Badge", pause.badgeCollectionGUI.speechBubble.titleText.text);
 		Assert.Null(GameHost.FindItem("Badge0"));
 
 		host.Run("touch 500 300", "wait 1");
-		Assert.Equal(new[] { "TUTORIAL_BADGE_4" }, Labels());
+		Assert.Equal(TestHost.Texts("TUTORIAL_BADGE_4"), Labels());
 		Assert.NotNull(GameHost.FindItem("PearlSlot1"));
 		Assert.Null(GameHost.FindItem("PearlSlot2"));
 		host.Run("tap GarnetSlot1", "wait 3");
 		Assert.Equal(badge, game.playerCharacterDict[Character.Garnet].battleChar.badges.GetBadgeBySlot(0));
 		Assert.Null(GameHost.FindItem("PearlSlot1"));
-		Assert.Equal(new[] { "TUTORIAL_BADGE_5" }, Labels());
+		Assert.Equal(TestHost.Texts("TUTORIAL_BADGE_5"), Labels());
 
 		host.Run("touch 500 300", "wait 1");
-		Assert.Equal(new[] { "TUTORIAL_BADGE_6" }, Labels());
+		Assert.Equal(TestHost.Texts("TUTORIAL_BADGE_6"), Labels());
 		Assert.NotNull(GameHost.FindItem("Resume"));
 		Assert.Null(GameHost.FindItem("Exit"));
 		host.Run("tap Resume", "wait 2");

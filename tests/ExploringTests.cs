@@ -16,14 +16,14 @@ public class ExploringTests
 		GameController game = GameController.instance;
 		Assert.Equal("StartRoom", game.curRoom.name);
 		Assert.True(game.party.All(p => p.gameObject.activeSelf));
-		Assert.Contains("text GUILabel: \"TUTORIAL_BATTLE_1\"", host.Execute("look"));
+		Assert.Contains("text GUILabel: \"" + TestHost.Text("TUTORIAL_BATTLE_1") + "\"", host.Execute("look"));
 		Assert.Contains(Object.FindObjectsOfType<TutorialHand>(), h => h.gameObject.activeInHierarchy && h.type == TutorialHandType.Drag);
 		Assert.False(game.isEnabled);
 
 		// The first swipe ends the tutorial and still takes the party on.
 		host.Run("drag 800 400 200 400", "wait 1.5");
 		Assert.Equal("SoundRoom", game.curRoom.name);
-		Assert.DoesNotContain("TUTORIAL_BATTLE_1", host.Execute("look"));
+		Assert.DoesNotContain(TestHost.Text("TUTORIAL_BATTLE_1"), host.Execute("look"));
 		Assert.Equal(game.curRoom.transform.position.x, GameCamera.instance.position.x, 1);
 		Assert.Contains("Sound: sfx_room_sound", TestHost.Log());
 		// The collect event plays: input is off, so a swipe back does nothing.
@@ -41,7 +41,7 @@ public class ExploringTests
 		// Back west and east again: the room's events are complete and do not play twice.
 		host.Run("drag 200 400 800 400", "wait 2");
 		Assert.Equal("StartRoom", game.curRoom.name);
-		Assert.DoesNotContain("TUTORIAL_BATTLE_1", host.Execute("look"));
+		Assert.DoesNotContain(TestHost.Text("TUTORIAL_BATTLE_1"), host.Execute("look"));
 		// No room lies north of the start room: a swipe that way leaves the party where it is.
 		host.Run("drag 500 600 500 200", "wait 2");
 		Assert.Equal("StartRoom", game.curRoom.name);

@@ -146,7 +146,7 @@ public class HeroAbilityTests
 		host.Run("tap GarnetTap");
 		host.TapAction("Alexandrite Fusion");
 		Assert.Equal(BattleState.SelectingAction, battle.stateType);
-		Assert.Contains(Object.FindObjectsOfType<tk2dTextMesh>(), t => t.gameObject.activeInHierarchy && t.text == "NEED_FULL_HARMONY");
+		Assert.Contains(Object.FindObjectsOfType<tk2dTextMesh>(), t => t.gameObject.activeInHierarchy && t.text == TestHost.Text("NEED_FULL_HARMONY"));
 
 		// At full harmony they fuse: the giant gem strikes both scorpions three times with the three gems' attack, and
 		// the gems come back.

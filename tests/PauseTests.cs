@@ -28,7 +28,7 @@ public class PauseTests
 		Assert.StartsWith("scene: 3 Level1", host.Execute("look"));
 		Assert.Equal("StartRoom", GameController.instance.curRoom.name);
 		// The swipe tutorial, done once, is not shown again.
-		Assert.DoesNotContain("TUTORIAL_BATTLE_1", host.Execute("look"));
+		Assert.DoesNotContain(TestHost.Text("TUTORIAL_BATTLE_1"), host.Execute("look"));
 
 		host.Run("tap PauseButton", "tap Exit", "wait 4");
 		Assert.StartsWith("scene: 1 TitleScreen", host.Execute("look"));

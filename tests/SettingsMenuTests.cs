@@ -25,6 +25,20 @@ public class SettingsMenuTests
 		Assert.Contains("text LanguageText: \"FRENCH\"", host.Execute("look"));
 		Assert.Equal(LanguageCode.FR, Language.CurrentLanguage());
 
+		// The game's texts are in French now: the reset popup asks in French.
+		host.Run("tap ResetDataButton");
+		string look = host.Execute("look");
+		Assert.Contains("text Message: \"" + TestHost.Text("RESET_CONFIRMATION", "MENUS") + "\"", look);
+		Assert.Contains("text Label: \"" + TestHost.Text("YES_LABEL", "MENUS") + "\"", look);
+		Assert.DoesNotContain("Reset all progress?", look);
+		host.Run("tap NoButton", "wait 0.3");
+
+		// Each language that the menu lists has its sheet, with every key of the English one.
+		SettingsMenu shown = Object.FindObjectOfType<SettingsMenu>();
+		System.Func<LanguageCode, string[]> keys = code => Resources.Load<TextAsset>("Languages/" + code).text.Split('\n')
+			.Where(l => l.Length > 0).Select(l => string.Join("\t", l.Split('\t').Take(2))).OrderBy(k => k).ToArray();
+		Assert.All(shown.languages, code => Assert.Equal(keys(LanguageCode.EN), keys(code)));
+
 		host.Run("tap CloseButton", "wait 0.3");
 		Assert.DoesNotContain("SfxToggle", host.Execute("look"));
 

@@ -32,6 +32,20 @@ public static class TestHost
 		return string.Join("\n", lines.Select(host.Execute));
 	}
 
+	/// <summary>The text of a key in the sheets of the language in use; fails when no sheet has the key.</summary>
+	public static string Text(string key, string sheets = "TUTORIALS")
+	{
+		string text = Language.Get(key, sheets);
+		Assert.NotEqual(key, text);
+		return text;
+	}
+
+	/// <summary>The texts of the keys (see Text).</summary>
+	public static string[] Texts(params string[] keys)
+	{
+		return keys.Select(k => Text(k)).ToArray();
+	}
+
 	/// <summary>The lines that the game logged since the host started.</summary>
 	public static string Log() { return string.Join("\n", Engine.log); }
 }
