@@ -24,6 +24,8 @@ namespace UnityEngine
 	{
 		internal static Vector3 mouse;
 		internal static int downFrame = int.MaxValue, upFrame = int.MaxValue, moveFrame = -1;
+		/// <summary>The number of presses since the program started (never reset), which tells one press from the next.</summary>
+		internal static int presses;
 		internal static readonly Dictionary<KeyCode, int> keyDown = new Dictionary<KeyCode, int>();
 
 		/// <summary>Puts the pointer down at a screen position (pixels, origin at the lower left).</summary>
@@ -32,6 +34,7 @@ namespace UnityEngine
 			mouse = screen;
 			downFrame = Time.frameCount + 1;
 			upFrame = int.MaxValue;
+			presses++;
 		}
 
 		/// <summary>Moves the pointer, pressed or not.</summary>

@@ -1,9 +1,12 @@
 // Stand-in for 2D Toolkit's UI: tk2dUIItem (a touchable item raising down, up, click and release events, tapped by the
-// host through SimulateClick), tk2dUIToggleButton (flips on its item's click), tk2dUIMask and tk2dUITweenItem.
+// host through SimulateClick or pressed by the host's pointer on its collider), tk2dUIToggleButton (flips on its item's
+// click), tk2dUIMask and tk2dUITweenItem.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
-/// <summary>A touchable UI item. The host taps it with SimulateClick.</summary>
+/// <summary>A touchable UI item. The host taps it with SimulateClick, or presses it with its pointer.</summary>
 public class tk2dUIItem : MonoBehaviour
 {
 	public event Action OnDown;
@@ -33,6 +36,54 @@ public class tk2dUIItem : MonoBehaviour
 	{
 		if (plain != null) plain();
 		if (withItem != null) withItem(this);
+	}
+
+	static int _pressHandled, _releaseHandled;
+	static tk2dUIItem _pressed;
+
+	/// <summary>
+	/// The host's pointer, as the UI manager passes it on, once a press: the press raises down on the nearest active,
+	/// enabled item whose collider it lands on through a camera; its release raises up and click on that item when
+	/// still over it, then release.
+	/// </summary>
+	void Update()
+	{
+		if (Input.GetMouseButtonDown(0) && _pressHandled != HostInput.presses)
+		{
+			_pressHandled = HostInput.presses;
+			_pressed = Under().FirstOrDefault();
+			if (_pressed != null) _pressed.Raise(_pressed.OnDown, _pressed.OnDownUIItem);
+		}
+		if (Input.GetMouseButtonUp(0) && _releaseHandled != HostInput.presses && _pressed != null)
+		{
+			_releaseHandled = HostInput.presses;
+			tk2dUIItem item = _pressed;
+			_pressed = null;
+			if (Under().Contains(item))
+			{
+				item.Raise(item.OnUp, null);
+				item.Raise(item.OnClick, item.OnClickUIItem);
+			}
+			item.Raise(item.OnRelease, null);
+		}
+	}
+
+	/// <summary>The active, enabled items under the pointer, nearest the camera first.</summary>
+	static IEnumerable<tk2dUIItem> Under()
+	{
+		var hits = new List<KeyValuePair<float, tk2dUIItem>>();
+		foreach (Camera camera in Camera.allCameras)
+		{
+			Vector3 point = camera.ScreenToWorldPoint(Input.mousePosition);
+			foreach (GameObject go in Engine.SceneObjects().Where(g => g.activeInHierarchy))
+				foreach (tk2dUIItem item in go.GetComponents<tk2dUIItem>())
+				{
+					Collider2D collider = go.GetComponent<Collider2D>();
+					if (item.enabled && (camera.cullingMask & (1 << go.layer)) != 0 && collider != null && collider.enabled && collider.Distance(point) <= 0)
+						hits.Add(new KeyValuePair<float, tk2dUIItem>(go.transform.position.z - camera.transform.position.z, item));
+				}
+		}
+		return hits.OrderBy(h => h.Key).Select(h => h.Value);
 	}
 }
 
