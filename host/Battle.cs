@@ -23,6 +23,7 @@ public static class Battle
 		Ability("Rocket Punch", 9, TargetType.Enemy, TargetCount.One, GarnetBasicAttack());
 		Ability("Shield Breaker", 1, TargetType.Enemy, TargetCount.One, ShieldBreaker());
 		Ability("Whip It Good", 1, TargetType.Enemy, TargetCount.All, AmethystBasicAttack());
+		Ability("Spear Throw", 1, TargetType.Enemy, TargetCount.All, Effect<PearlSpearThrow>("PearlSpearThrow").gameObject);
 		List<GameObject> prefabs = Prefabs();
 		prefabs.AddRange(Enemies.Prefabs());
 		prefabs.AddRange(BattleItems.Prefabs());
@@ -78,6 +79,7 @@ public static class Battle
 				list.Add(Reward(4, LevelUpRewardType.Stat, CharacterStatsType.Defense, 1, null));
 				break;
 			case Character.Pearl:
+				bc.abilities.Add(abilities["Spear Throw"]);
 				list.Add(Reward(5, LevelUpRewardType.Stat, CharacterStatsType.Luck, 1, null));
 				break;
 		}

@@ -1,5 +1,6 @@
 // The heroes' abilities that their levels unlock, built in code with blank art: Steven's ukulele songs and escape,
-// Garnet's rocket punch, Amethyst's spin attack, purple puma and super whip, and the Alexandrite fusion; their effect
+// Garnet's rocket punch, Amethyst's spin attack, purple puma and super whip, Pearl's spear throw (hers from the start),
+// aimed shot and mesmerize, and the Alexandrite fusion; their effect
 // prefabs, the clips they play on the heroes, and the pooled GUIs and parts they take.
 using System.Collections.Generic;
 using UnityEngine;
@@ -55,6 +56,11 @@ public static class HeroAbilities
 					Unlock(table, 2, Battle.Ability("Spin Attack", 2, TargetType.Enemy, TargetCount.One, SpinAttack()));
 					Unlock(table, 2, Battle.Ability("Super Whip", 3, TargetType.Enemy, TargetCount.All, SuperWhip()));
 					Unlock(table, 3, Battle.Ability("Purple Puma", 3, TargetType.Enemy, TargetCount.One, PurplePuma()));
+					break;
+				case Character.Pearl:
+					SpearThrow();
+					Unlock(table, 2, Battle.Ability("Aimed Shot", 2, TargetType.Enemy, TargetCount.All, AimedShot()));
+					Unlock(table, 3, Battle.Ability("Mesmerize", 3, TargetType.Enemy, TargetCount.One, Mesmerize()));
 					break;
 			}
 		}
@@ -191,6 +197,93 @@ public static class HeroAbilities
 		whip.voSounds = new List<AudioClip>();
 		_pooled.Add(Engine.Prefab("GUISprite", typeof(tk2dSprite)));
 		return whip.gameObject;
+	}
+
+	#endregion
+
+	#region Pearl
+
+	/// <summary>
+	/// The spear throw's parts: the slingshot aim (its intro, arrows, diamond and the area that takes the pull), the
+	/// hand that shows the pull, and the spear.
+	/// </summary>
+	static void SpearThrow()
+	{
+		GameObject go = Engine.Prefab("PearlSpearThrowGUI", typeof(PearlSpearThrowGUI), typeof(Animation));
+		PearlSpearThrowGUI gui = go.GetComponent<PearlSpearThrowGUI>();
+		gui.mainAnimation = go.GetComponent<Animation>();
+		gui.mainAnimation.clip = new AnimationClip { name = "PearlSpearThrowGUI_enable", length = 0.5f };
+		gui.mainAnimation.AddClip(gui.mainAnimation.clip, gui.mainAnimation.clip.name);
+		gui.mainGUI = Build.Object("Main", go.transform).transform;
+		gui.arrowsGUI = Build.Object("Arrows", gui.mainGUI).transform;
+		gui.arrowAnimator = Party.Animator("Arrow", gui.arrowsGUI, "idle");
+		gui.diamondGUI = Build.Object("Diamond", gui.mainGUI, new Vector3(-40, 0, 0)).transform;
+		gui.diamondAnimation = Build.Component<AEAnimationTk2dNew>("DiamondSprite", gui.diamondGUI);
+		gui.uiItem = Build.Button("SpearThrowArea", go.transform, new Vector3(0, 0, -1), 600, 300);
+		_pooled.Add(go);
+		GameObject hand = Engine.Prefab("PearlSpearThrowGUIHand");
+		Build.Component<Animation>("Hand", hand.transform);
+		_pooled.Add(hand);
+		_pooled.Add(Spear("PearlSpear"));
+	}
+
+	/// <summary>The aimed shot: its gauge (intro, idle, outro, and the area that takes the drag) and its shot.</summary>
+	static GameObject AimedShot()
+	{
+		PearlFBall shot = Pooled(Battle.Effect<PearlFBall>("PearlFBall"));
+		GameObject go = Engine.Prefab("PearlFBallGUI", typeof(PearlFBallGUI));
+		PearlFBallGUI gui = go.GetComponent<PearlFBallGUI>();
+		gui.animator = Party.Animator("Gauge", go.transform, "intro", "idle", "outro");
+		gui.uiItem = Build.Button("AimedShotArea", go.transform, new Vector3(0, 0, -1), 600, 300);
+		_pooled.Add(go);
+		_pooled.Add(Spear("PearlFBallShot"));
+		return shot.gameObject;
+	}
+
+	/// <summary>A flight in a line over 600 units that hits the enemies it touches.</summary>
+	static GameObject Spear(string name)
+	{
+		GameObject go = Engine.Prefab(name, typeof(PearlSpear), typeof(tk2dSprite));
+		go.GetComponent<PearlSpear>().sprite = go.GetComponent<tk2dSprite>();
+		go.GetComponent<PearlSpear>().maxDistance = 600;
+		return go;
+	}
+
+	/// <summary>
+	/// The mesmerize: its wheel, whose arrow turns clockwise from the top and stops where the player taps; one turn
+	/// lost by default, two in the slice from 240 down to 120 degrees, three from 359 down to 300 (wider slices when
+	/// upgraded), each with its flash.
+	/// </summary>
+	static GameObject Mesmerize()
+	{
+		PearlMesmerize mesmerize = Pooled(Battle.Effect<PearlMesmerize>("PearlMesmerize"));
+		GameObject go = Engine.Prefab("PearlMesmerizeGUI", typeof(PearlMesmerizeGUI), typeof(Animator));
+		PearlMesmerizeGUI wheel = go.GetComponent<PearlMesmerizeGUI>();
+		wheel.animator = go.GetComponent<Animator>();
+		wheel.arrow = Build.Object("Arrow", go.transform).transform;
+		wheel.pieUpgrade0 = Build.Sprite("Pie", go.transform).transform;
+		wheel.pieUpgrade1 = Build.Sprite("PieUpgraded", go.transform).transform;
+		Transform[] flashes = new Transform[5];
+		for (int i = 0; i < flashes.Length; i++)
+		{
+			flashes[i] = Build.Sprite("Flash" + i, go.transform).transform;
+			flashes[i].gameObject.SetActive(false);
+		}
+		wheel.flash1 = flashes[0];
+		wheel.flash2Upgrade0 = flashes[1];
+		wheel.flash2Upgrade1 = flashes[2];
+		wheel.flash3Upgrade0 = flashes[3];
+		wheel.flash3Upgrade1 = flashes[4];
+		wheel.pie2StartAngle0 = 240;
+		wheel.pie2EndAngle0 = 120;
+		wheel.pie3StartAngle0 = 359;
+		wheel.pie3EndAngle0 = 300;
+		wheel.pie2StartAngle1 = 240;
+		wheel.pie2EndAngle1 = 90;
+		wheel.pie3StartAngle1 = 359;
+		wheel.pie3EndAngle1 = 270;
+		_pooled.Add(go);
+		return mesmerize.gameObject;
 	}
 
 	#endregion

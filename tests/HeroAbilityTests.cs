@@ -132,6 +132,63 @@ public class HeroAbilityTests
 	}
 
 	[Fact]
+	public void PearlsSpearAndShotHitTheEnemyOnTheLineSheAimsAndHerWheelTakesTheTurnsOfTheSliceItStopsOn()
+	{
+		GameHost host = LevelStart.ThroughLevel1();
+		Unlock(GameController.instance.party[3], 3, "Aimed Shot", "Mesmerize");
+		host.Go("north");
+		BattleController battle = BattleController.instance;
+		BattleCharacter near = battle.enemies[0], far = battle.enemies[1];
+		EnemyBattle.Watch(battle);
+
+		// Her wheel, stopped in the slice of two, mesmerizes the near scorpion for two turns, while the far one stings on.
+		PearlMesmerizeGUI wheel = Use<PearlMesmerizeGUI>(host, "Mesmerize", g => true, near);
+		host.Run("wait 2.2");
+		Assert.True(EnemyBattle.Until(host, () => wheel.arrow.localEulerAngles.z > 160 && wheel.arrow.localEulerAngles.z < 200, 2));
+		host.Run("touch 512 384", "wait 3");
+		Assert.Equal(2, wheel.numTurns);
+		EndTurn(host);
+
+		// Her spear from the start flies off at the sling's tilt (22.5 degrees up), less what she pulls it down: pulled to
+		// 2.6 degrees, it goes through the near scorpion and over the far one.
+		PearlSpearThrowGUI sling = Use<PearlSpearThrowGUI>(host, "Spear Throw", g => g.mainGUI.Find("PearlSpearThrowGUIHand") != null);
+		host.Run(Turn(sling.transform.position, 10, -9.9f), "wait 1.5");
+		Assert.Equal(new[] { near }, EnemyBattle.By("Spear Throw").Select(h => h.to));
+		EndTurn(host);
+		Assert.Equal(new[] { far, far }, EnemyBattle.hits.Where(h => h.action == "Sting").Select(h => h.from));
+		Assert.False(near.properties.isParalyzed);
+
+		// The aimed shot flies where the gauge points as the finger lifts: turned 3.5 degrees down, under the near
+		// scorpion and through the far one.
+		PearlFBallGUI gauge = Use<PearlFBallGUI>(host, "Aimed Shot", g => g.animator.currentClip.name == "idle");
+		host.Run(Turn(gauge.transform.position, 10, 6.5f), "wait 1.5");
+		Assert.Equal(new[] { far }, EnemyBattle.By("Aimed Shot").Select(h => h.to));
+	}
+
+	/// <summary>
+	/// Picks Pearl's named ability (on the target, if it takes one) and runs frames until its GUI of the type shows and
+	/// is ready; returns the GUI.
+	/// </summary>
+	static T Use<T>(GameHost host, string ability, System.Func<T, bool> ready, BattleCharacter target = null) where T : Component
+	{
+		host.Run("tap PearlTap");
+		host.TapAction(ability);
+		if (target != null) target.uiItem.SimulateClick();
+		T gui = null;
+		Assert.True(EnemyBattle.Until(host, () => (gui = Object.FindObjectsOfType<T>().FirstOrDefault(g => g.gameObject.activeInHierarchy)) != null && ready(gui), 3));
+		return gui;
+	}
+
+	/// <summary>A drag that turns about a world point, 250 units from it, from one angle to another (degrees).</summary>
+	static string Turn(Vector3 pivot, float from, float to)
+	{
+		Camera camera = GameCamera.instance.camera;
+		Vector3 a = camera.WorldToScreenPoint(pivot + Quaternion.Euler(0, 0, from) * new Vector3(250, 0, 0));
+		Vector3 b = camera.WorldToScreenPoint(pivot + Quaternion.Euler(0, 0, to) * new Vector3(250, 0, 0));
+		return string.Format(System.Globalization.CultureInfo.InvariantCulture, "drag {0} {1} {2} {3}", a.x, a.y, b.x, b.y);
+	}
+
+	[Fact]
 	public void TheAlexandriteFusionNeedsEveryGemAtFullHarmonyAndStrikesAllTheEnemies()
 	{
 		GameHost host = BattleStart.Start();

@@ -1,0 +1,95 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+/// <summary>
+/// Pearl's spear throw. The slingshot aim shows at the caster; once the player has pulled and let
+/// go, the spear flies along the aimed line and each enemy it touches takes the caster's hit.
+/// </summary>
+public class PearlSpearThrow : ActionEffect
+{
+	/// <summary>
+	/// The aim's angle above the caster's facing when it shows. The player's pull lowers it by the
+	/// GUI's angleDiff.
+	/// </summary>
+	public float initialAngle = 22.5f;
+	public float spearSpeed = 600f;
+	public float damageModifier = 1f;
+
+	PearlSpearThrowGUI throwGUI;
+	PearlSpear spear;
+	bool spearDone;
+
+	public override void Init(BattleCharacter caster, List<BattleCharacter> targets, BattleController battleController, IAction action)
+	{
+		base.Init(caster, targets, battleController, action);
+
+		throwGUI = ObjectPool.instance.GetObjectByComponent<PearlSpearThrowGUI>("PearlSpearThrowGUI", false);
+		spear = ObjectPool.instance.GetObjectByComponent<PearlSpear>("PearlSpear", false);
+		spearDone = false;
+	}
+
+	public override IEnumerator Play()
+	{
+		StartCoroutine(base.Play());
+
+		// The aim is mirrored for a caster facing west.
+		throwGUI.transform.position = _caster.center;
+		throwGUI.flipped = _caster.direction.direction == Direction.West;
+		yield return StartCoroutine(throwGUI.Show(initialAngle));
+
+		while (throwGUI.isAiming)
+		{
+			yield return null;
+		}
+
+		// angleDiff is the same for the same tilt on either side, so the facing only turns the
+		// line round.
+		float aim = (initialAngle - throwGUI.angleDiff) * Mathf.Deg2Rad;
+		float angle = Mathf.Atan2(Mathf.Sin(aim), Mathf.Cos(aim) * _caster.direction.directionVector.x);
+		spear.transform.position = throwGUI.transform.position;
+		spear.transform.rotation = Quaternion.Euler(0f, 0f, angle * Mathf.Rad2Deg);
+		ObjectPool.PoolObject2(throwGUI.gameObject, false);
+
+		// Speed is set before the spear is enabled, which works out its life from it.
+		spear.angle = angle;
+		spear.speed = spearSpeed;
+		spear.TargetHit += HandleTargetHit;
+		spear.Death += HandleDeath;
+		spear.gameObject.SetActive(true);
+		spear.checkForHits = true;
+
+		while (!spearDone)
+		{
+			yield return null;
+		}
+	}
+
+	void HandleTargetHit(BattleCharacter target)
+	{
+		HitTarget(_caster, target, damageModifier);
+
+		if (target.stats.isDead)
+		{
+			target.MarkAsDead();
+		}
+	}
+
+	void HandleDeath(PearlSpear deadSpear)
+	{
+		deadSpear.TargetHit -= HandleTargetHit;
+		deadSpear.Death -= HandleDeath;
+		spearDone = true;
+	}
+
+	protected override void Reset()
+	{
+		base.Reset();
+
+		ObjectPool.PoolObject2(throwGUI.gameObject, false);
+		throwGUI = null;
+
+		ObjectPool.PoolObject2(spear.gameObject, false);
+		spear = null;
+	}
+}
