@@ -1,7 +1,7 @@
 // The enemies of the seas, the gardens and the caves as pooled prefabs, built in code with blank art, with their
 // abilities and the pooled parts those take: the blue sea fish (angler fish and its bubbles, jelly fish, puffer fish,
-// star fish and their projectiles), the green beetle, butterfly, flower healer and amethyst, and the thief, the buried
-// scorpion and the tutorial's scorpion.
+// star fish and their projectiles), the green beetle, butterfly, flower healer and amethyst, and the thief (and its
+// steal), the buried scorpion and the tutorial's scorpion.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -142,8 +142,10 @@ public static class EnemyKinds
 	static void Caves(List<GameObject> list)
 	{
 		Ability sting = Battle.abilities["Sting"];
-		ThiefBC thief = Enemy("Thief", typeof(ThiefBC), 10, 3, 0, 40, sting).GetComponent<ThiefBC>();
+		ThiefSteal steal = Battle.Effect<ThiefSteal>("ThiefSteal");
+		ThiefBC thief = Enemy("Thief", typeof(ThiefBC), 10, 3, 0, 40, sting, Ability("Steal", TargetType.Self, steal)).GetComponent<ThiefBC>();
 		thief.stealthActivateSound = new AudioClip { name = "sfx_thief_stealth" };
+		thief.stealthDeactivateSound = new AudioClip { name = "sfx_thief_unstealth" };
 		thief.threatMeter = thief.gameObject.AddComponent<ThreatMeter>();
 		Clips(thief.gameObject, 20, false, "invisibleDance");
 
@@ -160,7 +162,7 @@ public static class EnemyKinds
 		lesson.hitFrame = 12;
 		GameObject tutor = Enemy("TutorialScorpion", typeof(BattleCharacter), 8, 3, 0, 40, Ability("Tutorial Sting", TargetType.Enemy, lesson));
 
-		list.AddRange(new[] { thief.gameObject, buried.gameObject, tutor, lesson.gameObject, ShieldBreakerFX() });
+		list.AddRange(new[] { thief.gameObject, steal.gameObject, buried.gameObject, tutor, lesson.gameObject, ShieldBreakerFX() });
 	}
 
 	/// <summary>The smashes of Garnet's shield breaker, which knocks the buried scorpion up: four clips of ten frames.</summary>

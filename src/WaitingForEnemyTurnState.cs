@@ -4,7 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// The enemies' turn: each standing enemy in turn picks one of its abilities and targets, and
-/// plays it. The round then ends, unless one side has fallen.
+/// plays it (a faded-out thief comes back instead). The round then ends, unless one side has
+/// fallen.
 /// </summary>
 public class WaitingForEnemyTurnState : IBattleState
 {
@@ -44,6 +45,15 @@ public class WaitingForEnemyTurnState : IBattleState
 			BattleCharacter enemy = enemies[i];
 			if (!CanAct(enemy))
 			{
+				continue;
+			}
+
+			// A thief that faded out on its last turn spends this one coming back.
+			ThiefBC thief = enemy as ThiefBC;
+			if (thief != null && thief.properties.isStealthed)
+			{
+				thief.PlayStealthDeactivate();
+				yield return _controller.StartCoroutine(thief.WaitForCurrentSequence());
 				continue;
 			}
 

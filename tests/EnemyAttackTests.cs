@@ -129,12 +129,13 @@ public class EnemyAttackTests
 	}
 
 	[Fact]
-	public void TheThiefAndTheScorpionsStingTheTutorialsShowsHowToBlockAndTheBuriedOneIsKnockedUpForTwoRounds()
+	public void TheThiefAndTheScorpionsStingTheTutorialsShowsHowToBlockTheBuriedOneIsKnockedUpForTwoRoundsAndTheThiefFadesOutWithNothingToSteal()
 	{
 		GameHost host = EnemyBattle.Enter("CaveRoom");
 		BattleController battle = BattleController.instance;
 		ThiefBC thief = (ThiefBC)battle.enemies[0];
 		BuriedBC buried = (BuriedBC)battle.enemies[1];
+		thief.abilities.RemoveAll(a => a.name != "Sting");
 		EnemyBattle.Watch(battle);
 		Assert.True(buried.properties.isUnderground);
 		Assert.Equal("idle_underground", buried.animator.currentClip.name);
@@ -178,6 +179,71 @@ public class EnemyAttackTests
 		Assert.True(buried.properties.isUnderground);
 		Assert.Equal("idle_underground", buried.animator.currentClip.name);
 		Assert.Equal(9, EnemyBattle.hits.Count(h => h.blocked));
+
+		// With nothing in the party's inventory to steal, the thief's steal takes nothing and still fades it out.
+		thief.abilities.Clear();
+		thief.abilities.Add(Battle.abilities["Steal"]);
+		Assert.Empty(PlayerGameState.instance.activeInventory.ItemList);
+		host.Run("tap EndTurn");
+		Assert.True(host.Until(() => thief.properties.isStealthed, 4));
+		for (int i = 0; i < 2; i++) Assert.True(host.TapStar(8));
+		Assert.True(host.Until(() => battle.stateType == BattleState.SelectingAction, 8));
+		Assert.True(thief.properties.isStealthed);
+		Assert.Empty(PlayerGameState.instance.activeInventory.ItemList);
+	}
+
+	[Fact]
+	public void TheThiefStealsAnItemAndFadesOutComesBackOnItsNextTurnAndDropsTheItemWhenBeaten()
+	{
+		GameHost host = EnemyBattle.Enter("CaveRoom", LevelStart.ThroughLevel1());
+		BattleController battle = BattleController.instance;
+		ThiefBC thief = (ThiefBC)battle.enemies[0];
+		thief.abilities.RemoveAll(a => a.name != "Steal");
+		PlayerInventory inventory = PlayerGameState.instance.activeInventory;
+		Item[] items = inventory.ItemList.ToArray();
+		int[] counts = items.Select(i => inventory.GetNumItems(i)).ToArray();
+		Assert.Equal(3, counts.Sum());
+
+		// The thief takes one of the party's three items (two potions and a star fruit from Level 1) and fades out.
+		EndTurn(host);
+		Item stolen = items.Single(i => inventory.GetNumItems(i) == counts[System.Array.IndexOf(items, i)] - 1);
+		Assert.True(thief.properties.isStealthed);
+		Assert.Equal(0.2f, ((AEAnimationControllerTk2dNew)thief.animator).color.a, 3);
+
+		// On its next turn it comes back, taking nothing.
+		EndTurn(host);
+		Assert.False(thief.properties.isStealthed);
+		Assert.Equal(1f, ((AEAnimationControllerTk2dNew)thief.animator).color.a, 3);
+		Assert.Equal(2, items.Sum(i => inventory.GetNumItems(i)));
+
+		// Beaten by Garnet's punches, it drops what it stole; the battle goes on, and a touch on the drop gives it back.
+		int held = inventory.GetNumItems(stolen);
+		host.Run("tap GarnetTap");
+		host.TapAction("Short Punch");
+		host.Run("tap ThiefTap");
+		Assert.True(host.TapStar());
+		Assert.True(host.TapStar());
+		Assert.True(host.Until(() => thief.stats.isDead, 3));
+		LootDrop[] drops = null;
+		Assert.True(host.Until(() => (drops = Object.FindObjectsOfType<LootDrop>().Where(d => d.gameObject.activeInHierarchy && d.uiItem.enabled).ToArray()).Length == 2, 3));
+		Assert.Equal(new[] { GameData.items["Heal Potion"], stolen }.OrderBy(i => i.uid), drops.Select(d => d.item).OrderBy(i => i.uid));
+		LootDrop drop = drops.Last(d => d.item == stolen);
+		Assert.Equal(BattleState.SelectingAction, battle.stateType);
+		Assert.Equal(held, inventory.GetNumItems(stolen));
+		Vector3 at = GameCamera.instance.camera.WorldToScreenPoint(drop.transform.position);
+		host.Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "touch {0} {1}", at.x, at.y), "wait 1");
+		Assert.Equal(held + 1, inventory.GetNumItems(stolen));
+	}
+
+	/// <summary>Ends the party's turn and blocks each enemy's attack (on the tutorial's hint too) until the party may act again.</summary>
+	static void EndTurn(GameHost host)
+	{
+		host.Run("tap EndTurn", "wait 0.5");
+		for (int i = 0; i < 60 && BattleController.instance.stateType != BattleState.SelectingAction; i++)
+		{
+			if (Time.timeScale == 0) host.Run("touch 512 384");
+			else host.TapStar(0.5f);
+		}
 	}
 }
 
@@ -185,11 +251,12 @@ public class EnemyAttackTests
 static class EnemyBattle
 {
 	/// <summary>
-	/// Starts Level 2 and goes south to the named room's battle, through rooms whose battles count as won before.
+	/// Starts Level 2 (or goes on in the level the host plays) and goes south to the named room's battle, through rooms
+	/// whose battles count as won before.
 	/// </summary>
-	public static GameHost Enter(string roomName)
+	public static GameHost Enter(string roomName, GameHost host = null)
 	{
-		GameHost host = BattleStart.Start();
+		host = host ?? BattleStart.Start();
 		RoomMap map = GameController.instance.roomMap;
 		Room room = map.rooms.First(r => r.name == roomName);
 		foreach (Room r in map.rooms.Where(r => r != room))
