@@ -4,8 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// The enemies' turn: each standing enemy in turn picks one of its abilities and targets, and
-/// plays it, or rebuilds its broken shield once its count has run out. The round then ends,
-/// unless one side has fallen.
+/// plays it, or comes back from what it did before (a broken shield whose count has run out is
+/// rebuilt, a faded-out thief comes back). The round then ends, unless one side has fallen.
 /// </summary>
 public class WaitingForEnemyTurnState : IBattleState
 {
@@ -48,12 +48,10 @@ public class WaitingForEnemyTurnState : IBattleState
 				continue;
 			}
 
-			// A shield whose count has run out comes back, and that is the enemy's action.
-			ShieldedBC shielded = enemy as ShieldedBC;
-			if (shielded != null && !shielded.isShielded && shielded.unshieldedCounter <= 0)
+			// Coming back is the enemy's action for the turn.
+			if (PlayComeBack(enemy))
 			{
-				shielded.PlayShieldRebuild();
-				yield return _controller.StartCoroutine(shielded.WaitForCurrentSequence());
+				yield return _controller.StartCoroutine(enemy.WaitForCurrentSequence());
 				yield return new WaitForSeconds(0.5f);
 				continue;
 			}
@@ -92,6 +90,29 @@ public class WaitingForEnemyTurnState : IBattleState
 		effect.Done();
 		ObjectPool.PoolObject2(effect.gameObject, false);
 		yield return _controller.StartCoroutine(ActionEffect.WaitForActiveActions());
+	}
+
+	/// <summary>
+	/// Starts the enemy's coming back from what it did before, if it has one: a shielded enemy whose
+	/// shield broke and whose count of rounds has run out rebuilds it, and a thief that faded out on
+	/// its last turn comes back. False when there is none to play.
+	/// </summary>
+	private static bool PlayComeBack(BattleCharacter enemy)
+	{
+		ShieldedBC shielded = enemy as ShieldedBC;
+		if (shielded != null && !shielded.isShielded && shielded.unshieldedCounter <= 0)
+		{
+			shielded.PlayShieldRebuild();
+			return true;
+		}
+
+		ThiefBC thief = enemy as ThiefBC;
+		if (thief != null && thief.properties.isStealthed)
+		{
+			thief.PlayStealthDeactivate();
+			return true;
+		}
+		return false;
 	}
 
 	/// <summary>
