@@ -6,14 +6,10 @@ using System.Collections.Generic;
 /// Pearl's aimed shot. The aim gauge shows at the caster and turns with the player's drag; at the
 /// release the shot flies along the gauge's angle and each enemy on that line takes the caster's hit.
 /// </summary>
-public class PearlFBall : ActionEffect
+public class PearlFBall : PearlThrowEffect
 {
-	public float shotSpeed = 600f;
-	public float damageModifier = 1f;
-
 	PearlFBallGUI aimGUI;
 	PearlSpear shot;
-	bool shotDone;
 
 	public override void Init(BattleCharacter caster, List<BattleCharacter> targets, BattleController battleController, IAction action)
 	{
@@ -21,7 +17,6 @@ public class PearlFBall : ActionEffect
 
 		aimGUI = ObjectPool.instance.GetObjectByComponent<PearlFBallGUI>("PearlFBallGUI", false);
 		shot = ObjectPool.instance.GetObjectByComponent<PearlSpear>("PearlFBallShot", false);
-		shotDone = false;
 	}
 
 	public override IEnumerator Play()
@@ -47,36 +42,7 @@ public class PearlFBall : ActionEffect
 		Vector3 start = aimGUI.transform.position;
 		yield return StartCoroutine(aimGUI.Hide());
 
-		shot.transform.position = start;
-		shot.transform.rotation = Quaternion.Euler(0f, 0f, angle * Mathf.Rad2Deg);
-		shot.angle = angle;
-		shot.speed = shotSpeed;
-		shot.TargetHit += HandleTargetHit;
-		shot.Death += HandleDeath;
-		shot.gameObject.SetActive(true);
-		shot.checkForHits = true;
-
-		while (!shotDone)
-		{
-			yield return null;
-		}
-	}
-
-	void HandleTargetHit(BattleCharacter target)
-	{
-		HitTarget(_caster, target, damageModifier);
-
-		if (target.stats.isDead)
-		{
-			target.MarkAsDead();
-		}
-	}
-
-	void HandleDeath(PearlSpear deadShot)
-	{
-		deadShot.TargetHit -= HandleTargetHit;
-		deadShot.Death -= HandleDeath;
-		shotDone = true;
+		yield return StartCoroutine(Throw(shot, start, angle));
 	}
 
 	protected override void Reset()

@@ -6,19 +6,16 @@ using System.Collections.Generic;
 /// Pearl's spear throw. The slingshot aim shows at the caster; once the player has pulled and let
 /// go, the spear flies along the aimed line and each enemy it touches takes the caster's hit.
 /// </summary>
-public class PearlSpearThrow : ActionEffect
+public class PearlSpearThrow : PearlThrowEffect
 {
 	/// <summary>
 	/// The aim's angle above the caster's facing when it shows. The player's pull lowers it by the
 	/// GUI's angleDiff.
 	/// </summary>
 	public float initialAngle = 22.5f;
-	public float spearSpeed = 600f;
-	public float damageModifier = 1f;
 
 	PearlSpearThrowGUI throwGUI;
 	PearlSpear spear;
-	bool spearDone;
 
 	public override void Init(BattleCharacter caster, List<BattleCharacter> targets, BattleController battleController, IAction action)
 	{
@@ -26,7 +23,6 @@ public class PearlSpearThrow : ActionEffect
 
 		throwGUI = ObjectPool.instance.GetObjectByComponent<PearlSpearThrowGUI>("PearlSpearThrowGUI", false);
 		spear = ObjectPool.instance.GetObjectByComponent<PearlSpear>("PearlSpear", false);
-		spearDone = false;
 	}
 
 	public override IEnumerator Play()
@@ -47,39 +43,10 @@ public class PearlSpearThrow : ActionEffect
 		// line round.
 		float aim = (initialAngle - throwGUI.angleDiff) * Mathf.Deg2Rad;
 		float angle = Mathf.Atan2(Mathf.Sin(aim), Mathf.Cos(aim) * _caster.direction.directionVector.x);
-		spear.transform.position = throwGUI.transform.position;
-		spear.transform.rotation = Quaternion.Euler(0f, 0f, angle * Mathf.Rad2Deg);
+		Vector3 start = throwGUI.transform.position;
 		ObjectPool.PoolObject2(throwGUI.gameObject, false);
 
-		// Speed is set before the spear is enabled, which works out its life from it.
-		spear.angle = angle;
-		spear.speed = spearSpeed;
-		spear.TargetHit += HandleTargetHit;
-		spear.Death += HandleDeath;
-		spear.gameObject.SetActive(true);
-		spear.checkForHits = true;
-
-		while (!spearDone)
-		{
-			yield return null;
-		}
-	}
-
-	void HandleTargetHit(BattleCharacter target)
-	{
-		HitTarget(_caster, target, damageModifier);
-
-		if (target.stats.isDead)
-		{
-			target.MarkAsDead();
-		}
-	}
-
-	void HandleDeath(PearlSpear deadSpear)
-	{
-		deadSpear.TargetHit -= HandleTargetHit;
-		deadSpear.Death -= HandleDeath;
-		spearDone = true;
+		yield return StartCoroutine(Throw(spear, start, angle));
 	}
 
 	protected override void Reset()
