@@ -360,7 +360,7 @@ public class BossFightTests
 			if (tree != null && !started)
 			{
 				started = true;
-				Assert.Empty(Object.FindObjectsOfType<DialogueBubble>().Where(b => b.gameObject.activeInHierarchy));
+				Assert.DoesNotContain(Object.FindObjectsOfType<DialogueBubble>(), b => b.gameObject.activeInHierarchy);
 			}
 			foreach (DialogueBubble bubble in Object.FindObjectsOfType<DialogueBubble>())
 				if (!lines.Contains(bubble.textMesh.text)) lines.Add(bubble.textMesh.text);
