@@ -29,7 +29,7 @@ public static class Bosses
 		list.Add(Creature("YellowPrismCreature"));
 		list.Add(Particles("Prism_Death_Particle_Violet"));
 		list.Add(Particles("Prism_Death_Particle_Yellow"));
-		list.Add(Sprite("RedBoss_StevenGlow"));
+		list.Add(Engine.Prefab("RedBoss_StevenGlow", typeof(tk2dSprite)));
 		list.Add(Engine.Prefab("Projectile_Target", typeof(ProjectileTarget), typeof(Animator)));
 		list[list.Count - 1].GetComponent<ProjectileTarget>().animator = list[list.Count - 1].GetComponent<Animator>();
 		list.Add(Engine.Prefab("BlueBossSplash", typeof(tk2dSpriteAnimator)));
@@ -214,13 +214,6 @@ public static class Bosses
 		GameObject go = Engine.Prefab(name, all.ToArray());
 		go.GetComponent<SelfDestruct>().time = 1;
 		return go;
-	}
-
-	static GameObject Sprite(string name, params System.Type[] types)
-	{
-		var all = new List<System.Type> { typeof(tk2dSprite) };
-		all.AddRange(types);
-		return Engine.Prefab(name, all.ToArray());
 	}
 
 	static DialogueCharacter Speaker(string name, Transform parent)
