@@ -219,7 +219,10 @@ public static class Battle
 		return breaker.gameObject;
 	}
 
-	/// <summary>The smash of the shield breaker: a sprite playing one of its four clips, gone when it ends.</summary>
+	/// <summary>
+	/// The smash of the shield breaker (on a shield, or knocking the buried scorpion up): a sprite playing one of its four
+	/// clips, gone when it ends.
+	/// </summary>
 	static GameObject ShieldBreakerFX()
 	{
 		GameObject go = Engine.Prefab("ShieldBreakerFX", typeof(ShieldBreakerFX), typeof(tk2dSprite), typeof(tk2dSpriteAnimator), typeof(Sortable), typeof(SelfDestruct));

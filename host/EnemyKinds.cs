@@ -162,27 +162,7 @@ public static class EnemyKinds
 		lesson.hitFrame = 12;
 		GameObject tutor = Enemy("TutorialScorpion", typeof(BattleCharacter), 8, 3, 0, 40, Ability("Tutorial Sting", TargetType.Enemy, lesson));
 
-		list.AddRange(new[] { thief.gameObject, steal.gameObject, buried.gameObject, tutor, lesson.gameObject, ShieldBreakerFX() });
-	}
-
-	/// <summary>The smashes of Garnet's shield breaker, which knocks the buried scorpion up: four clips of ten frames.</summary>
-	static GameObject ShieldBreakerFX()
-	{
-		GameObject go = Engine.Prefab("ShieldBreakerFX", typeof(ShieldBreakerFX), typeof(tk2dSprite), typeof(tk2dSpriteAnimator), typeof(Sortable), typeof(SelfDestruct));
-		ShieldBreakerFX fx = go.GetComponent<ShieldBreakerFX>();
-		fx.sprite = go.GetComponent<tk2dSprite>();
-		fx.animator = go.GetComponent<tk2dSpriteAnimator>();
-		fx.sortable = go.GetComponent<Sortable>();
-		fx.selfDestruct = go.GetComponent<SelfDestruct>();
-		fx.animator.Library = new tk2dSpriteAnimation();
-		fx.animator.Library.clips = new tk2dSpriteAnimationClip[4];
-		for (int i = 0; i < 4; i++)
-		{
-			var frames = new tk2dSpriteAnimationFrame[10];
-			for (int f = 0; f < 10; f++) frames[f] = new tk2dSpriteAnimationFrame();
-			fx.animator.Library.clips[i] = new tk2dSpriteAnimationClip { name = "shield_break_fx_" + (i + 1), frames = frames, wrapMode = tk2dSpriteAnimationClip.WrapMode.Once };
-		}
-		return go;
+		list.AddRange(new[] { thief.gameObject, steal.gameObject, buried.gameObject, tutor, lesson.gameObject });
 	}
 
 	#endregion
