@@ -707,10 +707,11 @@ public class ActionSelector : MonoBehaviour {
 				GFAudioManager.instance.PlayClip("sfx_gui_needharmony");
 
 				FlashHarmonyBar(Color.red, 2);
-				GUICamera.instance.battleGUI.GetGemGUI(playerCharacter.character).FlashHealthBar(Color.red, 2);
+				GemGUI gemGUI = GUICamera.instance.battleGUI.GetGemGUI(playerCharacter.character);
+				if(gemGUI != null) gemGUI.FlashHealthBar(Color.red, 2);
 
 				GemBC gBc = (_playerCharacter.battleChar as GemBC);
-				if(gBc.insufficientHarmonySounds.Count > 0) {
+				if(gBc != null && gBc.insufficientHarmonySounds.Count > 0) {
 					GFAudioManager.instance.PlayClip(gBc.insufficientHarmonySounds[UnityEngine.Random.Range(0, gBc.insufficientHarmonySounds.Count)]);
 				}
 

@@ -560,6 +560,11 @@ public class BattleController : MonoBehaviour
 		if (_encounter.endEvent != null)
 		{
 			yield return StartCoroutine(_encounter.endEvent.Play(this));
+			// An end event that loads another scene ends the battle there, with no results.
+			if (Application.isLoadingLevel)
+			{
+				yield break;
+			}
 		}
 
 		_battleResult = BattleResult.Victory;

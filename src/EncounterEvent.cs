@@ -101,6 +101,16 @@ public class EncounterEvent : RoomEvent
 		{
 			base.Finish();
 		}
+		else if (_gameController.battleController.battleResult == BattleResult.Escape)
+		{
+			// The escaped enemies leave the room, so the next entry spawns the encounter once, fresh.
+			for (int i = 0; i < encounter.battleChars.Count; i++)
+			{
+				_room.roomMap.sortManager.sortList.Remove(encounter.battleChars[i].animator.GetComponent<Sortable>());
+				ObjectPool.PoolObject2(encounter.battleChars[i].gameObject, false);
+			}
+			encounter.battleChars.Clear();
+		}
 	}
 
 	private void OnDestroy()

@@ -53,7 +53,20 @@ public class XPRewardItemEffect : ItemActionEffect
 
 	private IEnumerator PlayInBattle()
 	{
+		// Only the backpack animation plays; the XP is the same as out of battle.
+		AddXP();
 		yield break;
+	}
+
+	private void AddXP()
+	{
+		_target.level.Leveled += HandleLeveled;
+		// -1 grants xpToNextLevel minus xp. For example, 100 and 40 add 60.
+		if(xpAmount == -1)
+			_target.level.AddXP(_target.level.xpToNextLevel - _target.level.xp);
+		else
+			_target.level.AddXP(xpAmount);
+		_target.level.Leveled -= HandleLeveled;
 	}
 	
 	private IEnumerator PlayOutOfBattle()
@@ -84,13 +97,7 @@ public class XPRewardItemEffect : ItemActionEffect
 			yield return StartCoroutine(seq.WaitForCompletion());
 
 			// Add the XP!
-			_target.level.Leveled += HandleLeveled;
-			// -1 grants xpToNextLevel minus xp. For example, 100 and 40 add 60.
-			if(xpAmount == -1)
-				_target.level.AddXP(_target.level.xpToNextLevel - _target.level.xp);
-			else
-				_target.level.AddXP(xpAmount);
-			_target.level.Leveled -= HandleLeveled;
+			AddXP();
 			yield return new WaitForSeconds(1.5f);
 
 			// Slide the gui back up.

@@ -221,8 +221,11 @@ public class BossFightTests
 		// while the phase's talk plays, each line dropping an item, after which the turn goes on (the party ends it;
 		// the boss stings).
 		int[] thresholds = { 30, 20, 10 };
+		int potions = 0, logged = 0;
 		for (int phase = 0; phase < 3; phase++)
 		{
+			potions = PlayerInventory.instance.GetNumItems(GameData.items["Heal Potion"]);
+			logged = Engine.log.Count;
 			boss.stats.hitPoints = thresholds[phase] + 1;
 			host.Run("tap GarnetTap");
 			host.TapAction("Short Punch");
@@ -236,6 +239,7 @@ public class BossFightTests
 			while (said.Count < talk.Count) said.AddRange(Talk(host));
 			Assert.Equal(talk, said);
 			Assert.Equal(thresholds[phase], boss.stats.hitPoints);
+			foreach (LootDrop drop in Object.FindObjectsOfType<LootDrop>().Where(d => d.uiItem.enabled).ToArray()) drop.uiItem.SimulateClick();
 			if (phase < 2)
 			{
 				Assert.False(boss.properties.isInvincible);
@@ -254,7 +258,11 @@ public class BossFightTests
 		Assert.True(PlayerGameState.instance.IsLevelUnlocked(GameData.levels["Level1"]));
 		Assert.True(PlayerGameState.instance.GetPlayerLevelData(GameData.levels["Level2"]).isComplete);
 
-		// The drops (a star point, used at once, then revive gems, a bagel sandwich and an attack up) were collected.
+		// The battle ends with the title: no drops, no XP, no victory sound.
+		Assert.Equal(potions, PlayerInventory.instance.GetNumItems(GameData.items["Heal Potion"]));
+		Assert.DoesNotContain(Engine.log.Skip(logged), l => l.Contains(" XP") || l.Contains("sfx_battle_victory"));
+
+		// The drops (a star point, used at once, then revive gems, a bagel sandwich and an attack up) were picked up.
 		Assert.Equal(2, PlayerInventory.instance.GetNumItems(GameData.items["Revive Gem"]));
 		Assert.Equal(1, PlayerInventory.instance.GetNumItems(GameData.items["Bagel Sandwich"]));
 		Assert.Equal(1, PlayerInventory.instance.GetNumItems(GameData.items["Attack Up"]));

@@ -41,13 +41,44 @@ public class HeroAbilityTests
 		host.Run("tap " + hurt.character + "Tap", "wait 3");
 		Assert.Equal(System.Math.Min(hitPoints + 6, hurt.battleChar.stats.calculatedHitPoints), hurt.battleChar.stats.hitPoints);
 
-		// His last level's pick is the escape: the party runs and, as the chance holds, the battle ends without a fight.
+		// His last level's pick is the escape, in his third slot: below two thirds of his harmony it is refused.
 		Unlock(steven, 5, "Strong Song", "Defense Song", "Lucky Song", "Escape");
 		EndTurn(host);
+		int hp = steven.battleChar.stats.hitPoints;
+		steven.battleChar.stats.hitPoints = steven.battleChar.stats.calculatedHitPoints / 2;
+		host.Run("tap StevenTap");
+		host.TapAction("Escape");
+		Assert.Contains("text GUILabel: \"" + TestHost.Text("NOT_ENOUGH_HARMONY") + "\"", host.Execute("look"));
+		Assert.DoesNotContain("Exception", TestHost.Log());
+		steven.battleChar.stats.hitPoints = hp;
+
+		// With harmony the party runs; a failed run (its chance set to none) says so and the battle goes on.
+		EscapeChance(0);
+		host.TapAction("Escape");
+		host.Run("wait 2");
+		Assert.Contains("Battle message: Couldn't escape!", TestHost.Log());
+		EndTurn(host);
+		EscapeChance(1);
 		host.Run("tap StevenTap");
 		host.TapAction("Escape");
 		host.Run("wait 4");
 		Assert.Equal(BattleResult.Escape, battle.battleResult);
+
+		// Coming back, the room holds its two scorpions once, unhurt.
+		host.Go("south");
+		host.Go("north");
+		BattleCharacter[] enemies = Object.FindObjectsOfType<BattleCharacter>().Where(b => b.name == "IndigoScorpion").ToArray();
+		Assert.Equal(2, enemies.Length);
+		Assert.All(enemies, e => Assert.Equal(e.stats.calculatedHitPoints, e.stats.hitPoints));
+		Assert.Equal(enemies.OrderBy(e => e.GetHashCode()), battle.enemies.OrderBy(e => e.GetHashCode()));
+	}
+
+	/// <summary>Sets the chance of the pooled escape effect that the next escape takes.</summary>
+	static void EscapeChance(float chance)
+	{
+		GameObject effect = ObjectPool.instance.GetObjectForType("StevenEscape", false, default(Vector3), false);
+		effect.GetComponent<StevenEscape>().escapeChance = chance;
+		ObjectPool.PoolObject2(effect, false);
 	}
 
 	[Fact]

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job: items used in battle (and the XP gem, while exploring) do their work on their targets and are used up.</summary>
+/// <summary>Job: items used in battle (and the XP gem, while exploring too) do their work on their targets and are used up.</summary>
 public class ItemsInBattleTests
 {
 	[Fact]
@@ -86,7 +86,7 @@ public class ItemsInBattleTests
 	}
 
 	[Fact]
-	public void TheXPGemGivenFromTheBackpackWhileExploringFillsAGemsLevel()
+	public void TheXPGemGivenFromTheBackpackFillsAGemsLevelWhileExploringAndInBattle()
 	{
 		GameHost host = BattleStart.Start();
 		Item gem = BattleItems.items["XP Gem"];
@@ -110,6 +110,21 @@ public class ItemsInBattleTests
 		host.Run("wait 4", "tap Reward1", "wait 3");
 		Assert.Equal(5, GameController.instance.party[1].battleChar.stats.calculatedAttack);
 		Assert.Equal(2, garnet.data.lastRewardLevel);
+
+		// In a battle the gem fills her XP the same way, without her panel, and the popup follows the backpack.
+		PlayerInventory.instance.AddItem(gem, 1, false);
+		host.Go("north");
+		host.Run("tap StevenTap");
+		PlayerActionSelector.GetItemsButton().uiItem.SimulateClick();
+		host.Run("wait 1.5");
+		host.TapAction("XP Gem");
+		host.TapAction("XP Gem");
+		host.Run("tap GarnetTap", "wait 3");
+		Assert.Equal(0, PlayerInventory.instance.GetNumItems(gem));
+		Assert.Equal(3, garnet.level);
+		Assert.Equal(200, garnet.xp);
+		host.Run("tap Reward1", "wait 3");
+		Assert.Equal(3, garnet.data.lastRewardLevel);
 	}
 
 	[Fact]

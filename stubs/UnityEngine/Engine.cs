@@ -24,6 +24,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, MethodInfo> _methods = new Dictionary<string, MethodInfo>();
 		static readonly List<Scene> _scenes = new List<Scene>();
 		static Scene _sceneToLoad;
+		internal static bool isLoading { get { return _sceneToLoad != null; } }
 		static bool _loadAdditive;
 		static AsyncOperation _loadOperation;
 		static int _deferDepth;
@@ -532,6 +533,7 @@ namespace UnityEngine
 		public static int loadedLevel { get; internal set; } = -1;
 		public static string loadedLevelName { get; internal set; } = "";
 		public static bool isPlaying { get { return true; } }
+		public static bool isLoadingLevel { get { return Engine.isLoading; } }
 		public static bool isEditor { get { return false; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 		public static int targetFrameRate { get; set; } = 30;
