@@ -94,12 +94,7 @@ public class ItemsInBattleTests
 		CharacterLevel garnet = GameController.instance.party[1].level;
 
 		// Outside battles the backpack opens over Steven; the gem goes to Garnet, whose panel drops in as the XP fills.
-		host.Run("tap StevenTap");
-		PlayerActionSelector.GetItemsButton().uiItem.SimulateClick();
-		host.Run("wait 1.5");
-		host.TapAction("XP Gem");
-		host.TapAction("XP Gem");
-		host.Run("tap GarnetTap", "wait 1.5");
+		GiveXPGemToGarnet(host, "wait 1.5");
 		Assert.Equal(0, PlayerInventory.instance.GetNumItems(gem));
 		Assert.Equal(2, garnet.level);
 		Assert.Equal(100, garnet.xp);
@@ -114,17 +109,23 @@ public class ItemsInBattleTests
 		// In a battle the gem fills her XP the same way, without her panel, and the popup follows the backpack.
 		PlayerInventory.instance.AddItem(gem, 1, false);
 		host.Go("north");
-		host.Run("tap StevenTap");
-		PlayerActionSelector.GetItemsButton().uiItem.SimulateClick();
-		host.Run("wait 1.5");
-		host.TapAction("XP Gem");
-		host.TapAction("XP Gem");
-		host.Run("tap GarnetTap", "wait 3");
+		GiveXPGemToGarnet(host, "wait 3");
 		Assert.Equal(0, PlayerInventory.instance.GetNumItems(gem));
 		Assert.Equal(3, garnet.level);
 		Assert.Equal(200, garnet.xp);
 		host.Run("tap Reward1", "wait 3");
 		Assert.Equal(3, garnet.data.lastRewardLevel);
+	}
+
+	/// <summary>Steven's backpack opens, the XP gem is tapped twice (its description, then the pick) and goes to Garnet; then the wait.</summary>
+	static void GiveXPGemToGarnet(GameHost host, string wait)
+	{
+		host.Run("tap StevenTap");
+		PlayerActionSelector.GetItemsButton().uiItem.SimulateClick();
+		host.Run("wait 1.5");
+		host.TapAction("XP Gem");
+		host.TapAction("XP Gem");
+		host.Run("tap GarnetTap", wait);
 	}
 
 	[Fact]
