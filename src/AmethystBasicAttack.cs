@@ -151,7 +151,8 @@ public class AmethystBasicAttack : ActionEffect
                     }
                     else
                     {
-                        curAttack = finalAttack;
+                        // The final attack, once tapped, ends the chain.
+                        curAttack = isFinalAttack ? null : finalAttack;
                         isFinalAttack = true;
                     }
                     while (anim.isPlaying == true)
@@ -294,6 +295,12 @@ public class AmethystBasicAttack : ActionEffect
             for (int i = 0; i < numTargets; i++)
             {
                 HitTarget(_caster, _targets[i], curAttack.damageModifier + _caster.GetAbilityDamageBonus(_action));
+                // The final attack's targets at zero hit points are marked dead as it lands, since
+                // a tap on it ends the chain without the marking below a missed tap.
+                if (isFinalAttack == true && _targets[i].stats.hitPoints == 0)
+                {
+                    _targets[i].MarkAsDead();
+                }
             }
 
             StartBonusCheck(curAttack.bonusTime, false);

@@ -185,7 +185,8 @@ public class GarnetBasicAttack : ActionEffect
 					}
 					else
 					{
-						curAttack = finalAttack;
+						// The final attack, once tapped, ends the chain.
+						curAttack = isFinalAttack ? null : finalAttack;
 						isFinalAttack = true;
 					}
 					// Wait for attack to finish

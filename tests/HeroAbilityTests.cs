@@ -113,6 +113,26 @@ public class HeroAbilityTests
 		other.uiItem.SimulateClick();
 		host.Run("wait 6");
 		Assert.Equal(8 - 2 - 4, other.stats.hitPoints);
+
+		// With every star tapped, her short punch chains to its third punch, whose tap ends it; so does Amethyst's
+		// whip, and each scorpion is defeated.
+		EndTurn(host);
+		Assert.Equal(3, Chain(host, "Garnet", "Short Punch", "IndigoScorpionTap"));
+		Assert.Equal(3, Chain(host, "Amethyst", "Whip It Good", null));
+		Assert.Equal(2, Regex.Matches(TestHost.Log(), "IndigoScorpion is defeated").Count);
+		Assert.Equal(BattleResult.Victory, battle.battleResult);
+	}
+
+	/// <summary>Picks the hero's ability (on the target, if given) and taps each star it shows, five at most; returns how many.</summary>
+	static int Chain(GameHost host, string hero, string ability, string target)
+	{
+		host.Run("tap " + hero + "Tap");
+		host.TapAction(ability);
+		if (target != null) host.Run("tap " + target);
+		int stars = 0;
+		while (stars < 5 && host.TapStar()) stars++;
+		host.Run("wait 3");
+		return stars;
 	}
 
 	[Fact]
