@@ -336,6 +336,11 @@ public class AmethystSuperWhip : ActionEffect
 
                     delaySprite.gameObject.SetActive(true);
                 }
+                else if (Input.GetMouseButtonUp(0))
+                {
+                    // Released short of a swipe: the press ends.
+                    isPressedDown = false;
+                }
             }
             else if (Input.GetMouseButtonUp(0))
             {

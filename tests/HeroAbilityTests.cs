@@ -144,10 +144,17 @@ public class HeroAbilityTests
 		host.Go("north");
 		BattleController battle = BattleController.instance;
 
-		// Each swipe across both scorpions whips each of them for three quarters of her attack.
+		// A drag let go short of a swipe ends there: the pointer moving on unpressed (as a mouse can) whips no one.
 		host.Run("tap AmethystTap");
 		host.TapAction("Super Whip");
 		host.Run("wait 2");
+		Vector3[] ends = SwipeEnds();
+		host.Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "drag {0} {1} {0} {2}", ends[0].x, ends[0].y, ends[0].y + 5));
+		HostInput.Move(ends[1]);
+		host.Run("wait 0.5");
+		Assert.All(battle.enemies, e => Assert.Equal(8, e.stats.hitPoints));
+
+		// Each swipe across both scorpions whips each of them for three quarters of her attack.
 		Swipe(host);
 		host.Run("wait 0.5");
 		Swipe(host);
@@ -284,11 +291,17 @@ public class HeroAbilityTests
 	/// <summary>Swipes across the enemies' hit targets, from before the first to past the last.</summary>
 	static void Swipe(GameHost host)
 	{
+		Vector3[] ends = SwipeEnds();
+		host.Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "drag {0} {1} {2} {3}", ends[0].x, ends[0].y, ends[1].x, ends[1].y));
+	}
+
+	/// <summary>The screen points of a swipe across the enemies' hit targets, from before the first to past the last.</summary>
+	static Vector3[] SwipeEnds()
+	{
 		Vector3[] hits = Object.FindObjectsOfType<HitTarget>().Select(h => h.transform.position).OrderBy(p => p.x).ToArray();
 		Vector3 along = (hits[hits.Length - 1] - hits[0]).normalized;
 		Camera camera = GameCamera.instance.camera;
-		Vector3 from = camera.WorldToScreenPoint(hits[0] - along * 30), to = camera.WorldToScreenPoint(hits[hits.Length - 1] + along * 30);
-		host.Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "drag {0} {1} {2} {3}", from.x, from.y, to.x, to.y));
+		return new[] { camera.WorldToScreenPoint(hits[0] - along * 30), camera.WorldToScreenPoint(hits[hits.Length - 1] + along * 30) };
 	}
 
 	/// <summary>
