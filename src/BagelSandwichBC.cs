@@ -38,8 +38,13 @@ public class BagelSandwichBC : BattleCharacter
 	
 	void OnDisable()
 	{
-		// Undoes a flash cut short by disabling: normal sprite and white color.
+		// Undoes a flash cut short by disabling: normal sprite and white color, and the rest of the
+		// flash run at once (its tint back, the animator on again).
 		animationAdapter.color = Color.white;
+		if (flashHitEnumerator != null)
+		{
+			flashHitEnumerator.MoveNext();
+		}
 		
 		if (_sprite != null)
 		{
