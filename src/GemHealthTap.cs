@@ -50,6 +50,17 @@ public class GemHealthTap : MonoBehaviour {
 	void OnDisable() {
 		gem.uiItem.OnClick -= HandleOnDown;
 		gem.uiItem.OnDown -= HandleOnDown;
+
+		// Deactivating the object ends ShowSequence, so its GUI is pooled here and Show can start
+		// again.
+		if(!gameObject.activeInHierarchy && _gui != null) {
+			_gui.playerCharacter = null;
+			_gui.uiItem.OnDown -= HandleOnDownGemGUI;
+			ObjectPool.PoolObject2(_gui.gameObject, false);
+			_gui = null;
+			_state = GemHealthTapState.None;
+			_curSequence = null;
+		}
 	}
 
 	public void Show() {

@@ -93,6 +93,18 @@ public class ItemsInBattleTests
 		PlayerInventory.instance.AddItem(gem, 1, false);
 		CharacterLevel garnet = GameController.instance.party[1].level;
 
+		// Her panel, up from a tap on her, goes back to the pool when she is hidden (as a warp pad hides the party; done
+		// directly here); her next tap shows it again, for its time.
+		System.Func<bool> panel = () => Object.FindObjectsOfType<GemGUI>().Any(g => g.gameObject.activeInHierarchy && g.playerCharacter == garnet.GetComponent<PlayerCharacter>());
+		host.Run("tap GarnetTap", "wait 0.5");
+		garnet.gameObject.SetActive(false);
+		garnet.gameObject.SetActive(true);
+		Assert.False(panel());
+		host.Run("tap GarnetTap", "wait 0.5");
+		Assert.True(panel());
+		host.Run("wait 3");
+		Assert.False(panel());
+
 		// Outside battles the backpack opens over Steven; the gem goes to Garnet, whose panel drops in as the XP fills.
 		GiveXPGemToGarnet(host, "wait 1.5");
 		Assert.Equal(0, PlayerInventory.instance.GetNumItems(gem));
