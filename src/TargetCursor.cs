@@ -50,7 +50,11 @@ public class TargetCursor : MonoBehaviour {
 			// update sprite
 			sprite.SetSprite(_isEnabled ? ENABLED_SPRITE : DISABLED_SPRITE);
 			
-			// Starts or stops the bob without deactivating the object.
+			// Starts or stops the bob without deactivating the object. An inactive cursor has no bob
+			// to stop, and OnEnable starts it when the cursor is activated.
+			if (!gameObject.activeInHierarchy) {
+				return;
+			}
 			if (_isEnabled) {
 				OnEnable();
 			}
