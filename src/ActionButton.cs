@@ -219,7 +219,8 @@ public class ActionButton : MonoBehaviour
 			itemIcon.gameObject.SetActive(itemIcon.SetSprite(_action.iconSpriteName));
 			
 			// Only item buttons follow inventory counts; the action setter detaches before
-			// switching.
+			// switching, and a second Refresh (a new player character) must not attach twice.
+			PlayerGameState.instance.activeInventory.ItemCountUpdated -= HandleOnItemCountUpdated;
 			PlayerGameState.instance.activeInventory.ItemCountUpdated += HandleOnItemCountUpdated;
 			return;
 		}
