@@ -49,12 +49,13 @@ public class GreenBeetleChargeAttack : ActionEffect
 		
 		yield return StartCoroutine(tween.WaitForCompletion());
 		GameCamera.instance.screenShaker.Shake(1f, new Vector3(5f, 3f, 0f), false);
+		HitTarget(_caster, _target, damageModifier, true);
 		_caster.animator.returnToDefault = true;
 		_caster.animator.Play("dash_outro", false, true, false);
 		
 		GFAudioManager.instance.PlayClip(chargeAttackOutroSound, 1f, false, 0f, 128, GFAudioManager.SFX_GROUP);
 		
-		// The knockout lasts numTurnsOut turns. Nothing in this move calls a hit or damage.
+		// The knockout lasts numTurnsOut turns.
 		_target.AddStatusEffect(typeof(BeetleKnockout), numTurnsOut);
 		anim = _caster.animator.currentAnim;
 		while(anim.isPlaying)

@@ -105,19 +105,22 @@ public class EnemyAttackTests
 		Assert.InRange(EnemyBattle.By("Flutter").Count, 0, 1);
 		Assert.Equal(hurt + 5, beetle.stats.hitPoints + butterfly.stats.hitPoints);
 
-		// The beetle dashes into a hero, who is knocked out (cannot act) for two rounds; left alone, the butterfly
-		// lands all four hits and the amethyst both of its.
+		// The beetle dashes into a hero, who is hurt and knocked out (cannot act) for two rounds; left alone, the
+		// butterfly lands all four hits and the amethyst both of its.
 		EnemyBattle.hits.Clear();
 		host.Run("tap EndTurn", "wait 20");
 		Assert.Equal(BattleState.SelectingAction, battle.stateType);
 		BattleCharacter knockedOut = battle.players.Single(p => p.GetComponent<BeetleKnockout>() != null);
 		Assert.False(battle.CanAct(knockedOut));
+		Assert.True(EnemyBattle.By("Charge Attack").Single(h => h.to == knockedOut).amount > 0);
 		Assert.Equal(GreenBeetleState.Idle, beetle.state);
 		Assert.Equal("Charge", beetle.abilities.Single().name);
 		Assert.Equal(4, EnemyBattle.By("Flutter").Count);
 		Assert.Equal(2, EnemyBattle.By("Jump Attack").Count(h => !h.blocked && h.amount > 0));
 
-		// The beetle runs up and stomps, blocked with a tap; the knockout wears off at the round's end.
+		// The beetle runs up and stomps, blocked with a tap (the knocked-out hero, who cannot block, is kept out of its
+		// reach); the knockout wears off at the round's end.
+		knockedOut.properties.isTargetable = false;
 		beetle.abilities.Clear();
 		beetle.abilities.Add(Battle.abilities["Stomp"]);
 		host.Run("tap EndTurn");
