@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Applies one badge to battleCharacter. Permanent effects apply at once, other conditions
-/// subscribe to battle events, and OnDestroy reverses and unsubscribes.
+/// subscribe to battle events, and OnDestroy reverses the permanent ones and unsubscribes.
 /// </summary>
 public class CharacterBadge : MonoBehaviour
 {
@@ -63,8 +63,11 @@ public class CharacterBadge : MonoBehaviour
 		int numEffects = _badge.effects.Count;
 		for(int i = 0; i < numEffects; i++)
 		{
-			// Reverse the effects
-			ProcessEffect(_badge.effects[i], null, true);
+			// Reverse the permanent effects, the only ones applied at once
+			if(_badge.effects[i].condition == BadgeEffectCondition.Permanent)
+			{
+				ProcessEffect(_badge.effects[i], null, true);
+			}
 			
 			// Reset all effect conditions
 			switch(_badge.effects[i].condition)

@@ -28,7 +28,11 @@ public class BadgeTests
 		Assert.Equal(70, garnet.badges.GetBadgeBySlot(0).uid);
 		Assert.Equal(4, garnet.stats.calculatedDefense);
 
-		// Moved to Amethyst, it leaves Garnet; both panels show the change.
+		// Moved to Amethyst, it leaves Garnet; both panels show the change. (An attack bonus on attacks is added to the
+		// badge here, as no badge of the game has one: taken off before it ever fires, it leaves the attack as it was.)
+		badge = garnet.badges.GetBadgeBySlot(0);
+		badge.effects.Add(new BadgeEffect { type = BadgeEffectType.StatBonus, condition = BadgeEffectCondition.OnAttack,
+			characterStatType = CharacterStatsType.Attack, intValue = 50 });
 		BattleCharacter amethyst = GameController.instance.party[2].battleChar;
 		host.Run("tap PauseButton", "tap Badge0", "tap AmethystSlot1", "wait 0.1");
 		Assert.Null(garnet.badges.GetBadgeBySlot(0));
@@ -41,7 +45,16 @@ public class BadgeTests
 		host.Run("tap AmethystSlot1", "wait 0.1");
 		Assert.Null(amethyst.badges.GetBadgeBySlot(0));
 		Assert.Equal(1, amethyst.stats.calculatedDefense);
+		Assert.Equal(3, amethyst.stats.calculatedAttack);
 		Assert.Contains("AmethystDefense: \"1\"", host.Execute("look"));
 		Assert.Equal(-1, SaveUtility.LoadCharacterBadgesData(Character.Amethyst).badges[0]);
+
+		// Equipped over the badge in its slot (called directly: the pause screen takes the worn one off first), the
+		// badge replaces it, and taking it off undoes it all.
+		amethyst.badges.EquipBadge(0, badge);
+		amethyst.badges.EquipBadge(0, badge);
+		amethyst.badges.UnequipBadge(0);
+		host.Run("wait 0.1");
+		Assert.Equal(1, amethyst.stats.calculatedDefense);
 	}
 }
