@@ -90,6 +90,12 @@ public class CharacterBadges : MonoBehaviour
 		
 		_data.badges[slot] = badge.uid;
 		
+		// A badge already in the slot is replaced: destroying its component reverses its effects.
+		if(_characterBadges[slot] != null)
+		{
+			Destroy(_characterBadges[slot]);
+		}
+		
 		// Every equip adds a new CharacterBadge component.
 		CharacterBadge characterBadge = gameObject.AddComponent<CharacterBadge>();
 		characterBadge.badge = badge as Badge;
