@@ -31,6 +31,11 @@ public class AEAnimationControllerTk2dNewCollider : MonoBehaviour
 	}
 	void OnEnable()
 	{
+		// OnEnable runs before Start, so the controller is looked up here too.
+		if(controller == null)
+		{
+			controller = GetComponent<AEAnimationControllerTk2dNew>();
+		}
 		if(controller.isCompact)
 			controller.OnAnimationChange += HandleOnAnimationChange;
 		if(controller.sprites != null)
