@@ -8,11 +8,15 @@ public class ResolutionAdjust : MonoBehaviour {
         if (!r)
         {
             Debug.Log("ResolutionAdjust: no renderer in " + gameObject.name);
+            Destroy(this);
+            return;
         }
 
         if (!r.sharedMaterial)
         {
             Debug.Log("ResolutionAdjust: no shared material in " + gameObject.name);
+            Destroy(this);
+            return;
         }
 
         Texture t = r.sharedMaterial.mainTexture;
@@ -20,6 +24,8 @@ public class ResolutionAdjust : MonoBehaviour {
         if (!t)
         {
             Debug.Log("ResolutionAdjust: no texture in " + gameObject.name);
+            Destroy(this);
+            return;
         }
 
 
