@@ -25,6 +25,9 @@ public class AELinkedParticlesTk2d : MonoBehaviour {
 	{
 		if(particleSystemPrefab != null && ObjectPool.instance != null)
 			particles = ObjectPool.instance.GetObjectForType(particleSystemPrefab.name, false).GetComponent<ParticleSystem>();
+		// On a re-enable the new particles are sorted and shown as Start did for the first.
+		if(currentClip != null)
+			UpdateSprite();
 	}
 	
 	void OnDisable()
