@@ -217,7 +217,7 @@ public class AEAnimationTk2d : AfterEffectAnimation
 					break;
 				default:
 					Debug.LogError("Unsupported layer type: " + t.type.ToString());
-					break;
+					continue;
 			}
 			
 			sprite.gameObject.layer = gameObject.layer;

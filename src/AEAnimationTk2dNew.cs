@@ -48,7 +48,7 @@ public class AEAnimationTk2dNew : AEAnimationTk2d
 				break;
 			default:
 				Debug.LogError("Unsupported layer type: " + t.type.ToString());
-				break;
+				continue;
 			}
 			
 			sprite.gameObject.layer = gameObject.layer;
