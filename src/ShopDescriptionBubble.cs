@@ -31,6 +31,8 @@ public class ShopDescriptionBubble : MonoBehaviour
 			gameObject.SetActive(true);
 		}
 
+		// A pending hide or show is dropped, so it can neither hide this item nor fill in its own.
+		StopAllCoroutines();
 		StartCoroutine(ShowEnumerator());
 	}
 
@@ -106,12 +108,13 @@ public class ShopDescriptionBubble : MonoBehaviour
 
 	public void Hide()
 	{
-		// Does nothing when not showing; otherwise the buy button is disabled and the display is
-		// cleared at once, before the outro finishes.
+		// Does nothing when not showing; otherwise the buy button is disabled, the display is
+		// cleared at once, before the outro finishes, and a show still waiting is dropped.
 		if (_isShowing)
 		{
 			buyButton.enabled = false;
 			_shopItemDisplay = null;
+			StopAllCoroutines();
 			StartCoroutine(HideEnumerator());
 		}
 	}

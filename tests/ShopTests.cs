@@ -55,6 +55,20 @@ public class ShopTests
 		Assert.Equal(0, PlayerInventory.instance.GetNumItems(breakfast));
 	}
 
+	[Fact]
+	public void TheDescriptionFollowsTheLastTapWhileTheBubbleIsStillAnimating()
+	{
+		GameHost host = ToShop();
+		// A tap on an item while the bubble's hide still plays: the bubble shows the item.
+		host.Run("tap ShopItemLeft", "wait 2", "tap ScreenTouch", "tap ShopItemLeft", "wait 3");
+		Assert.Contains("ShopItemName: \"STAR FRUIT\"", host.Execute("look"));
+		Assert.NotNull(GameHost.FindItem("Buy"));
+		// A touch outside while the bubble still turns to the next item: it hides, and nothing throws.
+		host.Run("tap ShopItemCenter", "wait 1.2", "tap ScreenTouch", "wait 3");
+		Assert.Null(GameHost.FindItem("Buy"));
+		Assert.DoesNotContain("Exception", TestHost.Log());
+	}
+
 	/// <summary>Starts Level 1 and goes to the shop's room, north of the chest room.</summary>
 	static GameHost ToShop()
 	{
