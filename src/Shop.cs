@@ -144,6 +144,12 @@ public class Shop: MonoBehaviour
 			shopDescriptionBubble.buyButton.OnClick += HandleOnBuy;
 			GameCamera.instance.screenTouch.OnDown += HandleOutsideTouch;
 		}
+
+		// The room is made active while its room change is sent, too late for the handler above.
+		if(GameController.instance != null && GameController.instance.curRoom == room)
+		{
+			HandleOnRoomChange(room, Direction.Null, null, null);
+		}
 	}
 
 	private void OnDisable()
@@ -159,6 +165,7 @@ public class Shop: MonoBehaviour
 			shopDescriptionBubble.buyButton.OnClick -= HandleOnBuy;
 			GameCamera.instance.screenTouch.OnDown -= HandleOutsideTouch;
 		}
+		PlayerActionSelector.CharacterSelected -= HandleCharacterSelected;
 	}
 
 	private void OnDestroy()
@@ -473,9 +480,14 @@ public class Shop: MonoBehaviour
 			if (collectItem != null)
 			{
 				StopCoroutine(collectItem);
-				// CollectItem had unparented the sprite, so it is put back under its display.
+				// CollectItem had unparented the sprite and taken the input; both are given back.
 				_curItemDisplay.itemSprite.transform.parent = _curItemDisplay.transform;
 				collectItem = null;
+				GameController.instance.EnableInput(this);
+				for(int i = 0; i < _itemDisplays.Count; i++)
+				{
+					_itemDisplays[i].inputDisabler.enabled = true;
+				}
 			}
 
 			int count = _party.Count;

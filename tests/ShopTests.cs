@@ -37,7 +37,8 @@ public class ShopTests
 	{
 		GameHost host = ToShop();
 		PlayerInventory.instance.SetCurrency(50, false);
-		host.Run("tap ShopItemCenter", "wait 2", "tap Buy", "wait 3");
+		// Out of the shop's room, where the action selector stays closed.
+		host.Run("tap ShopItemCenter", "wait 2", "tap Buy", "wait 3", "drag 500 200 500 600", "wait 4");
 		Item breakfast = LevelItems.Get<Item>("Together Breakfast");
 		Assert.Equal(1, PlayerInventory.instance.GetNumItems(breakfast));
 		Assert.Equal(20, PlayerInventory.instance.currency);
@@ -67,6 +68,26 @@ public class ShopTests
 		host.Run("tap ShopItemCenter", "wait 1.2", "tap ScreenTouch", "wait 3");
 		Assert.Null(GameHost.FindItem("Buy"));
 		Assert.DoesNotContain("Exception", TestHost.Log());
+	}
+
+	[Fact]
+	public void TheShopRoomKeepsTheActionSelectorClosedAndThePartyFollowsAgainOnceOut()
+	{
+		GameHost host = ToShop();
+		host.Run("tap ShopItemLeft", "wait 2", "tap StevenTap", "wait 1");
+		Assert.Null(GameHost.FindItem("ActionButton"));
+		host.Run("drag 500 200 500 600", "wait 4", "tap StevenTap", "wait 1");
+		Assert.All(GameController.instance.party.Skip(1), p => Assert.True(p.follow.enabled));
+		Assert.NotNull(GameHost.FindItem("ActionButton"));
+	}
+
+	[Fact]
+	public void LeavingTheLevelFromTheShopRoomLeavesTheActionSelectorWorkingInTheNextLevel()
+	{
+		GameHost host = ToShop();
+		host.Run("tap PauseButton", "tap Exit", "wait 4", "tap TapToStart", "wait 2", "tap ChapterA", "wait 1", "tap Level1", "wait 8");
+		host.Run("tap StevenTap", "wait 1");
+		Assert.NotNull(GameHost.FindItem("ActionButton"));
 	}
 
 	/// <summary>Starts Level 1 and goes to the shop's room, north of the chest room.</summary>
