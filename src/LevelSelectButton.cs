@@ -75,7 +75,7 @@ public class LevelSelectButton : MonoBehaviour
 				exclamationMark.transform.localScale = (new Vector3(0.6f, 0.6f, 1.0f) * backSprite.scale.x);
 			}
 			
-			// The head marks the level currently being played.
+			// The head marks the level currently being played; returned to the pool in OnDisable.
 			if(PlayerGameState.instance.activeLevel != null && PlayerGameState.instance.activeLevel == level)
 			{
 				stevenHead = ObjectPool.instance.GetObjectByComponent<LevelMapStevenHead>("LevelMap_StevenHead");
@@ -94,6 +94,11 @@ public class LevelSelectButton : MonoBehaviour
 		{
 			ObjectPool.PoolObject2(exclamationMark.gameObject, false);
 			exclamationMark = null;
+		}
+		if(stevenHead != null)
+		{
+			ObjectPool.PoolObject2(stevenHead.gameObject, false);
+			stevenHead = null;
 		}
 	}
 	

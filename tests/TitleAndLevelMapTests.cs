@@ -71,7 +71,10 @@ public class TitleAndLevelMapTests
 		Assert.False(map.gameObject.activeSelf);
 		Assert.Contains("TapToStart", host.Execute("look"));
 		Assert.StartsWith("scene: 1 TitleScreen", host.Execute("look"));
-		host.Run("tap TapToStart", "wait 1.1", "tap ChapterBackButton", "wait 1.1");
+		// Opened again, the page shows one head.
+		host.Run("tap TapToStart", "wait 1.1", "tap ChapterA", "wait 1");
+		Assert.Single(buttons[0].GetComponentsInChildren<LevelMapStevenHead>(false));
+		host.Run("tap StageBackButton", "tap ChapterBackButton", "wait 1.1");
 		Assert.Contains("TapToStart", host.Execute("look"));
 	}
 }
