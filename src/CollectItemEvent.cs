@@ -188,6 +188,7 @@ public class CollectItemEvent : RoomEvent
 		clip.anim.PlayBackwards = false;
 		chestItem.itemSprite.GetComponent<Animator>().enabled = true;
 		chestItem.itemSprite.GetComponent<tk2dAnimationAdapter>().color = Color.white;
+		chestItem.gameObject.layer = 0;
 		ObjectPool.PoolObject2(chestItem.gameObject, false);
 		// The tutorial runs only while the saved "seenBadges" value is 0, or when it is missing,
 		// since the default is 0.

@@ -144,6 +144,10 @@ public class ConversationTests
 		Assert.Equal("BadgeRoom", game.curRoom.name);
 		Assert.Contains(badge, PlayerGameState.instance.activeInventory.badges);
 		Assert.Equal(new[] { "Garnet: A badge. Let me show you how to wear it." }, Bubbles());
+		// The item shown next (the pool's last, the badge's, taken here as a pickup does) is back on its own layer.
+		GameObject next = ObjectPool.instance.GetObjectForType("TreasureChest_Item", true, default(Vector3), false);
+		Assert.Equal(0, next.layer);
+		ObjectPool.PoolObject2(next);
 
 		host.Run("touch 500 300", "wait 2");
 		Assert.Equal(TestHost.Texts("TUTORIAL_BADGE_1"), Labels());
