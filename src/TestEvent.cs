@@ -6,7 +6,7 @@ public class TestEvent : RoomEvent
 {
     /// <summary>
     /// Static, so every entry advances to the next party member across all instances. It starts at
-    /// party[1] and never wraps.
+    /// party[1] and wraps back to it after the last.
     /// </summary>
     static int partyMemberIndex = 1;
 
@@ -20,7 +20,7 @@ public class TestEvent : RoomEvent
         popup.gameObject.SetActive(true);
 
         yield return StartCoroutine(popup.Show(GameController.instance.party[partyMemberIndex]));
-        ++partyMemberIndex;
+        if (++partyMemberIndex >= GameController.instance.party.Count) partyMemberIndex = 1;
 
         ObjectPool.PoolObject2(popup.gameObject, false);
     }

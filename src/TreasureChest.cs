@@ -182,13 +182,13 @@ public class TreasureChest : MonoBehaviour
 		PlayerGameState.instance.OpenChest(guid,true);
 
 		if (items.Count > 0) {
-			// Items and counts are taken from the end, so presentation runs in reverse list order.
-			// Both lists are emptied, so the chest holds nothing afterwards.
+			// Items and their counts are taken from the end of the items, so presentation runs in
+			// reverse list order. The items are emptied, so the chest holds nothing afterwards.
 			while(items.Count > 0) {
 				Item item = items[items.Count-1];
-				int count = itemCounts[itemCounts.Count-1];
+				int count = itemCounts[items.Count-1];
 				items.RemoveAt(items.Count-1);
-				itemCounts.RemoveAt(itemCounts.Count-1);
+				itemCounts.RemoveAt(items.Count);
 				stevenBC.animator.returnToDefault = false;
 				stevenBC.animator.Play("searchChest",false,true,false);//searchChest
 				stevenBC.transform.position += new Vector3(0,5,0); // because the sprite alignment is off.
