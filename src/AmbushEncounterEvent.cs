@@ -21,6 +21,7 @@ public class AmbushEncounterEvent : EncounterEvent
     /// </summary>
     public override void Prepare()
     {
+        doBattle = false;
 
         //just exit if we aren't backtracking
         if (backtrackOnly && _room.entryCount == 0)
@@ -95,7 +96,7 @@ public class AmbushEncounterEvent : EncounterEvent
                     {
                         enemy.healthBar.SetType(EnemyHealthBarType.Boss);
                     }
-                    else if (enemy.level.level > 1)
+                    else if (enemy.level != null && enemy.level.level > 1)
                     {
                         enemy.healthBar.SetType(EnemyHealthBarType.Yellow);
                     }

@@ -44,7 +44,7 @@ public class EncounterEvent : RoomEvent
 				{
 					component.healthBar.SetType(EnemyHealthBarType.Boss);
 				}
-				else if (component.level.level > 1)
+				else if ((Object)component.level != (Object)null && component.level.level > 1)
 				{
 					component.healthBar.SetType(EnemyHealthBarType.Yellow);
 				}

@@ -798,7 +798,7 @@ public class GameController : MonoBehaviour
 		
 		RoomUtils.HideRoom(_prevRoom, direction);
 		
-		_curRoom.Enter();
+		yield return StartCoroutine(_curRoom.Enter());
 	}
 	
 	public IEnumerator PlayRoomEvent(RoomEvent roomEvent)

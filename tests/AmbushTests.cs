@@ -6,13 +6,15 @@ using Xunit;
 public class AmbushTests
 {
 	[Fact]
-	public void TheAmbushWaitsForThePartyToComeBackAndThenTheEnemiesActFirst()
+	public void TheAmbushWaitsForThePartyToComeBackThenTheEnemiesActFirstAndAfterARunItRollsAgain()
 	{
 		GameHost host = BattleStart.Start();
 		BattleController battle = BattleController.instance;
 		GameController game = GameController.instance;
+		EncounterBattleTests.WithoutLevel("IndigoScorpion", 1);
 		host.Go("west", 2);
 		Assert.Equal("AmbushRoom", game.curRoom.name);
+		AmbushEncounterEvent ambush = (AmbushEncounterEvent)game.curRoom.onEnterRoomEvents[0];
 		Assert.Empty(battle.enemies);
 		Assert.True(game.isEnabled);
 
@@ -29,5 +31,17 @@ public class AmbushTests
 		host.Run("wait 3");
 		Assert.Equal(BattleState.SelectingAction, battle.stateType);
 		Assert.Equal(3, battle.starCount);
+
+		// The party runs (set directly, as Steven's escape does); back again, the roll fails (its chance set to none): no battle.
+		battle.Escape();
+		host.Run("tap EndTurn", "wait 6");
+		Assert.Equal(BattleResult.Escape, battle.battleResult);
+		ambush.ambushChance = 0;
+		host.Go("east", 2);
+		host.Go("west", 2);
+		Assert.Equal("AmbushRoom", game.curRoom.name);
+		Assert.True(game.isEnabled);
+		Assert.False(GUICamera.instance.battleGUI.gameObject.activeSelf);
+		Assert.False(ambush.isComplete);
 	}
 }

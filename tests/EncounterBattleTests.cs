@@ -86,6 +86,45 @@ public class EncounterBattleTests
 		Assert.StartsWith("scene: 1 TitleScreen", host.Execute("look"));
 	}
 
+	[Fact]
+	public void EnemiesWithAHealthBarAndNoLevelStillMakeTheEncountersBattle()
+	{
+		GameHost host = BattleStart.Start();
+		WithoutLevel("IndigoScorpion", 2);
+		host.Go("north");
+		Assert.Equal(BattleState.SelectingAction, BattleController.instance.stateType);
+		Assert.Equal(2, BattleController.instance.enemies.Count);
+	}
+
+	[Fact]
+	public void ARoomThatTheCameraPansToPlaysItsEncounter()
+	{
+		GameHost host = BattleStart.Start();
+		GameController game = GameController.instance;
+		// The pan is started directly: no step of play calls it.
+		game.StartCoroutine(game.PanToRoom(game.curRoom.roomMap.rooms.First(r => r.name == "EncounterRoom"), Direction.North));
+		host.Run("wait 6");
+		Assert.Equal("EncounterRoom", game.curRoom.name);
+		Assert.Equal(BattleState.SelectingAction, BattleController.instance.stateType);
+		Assert.Equal(2, BattleController.instance.enemies.Count);
+	}
+
+	/// <summary>
+	/// Gives the enemy's pooled copies (the first count that the pool hands out) a health bar and takes their level
+	/// away, set directly: no enemy of the host's is built so.
+	/// </summary>
+	public static void WithoutLevel(string enemy, int count)
+	{
+		var copies = Enumerable.Range(0, count).Select(i => ObjectPool.instance.GetObjectByComponent<BattleCharacter>(enemy, false)).ToList();
+		foreach (BattleCharacter bc in copies)
+		{
+			Object.DestroyImmediate(bc.level);
+			bc.level = null;
+			bc.healthBar = bc.gameObject.AddComponent<EnemyHealthBar>();
+			ObjectPool.PoolObject2(bc.gameObject, false);
+		}
+	}
+
 	/// <summary>Knocks the gems out and leaves Steven at 1 hit point.</summary>
 	static void KnockOutAllButSteven(GameController game)
 	{
