@@ -39,8 +39,10 @@ public class BushDarkener : MonoBehaviour {
 		prevCameraPosition = mainCamera.position;
 		UpdateDarkness();
 
-		loopCheck = LoopCheck();
-		StartCoroutine(loopCheck);
+		if(loopCheck == null) {
+			loopCheck = LoopCheck();
+			StartCoroutine(loopCheck);
+		}
 	}
 
 	private IEnumerator LoopCheck() {

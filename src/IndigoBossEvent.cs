@@ -198,6 +198,8 @@ public class IndigoBossEvent : RoomEvent {
             _room.onEnterRoomEvents.Remove(this);
         }
         
-        DestroyImmediate(bossDefinition.gameObject);
+        if (bossDefinition != null) {
+            DestroyImmediate(bossDefinition.gameObject);
+        }
     }
 }

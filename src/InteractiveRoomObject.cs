@@ -33,6 +33,11 @@ public class InteractiveRoomObject : MonoBehaviour {
 		if(GameController.instance.curRoom == room) HandleOnRoomChange(room, Direction.Null, null, GameController.instance.curRoomWaypoint);
 	}
 
+	void OnDestroy() {
+		// The camera may already be gone during teardown.
+		if(GameCamera.instance != null) GameCamera.instance.roomSwipeController.OnRoomChange -= HandleOnRoomChange;
+	}
+
 	void Reset () {
 		uiItem = GetComponent<tk2dUIItem>();
 	}

@@ -92,6 +92,7 @@ public class OrangeBossEvent : RoomEvent {
         while (anim.isPlaying) {
             yield return null;
         }
+        anim.OnEnterFrame -= HandleOnEnterFrame;
         
         yield return new WaitForSeconds(1.5f);
         

@@ -150,6 +150,15 @@ public class PuzzleDoor1 : MonoBehaviour {
 		}
 	}
 
+	void OnDestroy()
+	{
+		// The handler leaves with the door; the camera may already be gone during teardown.
+		if(GameCamera.instance != null)
+		{
+			GameCamera.instance.roomSwipeController.OnRoomChange -= HandleOnRoomChange;
+		}
+	}
+
 	void HandleOnRoomChange(Room room, Direction direction, RoomWaypoint exit, RoomWaypoint enter)
 	{
 		// An exit in this room means the player is leaving it.

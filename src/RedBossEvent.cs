@@ -109,6 +109,8 @@ public class RedBossEvent : RoomEvent
     {
         GFAudioManager.instance.FadeTo("exploreMusic", 0.25f, 2.0f);
 
+        if (_redBoss != null)
+            _redBoss.DamageDealt -= HandleDamageDealt;
         _redBoss = ObjectPool.instance.GetObjectByComponent<RedBossBC>(bossDefinition.enemyPrefab.name, false);
         _redBoss.transform.parent = _room.transform;
         _redBoss.direction.direction = bossDefinition.direction;
@@ -331,6 +333,8 @@ public class RedBossEvent : RoomEvent
             _room = GetComponentInParent<Room>();
         if (_room != null && _room.onEnterRoomEvents.Contains(this))
             _room.onEnterRoomEvents.Remove(this);
+        if (_redBoss != null)
+            _redBoss.DamageDealt -= HandleDamageDealt;
 
         // The boss definition object is destroyed together with this event.
         if (bossDefinition != null)
