@@ -51,6 +51,7 @@ public class TutorialHand : MonoBehaviour {
 	private TutorialHandDirection _direction;
 	private string _sortingLayerName = "Default";
 	private IEnumerator fadeOutSequence;
+	private Sequence fadeOutTween;
 
 	private void OnEnable () {
 		// This reapplies type, direction and sorting layer on every enable, since the hand is
@@ -60,11 +61,12 @@ public class TutorialHand : MonoBehaviour {
 	}
 
 	private void OnDisable () {
-		// A fade cut short by disabling is stopped, and the colours and animator it changed are
-		// restored, so a reused hand starts fully visible.
+		// A fade cut short by disabling is stopped, its tweens too, and the colours and animator it
+		// changed are restored, so a reused hand starts fully visible.
 		if (fadeOutSequence != null) {
 			StopCoroutine(fadeOutSequence);
 			fadeOutSequence = null;
+			fadeOutTween.Kill();
 		}
 
 		palmSprite.color = Color.white;
@@ -145,7 +147,7 @@ public class TutorialHand : MonoBehaviour {
 	private IEnumerator PlayFadeOut(float time) {
 		// The animator is turned off so it cannot overwrite the tweened colours.
 		animator.enabled = false;
-		Sequence seq = new Sequence();
+		Sequence seq = fadeOutTween = new Sequence();
 		seq.Insert(0, HOTween.To(palmSprite, time, new TweenParms().Prop("color", new Color(1, 1, 1, 0)).Ease(EaseType.Linear)));
 		seq.Insert(0, HOTween.To(indexSprite, time, new TweenParms().Prop("color", new Color(1, 1, 1, 0)).Ease(EaseType.Linear)));
 		seq.Insert(0, HOTween.To(thumbSprite, time, new TweenParms().Prop("color", new Color(1, 1, 1, 0)).Ease(EaseType.Linear)));

@@ -53,8 +53,14 @@ public class BattleTutorialTests
 		Assert.Null(PlayerActionSelector.selectedCharacter);
 		host.Run("tap GarnetTap");
 		Assert.Equal(TestHost.Texts("TUTORIAL_BATTLE_3"), Labels());
+		// Her hand, put away while it fades (set here as a hidden parent would), shows whole when next used.
+		TutorialHand faded = Object.FindObjectsOfType<TutorialHand>().Single(h => h.gameObject.activeInHierarchy && h.transform.parent == GUILabelManager.instance.transform);
+		ObjectPool.PoolObject2(faded.gameObject, false);
 		host.TapAction("Short Punch");
 		Assert.Equal(TestHost.Texts("TUTORIAL_BATTLE_4"), Labels());
+		host.Run("wait 0.5");
+		Assert.True(faded.gameObject.activeInHierarchy);
+		Assert.Equal(1, faded.palmSprite.color.a);
 		host.Run("tap TutorialScorpionTap", "wait 1");
 		Assert.Equal(0, Time.timeScale);
 		Assert.Equal(TestHost.Texts("TUTORIAL_BATTLE_5"), Labels());
