@@ -87,6 +87,7 @@ public class TutorialEncounterEvent : EncounterEvent
         base.Prepare();
 
         conversationIndex = 0;
+        battleStateIndex = 0;
 
         // The arrows stay hidden until the battle is over.
         whiteArrow1.gameObject.SetActive(false);
@@ -156,15 +157,16 @@ public class TutorialEncounterEvent : EncounterEvent
 
     public override void Finish()
     {
-        // Only a victory records completion and finishes the event.
+        // Only a victory records completion and (in base.Finish) finishes the event; an escape's
+        // enemies leave the room there.
         if (_gameController.battleController.battleResult == BattleResult.Victory)
         {
             if (SaveUtility.GetInt("TutorialEncounterCompleted", 0) == 0)
             {
                 SaveUtility.SetInt("TutorialEncounterCompleted", 1, false);
             }
-
-            base.Finish();
         }
+
+        base.Finish();
     }
 }

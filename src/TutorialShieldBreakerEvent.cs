@@ -36,6 +36,7 @@ public class TutorialShieldBreakerEvent : EncounterEvent
         // The tutorial runs only if it has not been completed and Garnet already has Shield
         // Breaker. Garnet must be in the party.
         runTutorial = SaveUtility.GetInt("TutorialShieldBreakerCompleted", 0) == 0 && _gameController.party.Find(obj => obj.character == Character.Garnet).battleChar.GetAbilityByName("Shield Breaker") != null;
+        battleStateIndex = 0;
 
         // runTutorial is set before base.Prepare.
         base.Prepare();
@@ -110,14 +111,15 @@ public class TutorialShieldBreakerEvent : EncounterEvent
                     SaveUtility.SetInt("TutorialShieldBreakerCompleted", 1, true);
                 }
             }
-
-            base.Finish();
         }
         else
         {
-            // On a loss the defense-down message flag is cleared, so the message shows again on a
-            // retry.
+            // On a loss or an escape the defense-down message flag is cleared, so the message shows
+            // again on a retry.
             Tutorial_ShieldBreaker_SelectingActionState_2.seenDefenseDownMessage = false;
         }
+
+        // Completes the event on a victory; an escape's enemies leave the room.
+        base.Finish();
     }
 }

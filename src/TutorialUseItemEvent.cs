@@ -28,6 +28,7 @@ public class TutorialUseItemEvent : EncounterEvent {
 		// Runs only if the tutorial was never completed and the inventory holds Star Fruit.
 		runTutorial = SaveUtility.GetInt("TutorialUseItemCompleted", 0) == 0 && PlayerGameState.instance.activeInventory.HasItem("Star Fruit");
 		tutorialDone = false;
+		battleStateIndex = 0;
 		if(!runTutorial) {
 			// removed star fruit from loot
 			encounter.additionalLootDropsEnabled = false;
@@ -59,8 +60,8 @@ public class TutorialUseItemEvent : EncounterEvent {
             _gameController.party[i].follow.enabled = true;
         }
 
-		// start tutorial
-		if(runTutorial) {
+		// start tutorial, with the cookie cat to give (an escape drops none)
+		if(runTutorial && PlayerGameState.instance.activeInventory.HasItem("Cookie Cat")) {
 			// tap backpack under selected character
 			GUILabelManager.instance.ShowLabel(Language.Get("TUTORIAL_BACKPACK_4", "TUTORIALS"), TextAnchor.LowerCenter, new Vector3(0, 10, 0), -1, false, "UI");
 			// The hand sits 7 right and 57 up from the leader.
@@ -133,11 +134,11 @@ public class TutorialUseItemEvent : EncounterEvent {
 	}
 
 	public override void Finish () {
-		// base.Finish and the saved flag happen only on victory, and the flag only when the
-		// tutorial ran.
+		// The saved flag happens only on victory, and only when the tutorial ran; base.Finish
+		// completes the event only on victory, and sends an escape's enemies off.
 		if(_gameController.battleController.battleResult == BattleResult.Victory) {
 			if(runTutorial && SaveUtility.GetInt("TutorialUseItemCompleted", 0) == 0) SaveUtility.SetInt("TutorialUseItemCompleted", 1, true);
-			base.Finish();
 		}
+		base.Finish();
 	}
 }

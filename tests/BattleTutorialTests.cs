@@ -33,6 +33,41 @@ public class BattleTutorialTests
 		return GameController.instance;
 	}
 
+	/// <summary>Steven runs from the battle, his escape (given him here) sure to work.</summary>
+	static void RunAway(GameHost host)
+	{
+		GameObject effect = ObjectPool.instance.GetObjectForType("StevenEscape", false, default(Vector3), false);
+		effect.GetComponent<StevenEscape>().escapeChance = 1;
+		ObjectPool.PoolObject2(effect, false);
+		GameController.instance.party[0].battleChar.AddAbility(Battle.abilities["Escape"]);
+		host.Run("tap StevenTap");
+		host.TapAction("Escape");
+		host.Run("wait 4");
+		Assert.Equal(BattleResult.Escape, BattleController.instance.battleResult);
+	}
+
+	/// <summary>Leaves the room north and comes back, then runs the tutorial's opening line.</summary>
+	static void ComeBack(GameHost host)
+	{
+		host.Go("north");
+		host.Go("south");
+		host.Run("wait 1");
+		Talk(host);
+	}
+
+	/// <summary>Garnet's shield breaker on the shielded scorpion, its meter stopped at its best.</summary>
+	static void BreakShield(GameHost host)
+	{
+		host.Run("tap ShieldedScorpionTap");
+		ShieldBreakerMeter meter = null;
+		for (int i = 0; i < 150 && (meter == null || meter.animator.currentClip.name != "idle" || meter.animator.currentAnim.currentFrame < 14); i++)
+		{
+			Engine.Step();
+			meter = Object.FindObjectsOfType<ShieldBreakerMeter>().FirstOrDefault(m => m.gameObject.activeInHierarchy);
+		}
+		host.Run("touch 512 384", "wait 4");
+	}
+
 	[Fact]
 	public void TheFirstBattleTutorialLeadsGarnetAmethystAndStevenStepByStepToAVictory()
 	{
@@ -135,6 +170,15 @@ public class BattleTutorialTests
 		host.Run("wait 1");
 		Talk(host);
 
+		// Steven runs once the shield is broken; coming back, the tutorial begins again, its scorpion there once.
+		host.Run("tap GarnetTap");
+		host.TapAction("Shield Breaker");
+		BreakShield(host);
+		host.Run("touch 500 300", "wait 0.5");
+		RunAway(host);
+		ComeBack(host);
+		Assert.Single(battle.enemies);
+
 		// Only Garnet, only the shield breaker, on the scorpion the hand taps.
 		Assert.Equal(TestHost.Texts("TUTORIAL_BATTLE_2"), Labels());
 		host.Run("tap GarnetTap");
@@ -142,14 +186,7 @@ public class BattleTutorialTests
 		Assert.False(PlayerActionSelector.GetActionButtonByName("Short Punch").uiItem.enabled);
 		host.TapAction("Shield Breaker");
 		Assert.Equal(new[] { "Tap@ShieldedScorpion" }, Hands());
-		host.Run("tap ShieldedScorpionTap");
-		ShieldBreakerMeter meter = null;
-		for (int i = 0; i < 150 && (meter == null || meter.animator.currentClip.name != "idle" || meter.animator.currentAnim.currentFrame < 14); i++)
-		{
-			Engine.Step();
-			meter = Object.FindObjectsOfType<ShieldBreakerMeter>().FirstOrDefault(m => m.gameObject.activeInHierarchy);
-		}
-		host.Run("touch 512 384", "wait 4");
+		BreakShield(host);
 		ShieldedBC enemy = (ShieldedBC)battle.enemies[0];
 		Assert.False(enemy.isShielded);
 
@@ -182,6 +219,7 @@ public class BattleTutorialTests
 		Item fruit = LevelItems.Get<Item>("Star Fruit");
 		Assert.Equal("ItemTutorialRoom", game.curRoom.name);
 		Assert.Equal(1, PlayerInventory.instance.GetNumItems(fruit));
+		PlayerInventory.instance.AddItem(fruit);
 		host.Run("wait 1");
 		Talk(host);
 
@@ -197,6 +235,22 @@ public class BattleTutorialTests
 		host.TapAction("Star Fruit");
 		host.Run("wait 3");
 		Assert.Equal(5, battle.starCount);
+		Assert.Equal(1, PlayerInventory.instance.GetNumItems(fruit));
+
+		// Steven runs the next turn: no cookie cat, no backpack tutorial; coming back (a second star fruit, given
+		// here), the tutorial begins again, its scorpion there once.
+		host.Run("tap EndTurn", "wait 6");
+		RunAway(host);
+		Assert.Empty(Labels());
+		ComeBack(host);
+		Assert.Single(battle.enemies);
+		Assert.Equal(TestHost.Texts("TUTORIAL_BATTLE_12"), Labels());
+		host.Run("tap StevenTap");
+		PlayerActionSelector.GetItemsButton().uiItem.SimulateClick();
+		host.Run("wait 1.5");
+		host.TapAction("Star Fruit");
+		host.TapAction("Star Fruit");
+		host.Run("wait 3");
 		Assert.Equal(0, PlayerInventory.instance.GetNumItems(fruit));
 
 		// The scorpion beaten drops a cookie cat; while exploring, Steven gives it to Garnet from the backpack.
