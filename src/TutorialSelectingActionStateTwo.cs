@@ -111,7 +111,7 @@ public class TutorialSelectingActionStateTwo : SelectingActionState
 		
 		// Remove labels and hand, then show the selection instructions again
 		GUILabelManager.instance.RemoveLabel(Language.Get("TUTORIAL_BATTLE_3", "TUTORIALS"));
-		GUILabelManager.instance.RemoveHand();
+		GUILabelManager.instance.RemoveGameHand();
 		GUILabelManager.instance.ShowLabel(Language.Get("TUTORIAL_BATTLE_6", "TUTORIALS"), TextAnchor.LowerCenter, new Vector3(0f, 10f, 0f), -1f, false, "UI");
 		GUILabelManager.instance.ShowGameHand(TutorialHandType.Point, new Vector3(92f, 30f, 0f), playerCharacter.transform, TutorialHandDirection.Left, 1f, "Tutorial");
 	}

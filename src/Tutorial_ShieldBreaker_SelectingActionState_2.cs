@@ -35,9 +35,9 @@ public class Tutorial_ShieldBreaker_SelectingActionState_2 : SelectingActionStat
 		{
 			yield return null;
 			
-			// GetMouseButton is true while the button is held, so a press still held when the
-			// label appears also dismisses it.
-			if ( Input.GetMouseButton(0) )
+			// GetMouseButtonDown is true only in the frame of a press, so a press still held when
+			// the label appears does not dismiss it.
+			if ( Input.GetMouseButtonDown(0) )
 			{
 				break;
 			}

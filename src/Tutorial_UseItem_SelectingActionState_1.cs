@@ -147,7 +147,7 @@ public class Tutorial_UseItem_SelectingActionState_1 : SelectingActionState
 		PlayerActionSelector.DescriptionDisplayed += HandleDescriptionDisplayed;
 		
 		// Disable all but the defined item
-		PlayerActionSelector.EnableAllButtons(false, new System.Collections.Generic.List<string>{ "Star Fruit" });
+		PlayerActionSelector.EnableAllButtons(false, new System.Collections.Generic.List<string>{ _itemName });
 		
 		// Disable options
 		PlayerActionSelector.EnableNavigation(false);

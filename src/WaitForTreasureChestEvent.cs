@@ -15,6 +15,7 @@ public class WaitForTreasureChestEvent : RoomEvent {
 
     public override void Init (GameController gameController, Room room) {
         base.Init (gameController, room);
+        _isOpening = false;
         _isOpened = false;
     }
 
