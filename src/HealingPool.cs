@@ -28,6 +28,11 @@ public class HealingPool : MonoBehaviour {
 		if(GameCamera.instance != null) {
 			GameCamera.instance.roomSwipeController.OnRoomChange += HandleOnRoomChange;
 		}
+
+		// The room is made active while its room change is sent, too late for the handler above.
+		if(GameController.instance != null && GameController.instance.curRoom == roomObject.room) {
+			HandleOnRoomChange(roomObject.room, Direction.Null, null, null);
+		}
 	}
 
 	void OnDisable() {

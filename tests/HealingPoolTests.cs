@@ -11,6 +11,8 @@ public class HealingPoolTests
 		host.Run("tap Platform1", "tap Platform2", "tap Platform3", "wait 6", PuzzleDoorTests.north, "wait 2");
 		Assert.Equal("PoolRoom", GameController.instance.curRoom.name);
 		GameController game = GameController.instance;
+		// Entering the pool's room shows the gems' health panels until the party leaves.
+		Assert.All(game.party.GetRange(1, 3), p => Assert.NotNull(p.gemHealthTap.gui));
 		for (int i = 1; i < 4; i++) game.party[i].battleChar.stats.hitPoints = 1;
 
 		host.Run("tap HealingPool", "wait 5");
