@@ -113,7 +113,7 @@ public class EncounterBattleTests
 	/// Gives the enemy's pooled copies (the first count that the pool hands out) a health bar and takes their level
 	/// away, set directly: no enemy of the host's is built so.
 	/// </summary>
-	public static void WithoutLevel(string enemy, int count)
+	internal static void WithoutLevel(string enemy, int count)
 	{
 		var copies = Enumerable.Range(0, count).Select(i => ObjectPool.instance.GetObjectByComponent<BattleCharacter>(enemy, false)).ToList();
 		foreach (BattleCharacter bc in copies)
