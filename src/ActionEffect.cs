@@ -203,12 +203,12 @@ public class ActionEffect : MonoBehaviour
 	{
 		// A target holding BlueAnglerFishBubble takes 0 damage. Its Use runs on the battle
 		// controller, not on this effect.
-		BlueAnglerFishBubble itemHolder = target.GetComponent<BlueAnglerFishBubble>();
-		if(itemHolder != null)
+		BlueAnglerFishBubble bubble = target.GetComponent<BlueAnglerFishBubble>();
+		if(bubble != null)
 		{
 			damageResult.amount = 0;
 			damageResult.isCritical = false;
-			_battleController.StartCoroutine(itemHolder.Use());
+			_battleController.StartCoroutine(bubble.Use());
 		}
 		else
 		{
