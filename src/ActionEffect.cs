@@ -162,7 +162,7 @@ public class ActionEffect : MonoBehaviour
 				// Dividing by 1.5 removes the critical bonus: 30 becomes 20. A block reduction of
 				// 0.25 then gives ceil(20 * 0.75) = 15. The clamp keeps the result between 0 and
 				// the input.
-				damageResult.amount = Mathf.CeilToInt(damageResult.amount / 1.5f);
+				damageResult.amount = Mathf.CeilToInt(damageResult.amount / BattleHelper.CRITICAL_MULTIPLIER);
 				damageResult.isCritical = false;
 			}
 			
