@@ -743,7 +743,7 @@ public class ActionSelector : MonoBehaviour {
 			// Else if it is alexandrite fusion...
 			} else if(button.action.actionName.Equals("Alexandrite Fusion")) {
 				List<GemBC> injured = new List<GemBC>();
-				List<GemBC> kayfabe = new List<GemBC>();
+				List<GemBC> unavailable = new List<GemBC>();
 				// Starts at 1, so the first party member is never checked.
 				for(int i = 1, len = GameController.instance.party.Count; i < len; i++) {
 					if(GameController.instance.party[i].battleChar.stats.hitPointsPercent < 1f) {
@@ -756,7 +756,7 @@ public class ActionSelector : MonoBehaviour {
 						GUICamera.instance.battleGUI.GetGemGUI(GameController.instance.party[i].character).FlashHealthBar(Color.red, 2);
 						injured.Add(GameController.instance.party[i].battleChar as GemBC);
 					} else if(GameController.instance.party[i].battleChar.properties.isParalyzed || GameController.instance.party[i].battleChar.properties.isKnockedOut || !GameController.instance.party[i].battleChar.properties.isTargetable) {
-						kayfabe.Add(GameController.instance.party[i].battleChar as GemBC);
+						unavailable.Add(GameController.instance.party[i].battleChar as GemBC);
 					}
 				}
 
@@ -773,7 +773,7 @@ public class ActionSelector : MonoBehaviour {
 					}
 
 					return;
-				} else if(kayfabe.Count > 0) {
+				} else if(unavailable.Count > 0) {
 					GUILabelManager.instance.ShowLabel(
 						Language.Get("CANNOT_USE", "TUTORIALS"),
 						TextAnchor.LowerCenter, new Vector3(0f, 10f, 0f), 1.5f
