@@ -230,19 +230,19 @@ public class ActionSelector : MonoBehaviour {
 			}
 		}
 		
-		float percent;
+		float angleStep;
 		if(groupButton != null) {
 			// Inside a group, the extra slot is the group button, and children start one step past
 			// its angle. E.g. 3 children with the group button at 90 gives 90-degree steps: 180,
 			// 270, 360.
-			percent = 360f / ((float) numThings + 1f);
-			angle = groupButton.radialPosition.angle + percent;
+			angleStep = 360f / ((float) numThings + 1f);
+			angle = groupButton.radialPosition.angle + angleStep;
 		} else {
 			// E.g. 5 slots plus the items button gives 60-degree steps, with the first ability at
 			// 60.
-			percent = 360f / ((float) numThings + (float) numNonGroupedAbilities);
+			angleStep = 360f / ((float) numThings + (float) numNonGroupedAbilities);
 			if(_playerCharacter.canUseItems) {
-				angle += percent;
+				angle += angleStep;
 			}
 		}
 
@@ -289,7 +289,7 @@ public class ActionSelector : MonoBehaviour {
 					if(!string.IsNullOrEmpty(closingGroup) && !hasClosingGroup) {
 						if(abilities[i].selectorPath.Equals(closingGroup)) {
 							hasClosingGroup = true;
-							angle += percent;
+							angle += angleStep;
 							index++;
 							continue;
 						}
@@ -327,7 +327,7 @@ public class ActionSelector : MonoBehaviour {
 					);
 				}
 				
-				angle += percent;
+				angle += angleStep;
 				index++;
 			}
 		}
@@ -459,9 +459,9 @@ public class ActionSelector : MonoBehaviour {
 		
 		ActionButton button;
 		// Adds one slot for the items button, e.g. 2 items gives 120-degree steps.
-		float percent = 360f / ((float) (endIndex - startIndex) + 1f);
+		float angleStep = 360f / ((float) (endIndex - startIndex) + 1f);
 		
-		float angle = itemsButtonAngle + percent;
+		float angle = itemsButtonAngle + angleStep;
 		
 		if(itemSequence != null) {
 			// A previous sequence's OnComplete would otherwise re-enable and announce buttons that
@@ -509,7 +509,7 @@ public class ActionSelector : MonoBehaviour {
 				HOTween.From(button.radialPosition, buttonOutTime, "angle", itemsButtonAngle)
 			);
 			
-			angle += percent;
+			angle += angleStep;
 		}
 		
 		itemSequence.Play();
