@@ -214,7 +214,7 @@ public class ActionSelector : MonoBehaviour {
 		
 		int numAbilities = abilities.Count;
 		// Counts the items button so it gets a slot of its own in the top-level layout.
-		int numNonGroupedAbilities = _playerCharacter.canUseItems ? 1 : 0;
+		int numItemsButtonSlots = _playerCharacter.canUseItems ? 1 : 0;
 		int numThings = 0;
 		
 		Dictionary<string, bool> groups = new Dictionary<string,bool>();
@@ -240,7 +240,7 @@ public class ActionSelector : MonoBehaviour {
 		} else {
 			// E.g. 5 slots plus the items button gives 60-degree steps, with the first ability at
 			// 60.
-			angleStep = 360f / ((float) numThings + (float) numNonGroupedAbilities);
+			angleStep = 360f / ((float) numThings + (float) numItemsButtonSlots);
 			if(_playerCharacter.canUseItems) {
 				angle += angleStep;
 			}
