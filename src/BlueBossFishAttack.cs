@@ -50,10 +50,10 @@ public class BlueBossFishAttack : ActionEffect
 		CoroutineJoin join = new CoroutineJoin();
 
 		// Kept so the pan and zoom can be undone after every projectile has landed.
-		Vector3 _cameraOrigin = GameCamera.instance.position;
-		float _zoomOrigin = GameCamera.instance.zoom;
+		Vector3 cameraOrigin = GameCamera.instance.position;
+		float zoomOrigin = GameCamera.instance.zoom;
 		
-		HOTween.To(GameCamera.instance, 1.6f, new TweenParms().Prop("position", _cameraOrigin + new Vector3(0, 50, 0)).Ease(EaseType.EaseInOutSine));
+		HOTween.To(GameCamera.instance, 1.6f, new TweenParms().Prop("position", cameraOrigin + new Vector3(0, 50, 0)).Ease(EaseType.EaseInOutSine));
 		HOTween.To(GameCamera.instance, 1.6f, new TweenParms().Prop("zoom", 0.8f).Ease(EaseType.EaseInOutSine));
 
 		// Firing starts halfway through the 1.6 s camera move.
@@ -108,8 +108,8 @@ public class BlueBossFishAttack : ActionEffect
 			GFAudioManager.instance.PlayClip(openMouthSound, 1, false, 0, 128, GFAudioManager.SFX_GROUP);
 		}
 
-		HOTween.To(GameCamera.instance, 0.5f, new TweenParms().Prop("position", _cameraOrigin).Ease(EaseType.EaseOutSine).Delay(0.25f));
-		HOTween.To(GameCamera.instance, 0.5f, new TweenParms().Prop("zoom", _zoomOrigin).Ease(EaseType.EaseOutSine).Delay(0.25f));
+		HOTween.To(GameCamera.instance, 0.5f, new TweenParms().Prop("position", cameraOrigin).Ease(EaseType.EaseOutSine).Delay(0.25f));
+		HOTween.To(GameCamera.instance, 0.5f, new TweenParms().Prop("zoom", zoomOrigin).Ease(EaseType.EaseOutSine).Delay(0.25f));
 
 		yield return new WaitForSeconds(0.5f);
 	}
