@@ -78,7 +78,7 @@ public class AmethystPurplePuma : ActionEffect
         // Alpha is zeroed first so the tint ramps from clear to opaque white over 0.2s. The
         // default-clip swap and transform clip then start under the full tint.
         Tweener tween = HOTween.To(_caster.animator, 0.2f, new TweenParms()
-            .Prop("tintColor", (object)Color.white));
+            .Prop("tintColor", Color.white));
         yield return StartCoroutine(tween.WaitForCompletion());
 
         // Saved so the revert branch can restore the caster's normal idle.
@@ -98,7 +98,7 @@ public class AmethystPurplePuma : ActionEffect
         }
 
         tween = HOTween.To(_caster.animator, 0.2f, new TweenParms()
-            .Prop("tintColor", (object)new Color(1.0f, 1.0f, 1.0f, 0.0f)));
+            .Prop("tintColor", new Color(1.0f, 1.0f, 1.0f, 0.0f)));
         yield return StartCoroutine(tween.WaitForCompletion());
 
         // display bell gui
@@ -167,7 +167,7 @@ public class AmethystPurplePuma : ActionEffect
             // The tween length matches the frames the clip spends leaping. For example, 13 frames
             // at 1/30s each take about 0.43s.
             tween = HOTween.To(_caster.transform, (endJumpFrame - startJumpFrame) * anim.frameDuration, new TweenParms()
-             .Prop("position", (object)target.frontPosition)
+             .Prop("position", target.frontPosition)
              .Ease(EaseType.Linear)
              );
 
@@ -202,7 +202,7 @@ public class AmethystPurplePuma : ActionEffect
             // revert from purple puma
             (_caster.animator as AEAnimationControllerTk2dNew).tintColor = new Color(1.0f, 1.0f, 1.0f, 0.0f);
             tween = HOTween.To(_caster.animator, 0.2f, new TweenParms()
-                .Prop("tintColor", (object)Color.white));
+                .Prop("tintColor", Color.white));
             yield return StartCoroutine(tween.WaitForCompletion());
 
             _caster.animator.defaultClip = prevDefaultClip;
@@ -222,7 +222,7 @@ public class AmethystPurplePuma : ActionEffect
             }
 
             tween = HOTween.To(_caster.animator, 0.2f, new TweenParms()
-                .Prop("tintColor", (object)new Color(1.0f, 1.0f, 1.0f, 0.0f)));
+                .Prop("tintColor", new Color(1.0f, 1.0f, 1.0f, 0.0f)));
             yield return StartCoroutine(tween.WaitForCompletion());
 
             // The clip template is shared, so the reverse flag must not outlive this effect.

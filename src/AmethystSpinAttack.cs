@@ -101,7 +101,7 @@ public class AmethystSpinAttack : ActionEffect
         // Takes 5 frames to reach the midpoint. The second tween then carries the caster 30 units
         // past the target over 16 frames, without being awaited, while the hit resolves.
         Tweener tween = HOTween.To(_caster.transform, anim.frameDuration * 5, new TweenParms()
-            .Prop("position", (object)targetPos)
+            .Prop("position", targetPos)
             .Ease(EaseType.Linear));
         yield return StartCoroutine(tween.WaitForCompletion());
 
@@ -110,7 +110,7 @@ public class AmethystSpinAttack : ActionEffect
 
         // continue sonic move to passed target
         tween = HOTween.To(_caster.transform, 16 * anim.frameDuration, new TweenParms()
-            .Prop("position", (object)(targetPos + new Vector3(target.direction.directionVector.x * 30.0f, 0.0f, 0.0f)))
+            .Prop("position", targetPos + new Vector3(target.direction.directionVector.x * 30.0f, 0.0f, 0.0f))
             .Ease(EaseType.Linear));
 
         // shake screen

@@ -242,14 +242,14 @@ public class AmethystSuperWhip : ActionEffect
         slashSprite.gameObject.SetActive(true);
 
         Tweener tween = HOTween.To(slashSprite, 0.1f, new TweenParms()
-            .Prop("scale", (object)new Vector3(1.0f, 0.1f, 1.0f)));
+            .Prop("scale", new Vector3(1.0f, 0.1f, 1.0f)));
         while (!tween.isComplete)
         {
             yield return null;
         }
         tween = HOTween.To(slashSprite, 0.1f, new TweenParms()
-            .Prop("color", (object)new Color(1.0f, 1.0f, 1.0f, 0.0f))
-            .Prop("scale", (object)new Vector3(3.0f, 3.0f, 1.0f))
+            .Prop("color", new Color(1.0f, 1.0f, 1.0f, 0.0f))
+            .Prop("scale", new Vector3(3.0f, 3.0f, 1.0f))
             .Ease(EaseType.Linear));
         while (!tween.isComplete)
         {
