@@ -98,7 +98,7 @@ public class CharacterBadges : MonoBehaviour
 		
 		// Every equip adds a new CharacterBadge component.
 		CharacterBadge characterBadge = gameObject.AddComponent<CharacterBadge>();
-		characterBadge.badge = badge as Badge;
+		characterBadge.badge = badge;
 		_characterBadges[slot] = characterBadge;
 		
 		OnBadgeEquipped(slot, badge);
