@@ -196,7 +196,7 @@ public class CharacterBadge : MonoBehaviour
 		}
 	}
 	
-	private void HandleOnDeath(BattleCharacter obj)
+	private void HandleOnDeath(BattleCharacter character)
 	{
 		ProcessEffects(BadgeEffectCondition.OnDefeat);
 	}
