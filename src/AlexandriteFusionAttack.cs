@@ -364,8 +364,7 @@ public class AlexandriteFusionAttack : ActionEffect {
 		tween = HOTween.To(_bigAlexandrite, anim.frameDuration * 25, new TweenParms().Prop("tintColor", Color.white).Ease(EaseType.Linear));
 
 		// Reverse loop in case any targets die.
-		int start = _targets.Count - 1;
-		for(int i = start; i >= 0; i--) {
+		for(int i = _targets.Count - 1; i >= 0; i--) {
 			if(_battleController.battleFinished) {
 				break;
 			}

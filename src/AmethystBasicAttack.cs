@@ -166,8 +166,7 @@ public class AmethystBasicAttack : ActionEffect
                     curAttack = null;
                     // Targets at zero hit points are marked dead in reverse order, stopping once
                     // the battle is finished.
-                    int len = _targets.Count - 1;
-                    for (int i = len; i >= 0; i--)
+                    for (int i = _targets.Count - 1; i >= 0; i--)
                     {
                         if (_battleController.battleFinished == true)
                         {
@@ -189,8 +188,7 @@ public class AmethystBasicAttack : ActionEffect
             {
                 // Stop moving on if all foes die.
                 curAttack = null;
-                int start = _targets.Count - 1;
-                for (int i = start; i >= 0; i--)
+                for (int i = _targets.Count - 1; i >= 0; i--)
                 {
                     if (_battleController.battleFinished == true)
                     {
