@@ -214,7 +214,7 @@ public class ActionSelector : MonoBehaviour {
 		
 		int numAbilities = abilities.Count;
 		// Counts the items button so it gets a slot of its own in the top-level layout.
-		int numNonGroupedAbilities = _playerCharacter.canUseItems ? 1 : 0;
+		int numItemsButtonSlots = _playerCharacter.canUseItems ? 1 : 0;
 		int numThings = 0;
 		
 		Dictionary<string, bool> groups = new Dictionary<string,bool>();
@@ -230,19 +230,19 @@ public class ActionSelector : MonoBehaviour {
 			}
 		}
 		
-		float percent;
+		float angleStep;
 		if(groupButton != null) {
 			// Inside a group, the extra slot is the group button, and children start one step past
 			// its angle. E.g. 3 children with the group button at 90 gives 90-degree steps: 180,
 			// 270, 360.
-			percent = 360f / ((float) numThings + 1f);
-			angle = groupButton.radialPosition.angle + percent;
+			angleStep = 360f / ((float) numThings + 1f);
+			angle = groupButton.radialPosition.angle + angleStep;
 		} else {
 			// E.g. 5 slots plus the items button gives 60-degree steps, with the first ability at
 			// 60.
-			percent = 360f / ((float) numThings + (float) numNonGroupedAbilities);
+			angleStep = 360f / ((float) numThings + (float) numItemsButtonSlots);
 			if(_playerCharacter.canUseItems) {
-				angle += percent;
+				angle += angleStep;
 			}
 		}
 
@@ -289,7 +289,7 @@ public class ActionSelector : MonoBehaviour {
 					if(!string.IsNullOrEmpty(closingGroup) && !hasClosingGroup) {
 						if(abilities[i].selectorPath.Equals(closingGroup)) {
 							hasClosingGroup = true;
-							angle += percent;
+							angle += angleStep;
 							index++;
 							continue;
 						}
@@ -327,7 +327,7 @@ public class ActionSelector : MonoBehaviour {
 					);
 				}
 				
-				angle += percent;
+				angle += angleStep;
 				index++;
 			}
 		}
@@ -459,9 +459,9 @@ public class ActionSelector : MonoBehaviour {
 		
 		ActionButton button;
 		// Adds one slot for the items button, e.g. 2 items gives 120-degree steps.
-		float percent = 360f / ((float) (endIndex - startIndex) + 1f);
+		float angleStep = 360f / ((float) (endIndex - startIndex) + 1f);
 		
-		float angle = itemsButtonAngle + percent;
+		float angle = itemsButtonAngle + angleStep;
 		
 		if(itemSequence != null) {
 			// A previous sequence's OnComplete would otherwise re-enable and announce buttons that
@@ -509,7 +509,7 @@ public class ActionSelector : MonoBehaviour {
 				HOTween.From(button.radialPosition, buttonOutTime, "angle", itemsButtonAngle)
 			);
 			
-			angle += percent;
+			angle += angleStep;
 		}
 		
 		itemSequence.Play();
@@ -743,7 +743,7 @@ public class ActionSelector : MonoBehaviour {
 			// Else if it is alexandrite fusion...
 			} else if(button.action.actionName.Equals("Alexandrite Fusion")) {
 				List<GemBC> injured = new List<GemBC>();
-				List<GemBC> kayfabe = new List<GemBC>();
+				List<GemBC> unavailable = new List<GemBC>();
 				// Starts at 1, so the first party member is never checked.
 				for(int i = 1, len = GameController.instance.party.Count; i < len; i++) {
 					if(GameController.instance.party[i].battleChar.stats.hitPointsPercent < 1f) {
@@ -756,7 +756,7 @@ public class ActionSelector : MonoBehaviour {
 						GUICamera.instance.battleGUI.GetGemGUI(GameController.instance.party[i].character).FlashHealthBar(Color.red, 2);
 						injured.Add(GameController.instance.party[i].battleChar as GemBC);
 					} else if(GameController.instance.party[i].battleChar.properties.isParalyzed || GameController.instance.party[i].battleChar.properties.isKnockedOut || !GameController.instance.party[i].battleChar.properties.isTargetable) {
-						kayfabe.Add(GameController.instance.party[i].battleChar as GemBC);
+						unavailable.Add(GameController.instance.party[i].battleChar as GemBC);
 					}
 				}
 
@@ -773,7 +773,7 @@ public class ActionSelector : MonoBehaviour {
 					}
 
 					return;
-				} else if(kayfabe.Count > 0) {
+				} else if(unavailable.Count > 0) {
 					GUILabelManager.instance.ShowLabel(
 						Language.Get("CANNOT_USE", "TUTORIALS"),
 						TextAnchor.LowerCenter, new Vector3(0f, 10f, 0f), 1.5f
