@@ -57,7 +57,7 @@ public class StevenBC : BattleCharacter
 		}
 
 		//Show the question mark effect!
-		questionMark = ((GameObject)ObjectPool.instance.GetObjectForType("Steven_QuestionMark", false, new Vector3(), true)).transform;
+		questionMark = ObjectPool.instance.GetObjectForType("Steven_QuestionMark", false, new Vector3(), true).transform;
 		// With the default offset (-2, 42, 0) it sits above the character and slightly left.
 		questionMark.position = transform.position + questionMarkOffset;
 
