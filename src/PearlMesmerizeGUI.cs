@@ -98,7 +98,7 @@ public class PearlMesmerizeGUI : MonoBehaviour
 			float currentAngle = newEuler.z;
 			float currentDistance = speed * Time.deltaTime;
 			// SpinDirection value 0 decreases the z angle, and any other value increases it.
-			float dir = (int)spinDirection == 0 ? -1f : 1f;
+			float dir = spinDirection == SpinDirection.Clockwise ? -1f : 1f;
 			newEuler.z = currentAngle + currentDistance * dir;
 			
 			arrow.transform.localRotation = Quaternion.Euler(newEuler);
@@ -138,7 +138,7 @@ public class PearlMesmerizeGUI : MonoBehaviour
 			while(time < stopTime)
 			{
 				float value = 360f * Mathf.Sin((time / stopTime) * (Mathf.PI/2f));
-				arrow.transform.localRotation = Quaternion.Euler(startAngles + new Vector3(0f, 0f, ((int)spinDirection == 0 ? -value : value)));
+				arrow.transform.localRotation = Quaternion.Euler(startAngles + new Vector3(0f, 0f, (spinDirection == SpinDirection.Clockwise ? -value : value)));
 				time += Time.deltaTime;
 				yield return null;
 			}
