@@ -61,9 +61,8 @@ public class StevenGUI : MonoBehaviour {
 		// here. Later re-enables subscribe in OnEnable, and OnDisable removes both.
 		party = GameController.instance.party;
 		
-		int i;
 		int count = party.Count;
-		for (i = 0; i < count; i++) {
+		for (int i = 0; i < count; i++) {
 			// Only other party members drive the face. This compares against whatever `steven`
 			// holds at the time.
 			if (party[i] == _steven) {
@@ -79,9 +78,8 @@ public class StevenGUI : MonoBehaviour {
 	
 	void OnEnable() {
 		if (party != null) {
-			int i;
 			int count = party.Count;
-			for (i = 0; i < count; i++) {
+			for (int i = 0; i < count; i++) {
 				if (party[i] == _steven) {
 					continue;
 				}
@@ -95,9 +93,8 @@ public class StevenGUI : MonoBehaviour {
 	}
 	void OnDisable() {
 		if (party != null) {
-			int i;
 			int count = party.Count;
-			for (i = 0; i < count; i++) {
+			for (int i = 0; i < count; i++) {
 				if (party[i] == _steven) {
 					continue;
 				}
