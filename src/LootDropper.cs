@@ -79,13 +79,12 @@ public class LootDropper : MonoBehaviour {
 	
 	private void DropLoot() { // acutally drops the loot
 		int quantity = 1;
-		int i;
 		int count;
 		
 		// default items
 		if (includeDefault) {
 			count = items.Count;
-			for (i=0 ; i<count; i++) {
+			for (int i=0 ; i<count; i++) {
 				// The item with starPointUID is skipped once no enemies remain.
 				if (items[i].uid.Equals(starPointUID) && BattleController.instance.enemies.Count == 0) {
 					continue;
@@ -102,7 +101,7 @@ public class LootDropper : MonoBehaviour {
 		// additional items
 		if (additionalItems.Count > 0) {
 			count = additionalItems.Count;
-			for (i=0 ; i<count; i++) {
+			for (int i=0 ; i<count; i++) {
 				if (additionalItems[i].uid.Equals(starPointUID) && BattleController.instance.enemies.Count == 0) {
 					continue;
 				}
