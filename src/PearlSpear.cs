@@ -70,13 +70,11 @@ public class PearlSpear : MonoBehaviour
 		
 		
 		Collider2D[] colliders = Physics2D.OverlapCircleAll(new Vector2(transform.position.x, transform.position.y), detectionRadius, 1 << LayerMask.NameToLayer("HitTargets"));
-		Collider2D c;
 		HitTarget hitTarget = null;
 		BattleCharacter target = null;
 		for(int i = 0, count = colliders.Length; i < count; i++)
 		{
-			c = colliders[i];
-			hitTarget = c.GetComponent<HitTarget>();
+			hitTarget = colliders[i].GetComponent<HitTarget>();
 			// Only live characters tagged Enemy on the HitTargets layer count. At most one new hit
 			// is taken per frame, and targetsHit stops an enemy being hit twice.
 			if(hitTarget != null && hitTarget.battleCharacter.tag.Equals("Enemy") && !targetsHit.Contains(hitTarget.battleCharacter) && !hitTarget.battleCharacter.stats.isDead)
