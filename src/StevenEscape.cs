@@ -28,7 +28,7 @@ public class StevenEscape : ActionEffect
 		
 		// Upgrade level 1 or higher adds 0.25 to the chance, so 0.5 becomes 0.75. Random.value is
 		// in 0..1, so a chance of 1 or more always escapes.
-		bool didEscape = Random.value <= (_upgradeLevel >= 1 ? escapeChance + 0.25f : escapeChance) ? true : false;
+		bool didEscape = Random.value <= (_upgradeLevel >= 1 ? escapeChance + 0.25f : escapeChance);
 		
 		if(didEscape)
 		{
