@@ -70,12 +70,11 @@ public class StatModifier : MonoBehaviour
 		// Keys are copied because entries are removed during the loop. Both loops run backwards so
 		// RemoveAt skips nothing.
 		List<CharacterStatsType> keys = new List<CharacterStatsType>(modifiers.Keys);
-		StatModifierInfo info;
 		for(int i = keys.Count - 1; i >= 0; i--)
 		{
 			for(int j = modifiers[keys[i]].Count - 1; j >= 0; j--)
 			{
-				info = modifiers[keys[i]][j];
+				StatModifierInfo info = modifiers[keys[i]][j];
 				info.rounds --;
 				
 				// Only a count reaching exactly 0 expires. Counts of -1 or below keep falling and
@@ -131,12 +130,11 @@ public class StatModifier : MonoBehaviour
 	
 	private void RefreshGUI()
 	{
-		tk2dSprite sprite;
 		foreach(CharacterStatsType type in modifiers.Keys)
 		{
 			if(!sprites.ContainsKey(type))
 			{
-				sprite = ObjectPool.instance.GetObjectForType("GUISprite", false, default(Vector3), false).GetComponent<tk2dSprite>();
+				tk2dSprite sprite = ObjectPool.instance.GetObjectForType("GUISprite", false, default(Vector3), false).GetComponent<tk2dSprite>();
 				// Placed 6 units above the top of the target's bounds and parented so it follows
 				// the target.
 				sprite.transform.position = _target.center + new Vector3(0f, _target.bounds.size.y * 0.5f + 6f, 0f);
