@@ -25,12 +25,12 @@ public class StevenHeal : ActionEffect
 		
 		AfterEffectAnimation anim = _caster.animator.currentAnim;
 		
-		anim.OnEnterFrame += new System.Action<int>(OnEnterFrame);
+		anim.OnEnterFrame += OnEnterFrame;
 		
 		while(anim.isPlaying)
 			yield return null;
 		
-		anim.OnEnterFrame -= new System.Action<int>(OnEnterFrame);
+		anim.OnEnterFrame -= OnEnterFrame;
 	}
 	
 	/// <summary>
