@@ -63,7 +63,7 @@ public class CollectItemEvent : RoomEvent
 
 	private IEnumerator CollectItem(Item item, int count)
 	{
-		if ((Object)item == (Object)null)
+		if (item == null)
 		{
 			Debug.LogError("Item was not set for this CollectItemEvent");
 		}

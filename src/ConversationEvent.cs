@@ -22,7 +22,7 @@ public class ConversationEvent : RoomEvent
 
 	public override IEnumerator Enter()
 	{
-		if ((Object)conversation == (Object)null)
+		if (conversation == null)
 		{
 			Debug.LogError("No conversation asset is present.");
 		}
@@ -37,7 +37,7 @@ public class ConversationEvent : RoomEvent
 	{
 		base.Finish();
 		// The tree is pooled only if Prepare obtained one.
-		if ((Object)_dialogueTree != (Object)null)
+		if (_dialogueTree != null)
 		{
 			ObjectPool.PoolObject2(_dialogueTree.gameObject, false);
 		}
@@ -49,11 +49,11 @@ public class ConversationEvent : RoomEvent
 	/// </summary>
 	private void OnDestroy()
 	{
-		if ((Object)_room == (Object)null)
+		if (_room == null)
 		{
 			_room = GetComponentInParent<Room>();
 		}
-		if ((Object)_room != (Object)null && _room.onEnterRoomEvents.Contains(this))
+		if (_room != null && _room.onEnterRoomEvents.Contains(this))
 		{
 			_room.onEnterRoomEvents.Remove(this);
 		}

@@ -13,7 +13,7 @@ public class EncounterEvent : RoomEvent
 	{
 		base.Init(gameController, room);
 		// Gauntlet levels turn off escape on this encounter object itself.
-		if ((Object)PlayerGameState.instance.activeLevel != (Object)null && PlayerGameState.instance.activeLevel.isGauntlet)
+		if (PlayerGameState.instance.activeLevel != null && PlayerGameState.instance.activeLevel.isGauntlet)
 		{
 			encounter.escapeEnabled = false;
 		}
@@ -32,11 +32,11 @@ public class EncounterEvent : RoomEvent
 			// A random starting frame keeps enemies of the same kind from idling in sync. The
 			// integer Random.Range excludes lastFrame.
 			component.animator.PlayFromFrame(component.animator.defaultClip.name, Random.Range(0, component.animator.defaultClip.anim.lastFrame), true);
-			if ((Object)component.level != (Object)null)
+			if (component.level != null)
 			{
 				component.level.SetLevel(encounter.enemies[i].level, true);
 			}
-			if ((Object)component.healthBar != (Object)null)
+			if (component.healthBar != null)
 			{
 				// Elite is checked first, so an elite enemy gets the Boss bar whatever its level.
 				// Otherwise a level above 1 gets Yellow.
@@ -44,7 +44,7 @@ public class EncounterEvent : RoomEvent
 				{
 					component.healthBar.SetType(EnemyHealthBarType.Boss);
 				}
-				else if ((Object)component.level != (Object)null && component.level.level > 1)
+				else if (component.level != null && component.level.level > 1)
 				{
 					component.healthBar.SetType(EnemyHealthBarType.Yellow);
 				}
@@ -61,7 +61,7 @@ public class EncounterEvent : RoomEvent
 			// A negative xpReward in the definition means the prefab's own reward is used. 0 gives
 			// no XP.
 			component.xpReward = ((enemyDefinition.xpReward < 0) ? enemyDefinition.enemyPrefab.GetComponent<BattleCharacter>().xpReward : enemyDefinition.xpReward);
-			if (encounter.additionalLootDropsEnabled && (Object)component.lootDropper != (Object)null)
+			if (encounter.additionalLootDropsEnabled && component.lootDropper != null)
 			{
 				component.lootDropper.includeDefault = enemyDefinition.includeDefaultLootDrops;
 				component.lootDropper.SetAdditionalItems(enemyDefinition.items, enemyDefinition.chances);
@@ -115,11 +115,11 @@ public class EncounterEvent : RoomEvent
 
 	private void OnDestroy()
 	{
-		if ((Object)_room == (Object)null)
+		if (_room == null)
 		{
 			_room = GetComponentInParent<Room>();
 		}
-		if ((Object)_room != (Object)null && _room.onEnterRoomEvents.Contains(this))
+		if (_room != null && _room.onEnterRoomEvents.Contains(this))
 		{
 			_room.onEnterRoomEvents.Remove(this);
 		}
@@ -128,7 +128,7 @@ public class EncounterEvent : RoomEvent
 		int count = encounter.enemies.Count;
 		for (int i = 0; i < count; i++)
 		{
-			if ((Object)encounter.enemies[i] != (Object)null)
+			if (encounter.enemies[i] != null)
 			{
 				Object.DestroyImmediate(encounter.enemies[i].gameObject);
 			}

@@ -126,7 +126,7 @@ public class GreenBossEvent : RoomEvent
 		yield return StartCoroutine(tween.WaitForCompletion());
 		tween = HOTween.To(_gem.animator, 1f, new TweenParms().Prop("tintColor", new Color(1f, 1f, 1f, 0f)).Ease(EaseType.EaseInSine));
 		yield return StartCoroutine(tween.WaitForCompletion());
-		if ((Object)preBattleConversation != (Object)null)
+		if (preBattleConversation != null)
 		{
 			yield return _gameController.StartCoroutine(DialogueTree.Play(preBattleConversation));
 		}
@@ -157,7 +157,7 @@ public class GreenBossEvent : RoomEvent
 		_cinemaBars.Hide();
 		_gameController.battleController.Init(_gameController.party, encounter, _gameController, null, false);
 		yield return StartCoroutine(_gameController.battleController.BeginBattle());
-		if ((Object)postBattleConversation != (Object)null)
+		if (postBattleConversation != null)
 		{
 			yield return _gameController.StartCoroutine(DialogueTree.Play(postBattleConversation));
 		}
@@ -178,11 +178,11 @@ public class GreenBossEvent : RoomEvent
 
 	private void OnDestroy()
 	{
-		if ((Object)_room == (Object)null)
+		if (_room == null)
 		{
 			_room = GetComponentInParent<Room>();
 		}
-		if ((Object)_room != (Object)null && _room.onEnterRoomEvents.Contains(this))
+		if (_room != null && _room.onEnterRoomEvents.Contains(this))
 		{
 			_room.onEnterRoomEvents.Remove(this);
 		}
