@@ -25,51 +25,51 @@ public class EncounterEvent : RoomEvent
 		for (int i = 0; i < count; i++)
 		{
 			EnemyDefinition enemyDefinition = encounter.enemies[i];
-			GameObject objectForType = ObjectPool.instance.GetObjectForType(enemyDefinition.enemyPrefab.name, false, enemyDefinition.transform.position, true);
-			objectForType.transform.parent = _room.transform;
-			BattleCharacter component = objectForType.GetComponent<BattleCharacter>();
-			component.direction.direction = enemyDefinition.direction;
+			GameObject enemyObject = ObjectPool.instance.GetObjectForType(enemyDefinition.enemyPrefab.name, false, enemyDefinition.transform.position, true);
+			enemyObject.transform.parent = _room.transform;
+			BattleCharacter enemy = enemyObject.GetComponent<BattleCharacter>();
+			enemy.direction.direction = enemyDefinition.direction;
 			// A random starting frame keeps enemies of the same kind from idling in sync. The
 			// integer Random.Range excludes lastFrame.
-			component.animator.PlayFromFrame(component.animator.defaultClip.name, Random.Range(0, component.animator.defaultClip.anim.lastFrame), true);
-			if (component.level != null)
+			enemy.animator.PlayFromFrame(enemy.animator.defaultClip.name, Random.Range(0, enemy.animator.defaultClip.anim.lastFrame), true);
+			if (enemy.level != null)
 			{
-				component.level.SetLevel(encounter.enemies[i].level, true);
+				enemy.level.SetLevel(encounter.enemies[i].level, true);
 			}
-			if (component.healthBar != null)
+			if (enemy.healthBar != null)
 			{
 				// Elite is checked first, so an elite enemy gets the Boss bar whatever its level.
 				// Otherwise a level above 1 gets Yellow.
-				if (component.properties.isElite)
+				if (enemy.properties.isElite)
 				{
-					component.healthBar.SetType(EnemyHealthBarType.Boss);
+					enemy.healthBar.SetType(EnemyHealthBarType.Boss);
 				}
-				else if (component.level != null && component.level.level > 1)
+				else if (enemy.level != null && enemy.level.level > 1)
 				{
-					component.healthBar.SetType(EnemyHealthBarType.Yellow);
+					enemy.healthBar.SetType(EnemyHealthBarType.Yellow);
 				}
 				else
 				{
-					component.healthBar.SetType(EnemyHealthBarType.Normal);
+					enemy.healthBar.SetType(EnemyHealthBarType.Normal);
 				}
-				component.healthBar.RefreshPosition();
+				enemy.healthBar.RefreshPosition();
 			}
-			Vector3 localScale = component.animator.transform.localScale;
+			Vector3 localScale = enemy.animator.transform.localScale;
 			// The definition's scale is applied to x and y only; z is left unchanged.
 			localScale.x = (localScale.y = encounter.enemies[i].scale);
-			component.animator.transform.localScale = localScale;
+			enemy.animator.transform.localScale = localScale;
 			// A negative xpReward in the definition means the prefab's own reward is used. 0 gives
 			// no XP.
-			component.xpReward = ((enemyDefinition.xpReward < 0) ? enemyDefinition.enemyPrefab.GetComponent<BattleCharacter>().xpReward : enemyDefinition.xpReward);
-			if (encounter.additionalLootDropsEnabled && component.lootDropper != null)
+			enemy.xpReward = ((enemyDefinition.xpReward < 0) ? enemyDefinition.enemyPrefab.GetComponent<BattleCharacter>().xpReward : enemyDefinition.xpReward);
+			if (encounter.additionalLootDropsEnabled && enemy.lootDropper != null)
 			{
-				component.lootDropper.includeDefault = enemyDefinition.includeDefaultLootDrops;
-				component.lootDropper.SetAdditionalItems(enemyDefinition.items, enemyDefinition.chances);
+				enemy.lootDropper.includeDefault = enemyDefinition.includeDefaultLootDrops;
+				enemy.lootDropper.SetAdditionalItems(enemyDefinition.items, enemyDefinition.chances);
 			}
-			encounter.battleChars.Add(component);
+			encounter.battleChars.Add(enemy);
 			// Spawned enemies join the room's sort list so they depth-sort with the rest of the
 			// room.
-			_room.roomMap.sortManager.sortList.Add(component.animator.GetComponent<Sortable>());
+			_room.roomMap.sortManager.sortList.Add(enemy.animator.GetComponent<Sortable>());
 		}
 	}
 
