@@ -51,7 +51,7 @@ public class BlueBossEvent : RoomEvent {
         _blueBoss.animator.Play("intro");
 
         //start the physical shake animation
-        AEAnimationTk2d anim = _blueBoss.animator.currentAnim as AEAnimationTk2d;
+        AEAnimationTk2d anim = _blueBoss.animator.currentAnim;
 
         _cameraShaker.StartShaking(new Vector3(0.1f, 0.1f, 0.0f), false);
         // The shake ramps from 0.1 to 2 over 54 intro frames, for example 1.8 s at 1/30 s per
@@ -110,7 +110,7 @@ public class BlueBossEvent : RoomEvent {
         // _room can be null in edit mode when Init never ran, so it is looked up from the parents.
         if (_room == null)
         {
-            _room = gameObject.GetComponentInParent<Room>() as Room;
+            _room = gameObject.GetComponentInParent<Room>();
         }
 
         if (_room != null && _room.onEnterRoomEvents.Contains(this))

@@ -126,12 +126,12 @@ public class GameController : MonoBehaviour
 
 		if (battleController == null)
 		{
-			battleController = FindObjectOfType<BattleController>() as BattleController;
+			battleController = FindObjectOfType<BattleController>();
 		}
 
 		if (roomMap == null)
 		{
-			roomMap = FindObjectOfType<RoomMap>() as RoomMap;
+			roomMap = FindObjectOfType<RoomMap>();
 		}
 
 		if (roomMap == null)

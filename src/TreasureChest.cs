@@ -156,7 +156,7 @@ public class TreasureChest : MonoBehaviour
 		// chest at (0,0,0), so the target is (40,-30,0) facing LEFT.
 		Vector3 targetPosition = transform.position + ((stevenBC.transform.position.x > transform.position.x) ? rightOffset : leftOffset);
 
-		Direction targetDirection = (Direction)((stevenBC.transform.position.x > transform.position.x) ? Direction.LEFT : Direction.RIGHT);
+		Direction targetDirection = (stevenBC.transform.position.x > transform.position.x) ? Direction.LEFT : Direction.RIGHT;
 
 		
 		yield return StartCoroutine(stevenBC.movement.RunTo(targetPosition,targetDirection));
