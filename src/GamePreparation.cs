@@ -66,7 +66,7 @@ public class GamePreparation : MonoBehaviour {
 		}
 		
 		// Max currency is set before currency. The defaults are 100 and 0 when nothing is saved.
-		PlayerInventory.instance.SetMaxCurrency(SaveUtility.GetInt("maxCurrency", 100), false);
+		PlayerInventory.instance.SetMaxCurrency(SaveUtility.GetInt("maxCurrency", PlayerInventory.DEFAULT_MAX_CURRENCY), false);
 		PlayerInventory.instance.SetCurrency(SaveUtility.GetInt("currency", 0), false);
 		PlayerGameState.instance.SetActiveInventory(PlayerInventory.instance);
 
