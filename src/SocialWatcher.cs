@@ -86,8 +86,8 @@ public class SocialWatcher : MonoBehaviour
 			// by default set this to true
 			bool allLevelsPerfected = true;
 
-			int num = levels.levels.Count;
-			for (int j = 0; j < num; j++)
+			int levelCount = levels.levels.Count;
+			for (int j = 0; j < levelCount; j++)
 			{
 				if(!levels.levels[j].isActive)
 				{
