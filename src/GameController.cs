@@ -294,8 +294,8 @@ public class GameController : MonoBehaviour
 		{
 			if (PlayerGameState.instance.IsChestOpen(chests[i].guid))
 			{
-				int len2 = chests[i].items.Count;
-				for (int j = 0; j < len2; ++j)
+				int itemCount = chests[i].items.Count;
+				for (int j = 0; j < itemCount; ++j)
 				{
 					if (chests[i].items[j] is Key)
 						keys.Add(chests[i].items[j] as Key);
