@@ -359,13 +359,13 @@ public class LevelUpRewardButton : MonoBehaviour {
 	/// </summary>
 	private void FitText(tk2dTextMesh textMesh, string text, float maxWidth) {
 		
-		Bounds temp = textMesh.GetEstimatedMeshBoundsForString(text);
+		Bounds bounds = textMesh.GetEstimatedMeshBoundsForString(text);
 		
-		if(temp.size.x > maxWidth) {
+		if(bounds.size.x > maxWidth) {
 		
 			Vector3 tempScale = textMesh.scale;
 			
-			tempScale.x *= (maxWidth / temp.size.x);
+			tempScale.x *= (maxWidth / bounds.size.x);
 			textMesh.scale = tempScale;
 		}
 		
