@@ -450,11 +450,11 @@ public class Shop: MonoBehaviour
 		}
 	}
 
-	private void HandleOnRoomChange(Room arg1, Direction arg2, RoomWaypoint arg3, RoomWaypoint arg4)
+	private void HandleOnRoomChange(Room newRoom, Direction direction, RoomWaypoint exit, RoomWaypoint enter)
 	{
 		// Entering this room hooks CharacterSelected; leaving unhooks it, and isInRoom makes sure
 		// this happens only after an entry.
-		if(arg1 == room) 
+		if(newRoom == room) 
 		{
 			GUICamera.instance.currencyCounter.mode = CurrencyCounterMode.Manual;
 			GUICamera.instance.currencyCounter.Show(0.0f);
