@@ -157,9 +157,9 @@ public class RedBossEvent : RoomEvent
             offsetModifier.x = -1f;
         }
 
-        var pathFind = new CoroutineJoin();
+        var join = new CoroutineJoin();
         GameController.instance.leader.battleChar.movement.CancelRunTo();
-        pathFind.Add(GameController.instance.leader.battleChar.movement.RunTo(leaderPosition, encounter.enemySide));
+        join.Add(GameController.instance.leader.battleChar.movement.RunTo(leaderPosition, encounter.enemySide));
 
         len = GameController.instance.partyBC.Count;
         for (var i = 1; i < len; ++i)
@@ -167,10 +167,10 @@ public class RedBossEvent : RoomEvent
             GameController.instance.partyBC[i].movement.CancelRunTo();
             // partyBC[0] is the leader, so member i uses offsets[i - 1]. The formation needs at
             // least Count - 1 offsets.
-            pathFind.Add(GameController.instance.partyBC[i].movement.RunTo(leaderPosition + Vector3.Scale(BattleController.instance.partyFormation.offsets[i - 1], offsetModifier), encounter.enemySide));
+            join.Add(GameController.instance.partyBC[i].movement.RunTo(leaderPosition + Vector3.Scale(BattleController.instance.partyFormation.offsets[i - 1], offsetModifier), encounter.enemySide));
         }
         // Party movement runs alongside the intro and is not awaited.
-        StartCoroutine(pathFind.Start(this));
+        StartCoroutine(join.Start(this));
 
         //Wait for other stuff
         yield return new WaitForSeconds(2.0f);
@@ -185,30 +185,30 @@ public class RedBossEvent : RoomEvent
         _redBoss.gameObject.SetActive(true);
         _redBoss.animator.Play("centi_intro", false, true, false);
 
-        var tk2d = _redBoss.animator.currentAnim;
+        var anim = _redBoss.animator.currentAnim;
 
         // Frames 38, 57 and 85 are positions in the centi_intro clip. They must move with any
         // retiming of that clip.
-        while (tk2d.currentFrame < 38)
+        while (anim.currentFrame < 38)
             yield return null;
 
         _cameraShaker.StopShake();
 
-        while (tk2d.currentFrame < 57) //action frame
+        while (anim.currentFrame < 57) //action frame
             yield return null;
 
         //Zoom camera
-        var tween = HOTween.To(GameCamera.instance, tk2d.frameDuration * 7, new TweenParms().Prop("zoom", 0.8f).Ease(EaseType.EaseInOutSine));
+        var tween = HOTween.To(GameCamera.instance, anim.frameDuration * 7, new TweenParms().Prop("zoom", 0.8f).Ease(EaseType.EaseInOutSine));
         yield return StartCoroutine(tween.WaitForCompletion());
 
         _cameraShaker.StartShaking(false);
 
-        while (tk2d.currentFrame < 85)
+        while (anim.currentFrame < 85)
             yield return null;
 
         _cameraShaker.StopShake();
 
-        while (tk2d.isPlaying)
+        while (anim.isPlaying)
             yield return null;
 
         GFAudioManager.instance.PlayClip(bossMusic, "battle_music", 1f, true, 0.2f, 0, GFAudioManager.MUSIC_GROUP);
@@ -235,10 +235,10 @@ public class RedBossEvent : RoomEvent
         var glow = ObjectPool.instance.GetObjectForType("RedBoss_StevenGlow", false, _steven.transform.position + new Vector3(-2f, 22f, 0f), true);
 
         _redBoss.animator.Play("centi_transform", false, true, false);
-        tk2d = _redBoss.animator.currentAnim;
+        anim = _redBoss.animator.currentAnim;
         // Flashes the screen on each listed frame of the transform clip. It is unsubscribed once
         // the clip finishes.
-        tk2d.OnEnterFrame += HandleOnEnterFrame;
+        anim.OnEnterFrame += HandleOnEnterFrame;
 
         _cameraShaker.StartShaking(new Vector3(2f, 2f, 0f), true);
         GFAudioManager.instance.PlayClip(transformSound, 1f, false, 0f, 128, GFAudioManager.SFX_GROUP);
@@ -266,13 +266,13 @@ public class RedBossEvent : RoomEvent
         // awaited and plays during the transform clip.
         tween = HOTween.To(prismSprite.transform, 1.5f, new TweenParms().Prop("position", _redBoss.transform.position + new Vector3(52f * _redBoss.direction.directionVector.x, 45f, 0f)).Ease(EaseType.EaseInOutSine));
 
-        while (tk2d.currentFrame < 100)
+        while (anim.currentFrame < 100)
             yield return null;
 
         //transition
 
         (_redBoss.animator as AEAnimationControllerTk2dNew).tintColor = new Color(1, 1, 1, 0f);
-        tween = HOTween.To(_redBoss.animator, tk2d.frameDuration * 15, new TweenParms().Prop("tintColor", Color.white));
+        tween = HOTween.To(_redBoss.animator, anim.frameDuration * 15, new TweenParms().Prop("tintColor", Color.white));
 
         prismSprite.tintColor = new Color(1, 1, 1, 0f);
         HOTween.To(prismSprite, tween.duration, new TweenParms().Prop("tintColor", Color.white));
@@ -287,11 +287,11 @@ public class RedBossEvent : RoomEvent
         ObjectPool.PoolObject2(prismSprite.gameObject, false);
         prismSprite = null;
 
-        while (tk2d.isPlaying)
+        while (anim.isPlaying)
             yield return null;
 
         //RedBoss enter battle
-        tk2d.OnEnterFrame -= HandleOnEnterFrame;
+        anim.OnEnterFrame -= HandleOnEnterFrame;
         _cameraShaker.intensityDecay = 0.95f;
 
         ObjectPool.PoolObject2(glow, false);
