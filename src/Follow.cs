@@ -27,7 +27,7 @@ public class Follow : MonoBehaviour {
 			return;
 		}
 
-		bool _previousFollowing = following;
+		bool previousFollowing = following;
 		
 		// Following starts beyond maxDistance and stops only within minDistance. The gap keeps it
 		// from toggling at a single boundary (defaults 60 and 40).
@@ -64,7 +64,7 @@ public class Follow : MonoBehaviour {
 			battleCharacter.StopCurrentSequence(true);
 			transform.position += direction * battleCharacter.movement.runSpeed * Time.deltaTime;
 		}
-		else if(_previousFollowing) {
+		else if(previousFollowing) {
 			directionDelayCount = 0;
 			battleCharacter.animator.Play(battleCharacter.animator.defaultClip.name);
 		}

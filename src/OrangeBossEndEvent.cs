@@ -226,18 +226,18 @@ public class OrangeBossEndEvent : BattleEvent
 		// revive if fallen
 		if (gem.properties.isFallen)
 		{
-			bool _isRevived = false;
+			bool isRevived = false;
 			
 			// Once fired, the listener clears all revive listeners on the gem, itself included.
 			gem.ReviveComplete += delegate(GemBC obj) 
 			{
-				_isRevived = true;
+				isRevived = true;
 				obj.RemoveReviveCompleteListeners();
 			};
 			
 			gem.PlayRevive();
 			
-			while (!_isRevived)
+			while (!isRevived)
 			{
 				yield return null;
 			}
