@@ -66,8 +66,7 @@ public class SettingsMenu : MonoBehaviour {
 	}
 
 	private void HandleResetData() {
-		string message = "RESET_CONFIRMATION";
-		ConfirmationPopup.Show(Language.Get(message, "MENUS,GUI"), Language.Get("YES_LABEL", "MENUS,GUI"), Language.Get("NO_LABEL", "MENUS,GUI")).Confirmed += () => {
+		ConfirmationPopup.Show(Language.Get("RESET_CONFIRMATION", "MENUS,GUI"), Language.Get("YES_LABEL", "MENUS,GUI"), Language.Get("NO_LABEL", "MENUS,GUI")).Confirmed += () => {
 			//HACK: reset the accepted terms key or this breaks the terms of use!
 			int accepted = PlayerPrefs.GetInt("AcceptedTerms", 0);
 									
