@@ -22,8 +22,7 @@ public class TutorialSelectingActionStateThree : SelectingActionState
 		GUICamera.instance.battleGUI.endTurnButton.gameObject.SetActive(false);
 		
 		// Remove all target cursors
-		int i = cursors.Count - 1;
-		for (; i >= 0; i--)
+		for (int i = cursors.Count - 1; i >= 0; i--)
 		{
 			cursors[i].isEnabled = true;
 			ObjectPool.PoolObject2(cursors[i].gameObject, false);

@@ -31,8 +31,7 @@ public class TutorialSelectingActionStateTwo : SelectingActionState
 		GUICamera.instance.battleGUI.endTurnButton.gameObject.SetActive(false);
 		
 		// Remove all target cursors except the character's
-		int i = cursors.Count - 1;
-		for (; i >= 0; i--)
+		for (int i = cursors.Count - 1; i >= 0; i--)
 		{
 			// Cursors are matched by parent transform. The loop runs backward so RemoveAt does not
 			// skip entries. The character's own cursor stays in the list but is hidden during the

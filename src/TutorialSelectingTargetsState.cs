@@ -24,8 +24,7 @@ public class TutorialSelectingTargetsState : SelectingTargetsState
 		playerCharacter = _controller.GetPlayerCharacter(_character);
 		
 		// Remove all target cursors except the character's
-		int i = cursors.Count - 1;
-		for (; i >= 0; i--)
+		for (int i = cursors.Count - 1; i >= 0; i--)
 		{
 			// Unlike the action states, the kept cursor stays visible here.
 			if ( !cursors[i].transform.parent.Equals(playerCharacter.transform) )

@@ -30,8 +30,7 @@ public class Tutorial_ShieldBreaker_SelectingActionState_1 : SelectingActionStat
 		GUICamera.instance.battleGUI.endTurnButton.gameObject.SetActive(false);
 		
 		// Remove all target cursors except Garnet's
-		int i = cursors.Count - 1;
-		for (; i >= 0; i--)
+		for (int i = cursors.Count - 1; i >= 0; i--)
 		{
 			// Garnet's cursor is hidden and remembered so PlaySequence can show it once the
 			// conversation ends.

@@ -33,8 +33,7 @@ public class Tutorial_UseItem_SelectingActionState_1 : SelectingActionState
 		GUICamera.instance.battleGUI.endTurnButton.gameObject.SetActive(false);
 		
 		// Remove all target cursors except Steven's
-		int i = cursors.Count - 1;
-		for (; i >= 0; i--)
+		for (int i = cursors.Count - 1; i >= 0; i--)
 		{
 			// Steven's cursor is hidden and remembered so PlaySequence can show it after the
 			// conversation.
