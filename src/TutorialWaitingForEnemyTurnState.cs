@@ -26,9 +26,7 @@ public class TutorialWaitingForEnemyTurnState : WaitingForEnemyTurnState
 		if ( enemy.abilities.Count > 0 )
 		{
 			// Always use the passed-in ability
-			Ability ability = _ability;
-			
-			AIResult result = new AIResult(ability, new List<BattleCharacter>( new BattleCharacter[]{ _controller.GetPlayerCharacter(Character.Pearl).battleChar } ) );
+			AIResult result = new AIResult(_ability, new List<BattleCharacter>( new BattleCharacter[]{ _controller.GetPlayerCharacter(Character.Pearl).battleChar } ) );
 			
 			ActionEffect effect = ObjectPool.instance.GetObjectForType(result.action.effect.name, false).GetComponent<ActionEffect>();
 			targets = result.targets;
