@@ -27,13 +27,13 @@ public class TutorialHighlighter : MonoBehaviour {
 		c.a = 0f;
 		tintSprite.color = c;
 
-		Color c2 = c;
-		c2.a = alpha;
+		Color targetColor = c;
+		targetColor.a = alpha;
 
 		tintSprite.gameObject.SetActive(true);
 		gameObject.SetActive(true);
 		// This uses time-scale-independent updates so the fade still runs while timeScale is 0.
-		HOTween.To(tintSprite, 0.25f, new TweenParms().Prop("color", c2).UpdateType(UpdateType.TimeScaleIndependentUpdate));
+		HOTween.To(tintSprite, 0.25f, new TweenParms().Prop("color", targetColor).UpdateType(UpdateType.TimeScaleIndependentUpdate));
 	}
 
 	public void Hide () {
