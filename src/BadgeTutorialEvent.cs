@@ -192,10 +192,10 @@ public class BadgeTutorialEvent : RoomEvent {
         _pauseScreen.badgeCollectionGUI.EnableInput(true, true, true);
     }
 
-    void HandleBadgeSelected(Badge obj)
+    void HandleBadgeSelected(Badge badge)
     {
         _pauseScreen.badgeCollectionGUI.BadgeSelected -= HandleBadgeSelected;
-        _selectedBadge = obj;
+        _selectedBadge = badge;
     }
 
 
