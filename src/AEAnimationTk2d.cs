@@ -254,7 +254,7 @@ public class AEAnimationTk2d : AfterEffectAnimation
 		// Starting from each top-level sprite, parent scale is baked into all descendants.
 		foreach(Transform t in spritesHolder.transform)
 		{
-			DoStuff(t.GetComponent<AESprite>());
+			ApplyParentScale(t.GetComponent<AESprite>());
 		}
 		DestroyImmediate(zIndexHolder);
 		OnEditorFrameChange();
@@ -294,7 +294,7 @@ public class AEAnimationTk2d : AfterEffectAnimation
 	/// Per frame, multiplies the child's position, scale and pivot by the parent's scale at that
 	/// frame. If either parent axis is negative, the child is mirrored, so its rotation is negated.
 	/// </summary>
-	protected void DoStuff(AESprite sprite)
+	protected void ApplyParentScale(AESprite sprite)
 	{
 		if(sprite.childAnchor.transform.childCount == 0)
 			return;
@@ -331,7 +331,7 @@ public class AEAnimationTk2d : AfterEffectAnimation
 				previousFrame = fTChild;
 				
 			}
-			DoStuff(child);
+			ApplyParentScale(child);
 		}
 		
 	}

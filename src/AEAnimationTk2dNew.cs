@@ -84,7 +84,7 @@ public class AEAnimationTk2dNew : AEAnimationTk2d
 		
 		foreach(Transform t in spritesHolder.transform)
 		{
-			DoStuff(t.GetComponent<AESprite>());
+			ApplyParentScale(t.GetComponent<AESprite>());
 		}
 		DestroyImmediate(zIndexHolder);
 		
