@@ -15,7 +15,7 @@ public class AEFootageTk2d : AEFootage
 	/// Each scale update adds this z, which then alternates: the frame scale gets +1, then +0.5,
 	/// then +1 again.
 	/// </summary>
-	protected Vector3 offsetThing = new Vector3(0,0,1);
+	protected Vector3 scaleOffset = new Vector3(0,0,1);
 	protected float offsetAmount = -0.5f;
 	
 	protected override void Awake ()
@@ -127,8 +127,8 @@ public class AEFootageTk2d : AEFootage
 		if(hasSprite)
 		{
 			RefreshZIndex();
-			sprite.scale = ft.scale + offsetThing;
-			offsetThing.z += offsetAmount;
+			sprite.scale = ft.scale + scaleOffset;
+			scaleOffset.z += offsetAmount;
 			
 			offsetAmount = -offsetAmount;
 		}
@@ -171,8 +171,8 @@ public class AEFootageTk2d : AEFootage
 			// version applies them all.
 			if(ft.IsScaleChanged)
 			{
-				sprite.scale = ft.scale + offsetThing;
-				offsetThing.z += offsetAmount;
+				sprite.scale = ft.scale + scaleOffset;
+				scaleOffset.z += offsetAmount;
 				offsetAmount = -offsetAmount;
 			}
 		}
