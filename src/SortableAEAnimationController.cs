@@ -17,8 +17,8 @@ public class SortableAEAnimationController: Sortable
 	protected override void UpdateSortingOrder()
 	{
 		// Each clip's anim must be an AEAnimationTk2d for the cast to succeed.
-		int num = controller.clips.Count;
-		for(int i = 0; i < num; i++)
+		int count = controller.clips.Count;
+		for(int i = 0; i < count; i++)
 		{
 			AEClipTemplate clip = controller.clips[i];
 			(clip.anim as AEAnimationTk2d).UpdateSortingOrder(_sortingOrder);
