@@ -58,15 +58,15 @@ public class AEAnimationControllerTk2dNewCollider : MonoBehaviour
 	
 	public void RefreshPosition()
 	{
-		Vector3 up = controller.transform.InverseTransformPoint(_linkToTransform.position) + offset;
+		Vector3 center = controller.transform.InverseTransformPoint(_linkToTransform.position) + offset;
 		
 		if(boxCollider != null)
 		{
 			// Depth comes from the controller's world z, scaled by zIndexFactor with its sign
 			// reversed.
-			up.z = -controller.transform.position.z  *controller.zIndexFactor;
+			center.z = -controller.transform.position.z  *controller.zIndexFactor;
 			
-			boxCollider.center = up;
+			boxCollider.center = center;
 		}
 		else if(collider2D != null)
 		{
@@ -75,15 +75,15 @@ public class AEAnimationControllerTk2dNewCollider : MonoBehaviour
 			// so its own transform moves instead.
 			if(collider2D is CircleCollider2D)
 			{
-				(collider2D as CircleCollider2D).center = new Vector2(up.x, up.y);
+				(collider2D as CircleCollider2D).center = new Vector2(center.x, center.y);
 			}
 			else if(collider2D is BoxCollider2D)
 			{
-				(collider2D as BoxCollider2D).center = new Vector2(up.x, up.y);
+				(collider2D as BoxCollider2D).center = new Vector2(center.x, center.y);
 			}
 			else if(collider2D is PolygonCollider2D)
 			{
-				(collider2D as PolygonCollider2D).transform.localPosition = up;
+				(collider2D as PolygonCollider2D).transform.localPosition = center;
 			}
 		}
 	}
