@@ -187,8 +187,8 @@ public class TreasureChest : MonoBehaviour
 			while(items.Count > 0) {
 				Item item = items[items.Count-1];
 				int count = itemCounts[items.Count-1];
+				itemCounts.RemoveAt(items.Count-1);
 				items.RemoveAt(items.Count-1);
-				itemCounts.RemoveAt(items.Count);
 				stevenBC.animator.returnToDefault = false;
 				stevenBC.animator.Play("searchChest",false,true,false);//searchChest
 				stevenBC.transform.position += new Vector3(0,5,0); // because the sprite alignment is off.
